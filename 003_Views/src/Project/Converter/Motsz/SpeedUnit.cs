@@ -1,0 +1,18 @@
+namespace Views.Project.Converter.Motsz
+{
+    /// <summary>
+    /// 速度単位
+    /// </summary>
+    public enum SpeedUnit
+    {
+        /// <summary>
+        /// Values start at -1 for None; DegreePerMinute is 4.
+        /// </summary>
+        None = -1,
+        MMPerMinute,
+        MMPerSecond,
+        MPerMinute,
+        MPerSecond,
+        DegreePerMinute,
+    }
+}

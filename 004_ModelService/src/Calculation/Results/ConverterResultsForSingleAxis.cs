@@ -1,0 +1,26 @@
+using Calculation;
+using Calculation.History;
+using Calculation.LoadRatio;
+using ModelService.Calculation.Calculation.Load;
+using ModelService.Calculation.Calculation.Load.Item;
+using ModelService.Calculation.Calculation.Load.Item.Multi;
+using ModelService.Calculation.Calculation.Load.Item.Resource;
+using ModelService.Component.MModel;
+using ModelService.Component.Result;
+using SyneRia.Core;
+
+namespace ModelService.Calculation.Results {
+	/// <summary>
+	/// Pairs a converter name with its error message for the single-axis case.
+	/// </summary>
+	internal struct ConverterResultsForSingleAxis {
+		internal ConverterResultsForSingleAxis(string converterName, string errMessage) {
+			ConverterName = converterName;
+			ErrorMessage = errMessage;
+		}
+
+		internal string ConverterName { get; }
+
+		internal string ErrorMessage { get; }
+	}
+}

@@ -1,0 +1,29 @@
+namespace ModelService.Component
+{
+    /// <summary>
+    /// The type of reducer used with the motor; None means there is no reducer.
+    /// </summary>
+    public enum ReducerType
+    {
+        None,
+        GearedMotor,
+        G0,
+        G1,
+        G5,
+        G7,
+        PartnerGearBox,
+    }
+
+    /// <summary>
+    /// A separate naming list with fewer members than ReducerType, so members do not match up one
+    /// to one by position.
+    /// </summary>
+    public enum ReducerTypeName
+    {
+        None,
+        GenIndMach,
+        PrecisionWFlange,
+        PrecisionWShaft,
+        PartnerGearBox
+    }
+}
