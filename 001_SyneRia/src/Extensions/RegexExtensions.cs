@@ -9,7 +9,7 @@ namespace SyneRia.Extensions
         /// 引数の<paramref name="input"/>文字列から,囲み文字の<paramref name="brackets"/>に囲まれている文字列を取り出す
         /// 取得文字の特定には,Capture機能を使用する
         /// </summary>
-        public static Option<string> GetMatchValue(string input, string brackets)
+        public static Option<string> GetMatchValue(this string input, string brackets)
         {
             // brackets must hold at least two characters, and only the first two are used. Each
             // one is escaped with a backslash, so "()" gives the pattern ^\((?<name>.*)\)$.

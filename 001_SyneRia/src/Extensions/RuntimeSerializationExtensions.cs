@@ -43,7 +43,7 @@ namespace SyneRia.Extensions
             }
         }
 
-        public static T Deserialize<T>(string path)
+        public static T Deserialize<T>(this string path)
         {
             using (var xmlReader = XmlReader.Create(path))
             {
@@ -52,7 +52,7 @@ namespace SyneRia.Extensions
             }
         }
 
-        public static T DeserializeSafety<T>(string path, Func<T> safety)
+        public static T DeserializeSafety<T>(this string path, Func<T> safety)
         {
             // Any exception, including a missing file or bad data, is replaced by the fallback's
             // result.
@@ -79,7 +79,7 @@ namespace SyneRia.Extensions
             }
         }
 
-        public static T DeserializeWithDecrypt<T>(string path)
+        public static T DeserializeWithDecrypt<T>(this string path)
         {
             using (var aes = new CreateStreamReaderWithDecrypt(path))
             {
@@ -90,7 +90,7 @@ namespace SyneRia.Extensions
             }
         }
 
-        public static byte[] DecryptBinary(string path)
+        public static byte[] DecryptBinary(this string path)
         {
             using (var aes = new CreateStreamReaderWithDecrypt(path))
             using (var ms = new MemoryStream())
@@ -103,7 +103,7 @@ namespace SyneRia.Extensions
             }
         }
 
-        public static T DeserializeWithDecryptSafety<T>(string path, Func<T> safety)
+        public static T DeserializeWithDecryptSafety<T>(this string path, Func<T> safety)
         {
             try { return DeserializeWithDecrypt<T>(path); }
             catch { return safety(); }
@@ -119,7 +119,7 @@ namespace SyneRia.Extensions
             }
         }
 
-        public static T DeserializeJson<T>(string path)
+        public static T DeserializeJson<T>(this string path)
         {
             using (var fs = path.ReadOnlyStream())
             {
@@ -128,16 +128,16 @@ namespace SyneRia.Extensions
             }
         }
 
-        public static T DeserializeOrDefault<T>(string path) where T : new() => DeserializeSafety<T>(path, () => new T());
+        public static T DeserializeOrDefault<T>(this string path) where T : new() => DeserializeSafety<T>(path, () => new T());
 
-        public static T DeserializeOrElse<T>(string path, T anythingElse) => DeserializeSafety<T>(path, () => anythingElse);
+        public static T DeserializeOrElse<T>(this string path, T anythingElse) => DeserializeSafety<T>(path, () => anythingElse);
 
-        public static T DeserializeOrElse<T>(string path, Func<T> anythingElse) => DeserializeSafety<T>(path, anythingElse);
+        public static T DeserializeOrElse<T>(this string path, Func<T> anythingElse) => DeserializeSafety<T>(path, anythingElse);
 
         /// <summary>
         /// If the first path fails, the second is tried. If that also fails, a new T is returned.
         /// </summary>
-        public static T DeserializeOr<T>(string firstPath, string secondPath) where T : new() => DeserializeSafety<T>(firstPath, () => DeserializeOrDefault<T>(secondPath));
+        public static T DeserializeOr<T>(this string firstPath, string secondPath) where T : new() => DeserializeSafety<T>(firstPath, () => DeserializeOrDefault<T>(secondPath));
 
         public static bool HasExtensionData(this ExtensionDataObject extension)
         {

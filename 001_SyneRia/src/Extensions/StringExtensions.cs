@@ -1,4 +1,6 @@
+using SyneRia.Core;
 using SyneRia.Globalization;
+using SyneRia.IO;
 using System;
 using System.Globalization;
 using System.IO;

@@ -26,7 +26,7 @@ namespace SyneRia.IO
         /// <param name="fileName"></param>
         /// <param name="encode"></param>
         /// <returns></returns>
-        public static Either<Wrong, string> GetFileContent(string fileName, System.Text.Encoding encode)
+        public static Either<Wrong, string> GetFileContent(this string fileName, System.Text.Encoding encode)
         {
             try
             {

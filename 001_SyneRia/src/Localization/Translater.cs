@@ -9,7 +9,7 @@ namespace SyneRia.Localization
         /// </summary>
         public static Func<string, bool, string> TranslateFunc { get; set; }
 
-        public static string Translate(string key, bool useShortCaption = false)
+        public static string Translate(this string key, bool useShortCaption = false)
         {
             return TranslateFunc?.Invoke(key, useShortCaption);
         }

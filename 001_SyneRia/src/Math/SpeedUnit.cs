@@ -1,4 +1,4 @@
-namespace Views.Project.Converter.Motsz
+namespace SyneRia.Math
 {
     /// <summary>
     /// 速度単位

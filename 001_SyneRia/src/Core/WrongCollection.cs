@@ -1,0 +1,33 @@
+namespace SyneRia.Core
+{
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.Linq;
+
+    /// <summary>
+    /// The failures of one operation; empty when it was cancelled without a failure.
+    /// </summary>
+    public class WrongCollection : IEnumerable<Wrong>
+    {
+        private readonly List<Wrong> wrongs;
+
+        public WrongCollection(params Wrong[] wrongs)
+            : this((IEnumerable<Wrong>)wrongs)
+        {
+        }
+
+        public WrongCollection(IEnumerable<Wrong> wrongs)
+        {
+            this.wrongs = wrongs.ToList();
+        }
+
+        /// <summary>
+        /// True when it holds at least one failure.
+        /// </summary>
+        public bool HasWrong => this.wrongs.Any();
+
+        public IEnumerator<Wrong> GetEnumerator() => this.wrongs.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => this.GetEnumerator();
+    }
+}

@@ -1,0 +1,11 @@
+namespace SyneRia.Math
+{
+    /// <summary>
+    /// 単位系
+    /// </summary>
+    public enum SystemofUnits
+    {
+        SI,
+        Inch,
+    }
+}
