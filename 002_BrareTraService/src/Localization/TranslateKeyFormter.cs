@@ -44,7 +44,7 @@ namespace BrareTraService.Localization {
     /// <param name="option">翻訳オプション</param>
     /// <returns>翻訳オプション</returns>
     /// <remarks>例 メッセージ用３つの場合 -> Caption_Notify1/@MSG_Complete/@MSG_Abort/@MSG_Error</remarks>
-    public static string ToTransOption(string option) {
+    public static string ToTransOption(this string option) {
       return TransOptionSign + option;
     }
 

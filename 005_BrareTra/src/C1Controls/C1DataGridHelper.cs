@@ -27,7 +27,8 @@ namespace BrareTra.C1Controls
 							G = CustomColorDefinition.ErrorFillColor.G,
 							B = CustomColorDefinition.ErrorFillColor.B
 						})},
-					{ CellStatus.Excluded, new SolidColorBrush(Colors.LightGray) }
+					{ CellStatus.Excluded, new SolidColorBrush(Colors.LightGray) },
+					{ CellStatus.Prohibited, new SolidColorBrush(Colors.LightGray) }
 				};
 
 		#region CellStatusChange

@@ -40,7 +40,7 @@ namespace BrareTra.C1Controls
 		/// <summary>
 		/// DockControlの他のC1DockControlとの間で移動した位置で、フローティング後のサイズ再現を有効化します。
 		/// </summary>
-		public static void InitializeKeepFloatingSize(C1DockControl dock)
+		public static void InitializeKeepFloatingSize(this C1DockControl dock)
 		{
 			dock.ItemDockModeChanged += DockKeepSize_ItemDockModeChanged;
 		}
@@ -49,7 +49,7 @@ namespace BrareTra.C1Controls
 		/// Only tab controls that are docked at this point are tracked. Handlers are removed on
 		/// Unloaded.
 		/// </summary>
-		public static void InitializeKeepFloatingSize(C1DockTabControl dockTab)
+		public static void InitializeKeepFloatingSize(this C1DockTabControl dockTab)
 		{
 			if (dockTab.DockMode == DockMode.Docked)
 			{
@@ -123,7 +123,7 @@ namespace BrareTra.C1Controls
 		/// </summary>
 		/// <param name="mainWindow">C1DockControlを保持しているウィンドウ</param>
 		/// <param name="path">レイアウトファイルのパス</param>
-		public static void SaveDockControlLayout(Window mainWindow, string path)
+		public static void SaveDockControlLayout(this Window mainWindow, string path)
 		{
 			var allLayout = new DockControlSettingData(
 				mainWindow.GetChildren()

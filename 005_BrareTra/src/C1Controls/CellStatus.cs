@@ -16,6 +16,10 @@ namespace BrareTra.C1Controls
         /// <summary>
         /// 排除
         /// </summary>
-        Excluded = 2
+        Excluded = 2,
+        /// <summary>
+        /// 禁止
+        /// </summary>
+        Prohibited = 3
     }
 }

@@ -2,6 +2,13 @@ namespace BrareTra.Input
 {
     using System.Windows;
 
+    /// <summary>
+    /// An input error message shown for a value; the implementers carry the keys and values shown.
+    /// </summary>
+    public interface IErrorMessage
+    {
+    }
+
     public class BlankErrorMessage : IErrorMessage
     {
         public BlankErrorMessage()
