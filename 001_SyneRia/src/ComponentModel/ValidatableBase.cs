@@ -32,6 +32,14 @@ namespace SyneRia.ComponentModel
             this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
+        /// <summary>
+        /// Raises the change of the property that the expression names, such as () => Value.
+        /// </summary>
+        protected void RaisePropertyChanged<TP>(System.Linq.Expressions.Expression<System.Func<TP>> property)
+        {
+            this.RaisePropertyChanged(((System.Linq.Expressions.MemberExpression)property.Body).Member.Name);
+        }
+
         public int ErrorCount { get { return errorMap.Count(); } }
 
         protected void ValidateProperty(string propertyName, System.Func<T> validator, System.Func<T, bool> predicate)

@@ -81,6 +81,14 @@ namespace SyneRia.Core
                 && (!this.hasValue || EqualityComparer<T>.Default.Equals(this.value, other.value));
         }
 
+        /// <summary>
+        /// Two Nones are equal; two values are equal when equals says so.
+        /// </summary>
+        public bool Equals(Option<T> other, Func<T, T, bool> equals)
+        {
+            return this.hasValue == other.hasValue && (!this.hasValue || equals(this.value, other.value));
+        }
+
         public override bool Equals(object obj)
         {
             return obj is Option<T> other && this.Equals(other);

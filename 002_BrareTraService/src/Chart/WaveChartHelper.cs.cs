@@ -889,6 +889,28 @@ namespace BrareTraService.Chart
             }
         }
 
+        private string _label;
+
+        /// <summary>
+        /// The translation key of the line's name in the legend.
+        /// </summary>
+        public string Label
+        {
+            get { return _label; }
+            set { Set<string>(ref _label, value, "Label"); }
+        }
+
+        private LineType _lineType;
+
+        /// <summary>
+        /// How the line is drawn.
+        /// </summary>
+        public LineType LineType
+        {
+            get { return _lineType; }
+            set { Set<LineType>(ref _lineType, value, "LineType"); }
+        }
+
         public void RegisterVisibltyChangedWeakEvent(object rep, Action<WaveDisplaySetting> action)
         {
             // MVVM Light's Messenger holds the recipient weakly, so registration alone does not

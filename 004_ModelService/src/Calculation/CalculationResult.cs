@@ -8,7 +8,6 @@ using ModelService.Component.MModel;
 using ModelService.Component.Mechanism;
 using ModelService.Component.Result;
 using ModelService.Component.Unit;
-using ModelService.Property;
 using SyneRia;
 
 namespace ModelService.Calculation

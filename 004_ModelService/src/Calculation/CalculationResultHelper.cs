@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SyneRia.Core;
 using global::Calculation;
-using global::Calculation.model;
-using global::Calculation.Result;
 using ModelService.Component;
 using static ModelService.Component.MotorizeAxisKeyAbs;
 using static ModelService.Component.MModel.MotorType;

@@ -11,6 +11,7 @@ using Calculation;
 using ModelService.Calculation.Results;
 using SyneRia.Extensions;
 using UnitType = ModelService.Component.Unit.UnitUtility.UnitType;
+using Mechanism = ModelService.Component.Mechanism;
 
 namespace ModelService.Calculation
 {

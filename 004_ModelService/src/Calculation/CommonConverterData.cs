@@ -2,6 +2,7 @@ namespace ModelService.Calculation
 {
     using System.Linq;
     using ModelService.Component;
+    using MModel = ModelService.Component.MModel;
     using global::Calculation;
 
     /// <summary>

@@ -1,7 +1,4 @@
 using Calculation.History;
-using SyneRia.Html;
-using ModelService.Component.Interface;
-using ModelService.Component.SelectCalculation;
 using System;
 
 namespace ModelService.Calculation

@@ -1,18 +1,10 @@
 using Calculation;
 using Calculation.History;
 using SyneRia.Core;
-using SyneRia.Extension;
-using SyneRia.Html;
-using SyneRia.Measurement;
 using ModelService.Component;
-using ModelService.Component.Interface;
 using ModelService.Component.Motion;
 using System;
 using C = ModelService.Component;
-using D = ModelService.Data;
-using Q = SyneRia.Convert.Question;
-using Z = ModelService.ModelData.Calculation.Common;
-using I = ModelService.Component.Interface;
 
 namespace ModelService.Calculation
 {

@@ -3,6 +3,7 @@ namespace ModelService.Calculation
     using SyneRia.Core;
     using SyneRia.Extensions;
     using ModelService.Component;
+    using MModel = ModelService.Component.MModel;
     using global::Calculation;
 
     /// <summary>

@@ -1,13 +1,7 @@
 using ModelService.Component.MModel;
-using ModelService.Component.ModelComponents;
 using ModelService.Component.Result;
 using SyneRia;
 using SyneRia.Core;
-using CUtil.Message;
-using ModelService.Component.MConst;
-using ModelService.Component.Selection;
-using CUtil.Util;
-using ModelService.Helper.Util;
 using Calculation.History;
 using Calculation;
 

@@ -3,6 +3,7 @@ namespace ModelService.Calculation
     using SyneRia.Core;
     using SyneRia.Extensions;
     using ModelService.Component;
+    using MModel = ModelService.Component.MModel;
     using global::Calculation;
 
     /// <summary>
@@ -135,10 +136,10 @@ namespace ModelService.Calculation
                 {
                     // Both sides are floored to 6 decimals before comparing, so 1.0000004 against
                     // an entry of 1.0000001 compares equal and matches that entry.
-                    var ms = motionSpeed.Round(DecimalExtensions.RoundType.Floor, scale);
+                    var ms = motionSpeed.Round(DecimalExtensions.RoundType.RoundDown, scale);
                     foreach (var item in v)
                     {
-                        if (ms <= item.Speed.Round(DecimalExtensions.RoundType.Floor, scale)) return item.Ratio;
+                        if (ms <= item.Speed.Round(DecimalExtensions.RoundType.RoundDown, scale)) return item.Ratio;
                     }
 
                     return recommended.ToDecimal();

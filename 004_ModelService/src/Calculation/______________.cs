@@ -5,7 +5,6 @@ using SyneRia.Collections;
 using ModelService.Component;
 using ModelService.Component.MModel;
 using ModelService.Component.Result;
-using ModelService.Component.MConst;
 
 namespace ModelService.Calculation
 {

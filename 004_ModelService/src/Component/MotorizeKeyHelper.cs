@@ -12,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using SyneRia.Math.Linear;
 
 namespace ModelService.Component
 {
@@ -78,13 +77,13 @@ namespace ModelService.Component
         }
 
         //Iner or Mass
-        public static UnitUtility.UnitType GetInertiaOrMassUnitType(this MotorizeAxisKeyAbs motorizeKey) => motorizeKey.IsLinearSv() ? UnitUtility.UnitType.Mass: UnitUtility.UnitType.Inertia;
+        public static UnitUtility.UnitType GetInertiaOrMassUnitType(this MotorizeAxisKeyAbs motorizeKey) => motorizeKey.IsLinearSv() ? UnitUtility.UnitType.Mass: UnitUtility.UnitType.InertiaMoment;
 
         //trqorthrust
-        public static UnitUtility.UnitType GetTorqueOrThrustUnitType(this MotorizeAxisKeyAbs motorizeKey) => motorizeKey.IsLinearSv() ? UnitUtility.UnitType.Thrust : UnitUtility.UnitType.Torque;
+        public static UnitUtility.UnitType GetTorqueOrThrustUnitType(this MotorizeAxisKeyAbs motorizeKey) => motorizeKey.IsLinearSv() ? UnitUtility.UnitType.Force : UnitUtility.UnitType.Torque;
 
         //speed
-        public static UnitUtility.UnitType GetSpeedUnitType(this MotorizeAxisKeyAbs motorizeKey) => motorizeKey.IsLinearSv() ? UnitUtility.UnitType.LinearSpeed : UnitUtility.UnitType.RotationalSpeed;
+        public static UnitUtility.UnitType GetSpeedUnitType(this MotorizeAxisKeyAbs motorizeKey) => motorizeKey.IsLinearSv() ? UnitUtility.UnitType.Speed : UnitUtility.UnitType.AngularSpeed;
 
         //ギアの慣性マスGetReducerInertia
         public static decimal GetReducerInertia(this MotorizeAxisKeyAbs motorizeKey)

@@ -1,7 +1,6 @@
 using SyneRia.Core;
 using SyneRia.Drawing;
 using SyneRia.Extensions;
-using SyneRia.MResult;
 using SyneRia.Math;
 using SyneRia;
 using ModelService.Component.MotorDriveSelection;

@@ -1,5 +1,6 @@
 #region using
 
+using SyneRia;
 using SyneRia.ComponentModel;
 using SyneRia.Extensions;
 using ModelService.Component.Unit;
@@ -296,7 +297,7 @@ namespace ModelService.Component
         {
             // Rounding is toward the ceiling at the display scale, e.g. 1.2341 at scale 3 becomes
             // 1.235.
-            return value.Round(DecimalExtensions.RoundType.Ceiling, DisplayDecimalScale);
+            return value.Round(DecimalExtensions.RoundType.RoundUp, DisplayDecimalScale);
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using SyneRia.Core;
 using ModelService.Component.Motion;
 using C = ModelService.Component;
-using I = ModelService.Component.Interface;
 
 namespace ModelService.Calculation.Motion {
     /// <summary>

@@ -1,10 +1,5 @@
 using Calculation;
 using Calculation.History;
-using Calculation.LoadRatio;
-using ModelService.Calculation.Calculation.Load;
-using ModelService.Calculation.Calculation.Load.Item;
-using ModelService.Calculation.Calculation.Load.Item.Multi;
-using ModelService.Calculation.Calculation.Load.Item.Resource;
 using ModelService.Component.MModel;
 using ModelService.Component.Result;
 using SyneRia.Core;

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using Calculation;
-using Calculation.Calculation;
 using ModelService.Component;
 using ModelService.Component.MModel;
 using ModelService.Component.MotorDriveSelection;
 using ModelService.Component.Result;
 using SyneRia.Core;
-using SyneRia.Extension;
 
 namespace ModelService.Calculation.Results {
 	internal class MultiAxisAmpResults <V, VA, A, AA>

@@ -6,7 +6,6 @@ using ModelService.Component.Result;
 using SyneRia.Core;
 using ModelService.Component.Unit;
 using SyneRia.Extensions;
-using ModelService.Component.Model;
 using Calculation;
 using Calculation.History;
 

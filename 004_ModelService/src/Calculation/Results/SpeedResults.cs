@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using ModelService.Component.Calc;
 using ModelService.Component.Result;
 using SyneRia.Core;
 using Calculation;

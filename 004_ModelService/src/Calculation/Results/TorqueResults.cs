@@ -7,7 +7,6 @@ using ModelService.Component.Mechanism;
 using Calculation;
 using Calculation.History;
 using SyneRia.Core;
-using ModelService.Util;
 using SyneRia.Extensions;
 using SyneRia.Math;
 

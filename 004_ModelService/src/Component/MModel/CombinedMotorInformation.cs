@@ -1,7 +1,6 @@
 namespace ModelService.Component.MModel
 {
     using System.Runtime.Serialization;
-    using Utility;
 
     /// <summary>
     /// モータと減速機の組み合わせ情報を格納したデータ構造

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using GalaSoft.MvvmLight;
-using SyneRia.Attribute;
 
 namespace ModelService.Component.MModel
 {

@@ -1,7 +1,6 @@
 namespace ModelService.Component.MModel
 {
     using System.Runtime.Serialization;
-    using Utility;
 
     /// <summary>
     /// 電流演算で必要な値をまとめたクラス

@@ -4,7 +4,6 @@ namespace ModelService.Component.MModel
     using System.Collections.Generic;
     using System.Runtime.Serialization;
     using SyneRia.Drawing;
-    using Utility;
 
     /// <summary>
     /// 電流演算で必要な値をまとめたクラス

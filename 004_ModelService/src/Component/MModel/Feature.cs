@@ -1,7 +1,6 @@
 namespace ModelService.Component.MModel
 {
     using System.Runtime.Serialization;
-    using Utility;
 
     /// <summary>
     /// This lists the derived feature types so that Feature-typed members can round-trip as those

@@ -1,4 +1,3 @@
-using SyneRia.Attribute;
 
 namespace ModelService.Component.MModel
 {

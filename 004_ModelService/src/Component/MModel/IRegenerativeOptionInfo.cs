@@ -1,4 +1,3 @@
-using SyneRia.Serialization;
 
 namespace ModelService.Component.MModel
 {

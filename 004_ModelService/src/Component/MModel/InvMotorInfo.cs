@@ -95,7 +95,7 @@ namespace ModelService.Component.MModel
         /// </summary>
         public decimal RatedTorque { get; }
 
-        public decimal RatedDispTorque => this.RatedTorque.Round(DecimalExtensions.RoundType.Normal, 3);
+        public decimal RatedDispTorque => this.RatedTorque.Round(DecimalExtensions.RoundType.Round, 3);
 
         /// <summary>
         /// Not serialized. After deserialization it is null, and every speed, inertia, brake and

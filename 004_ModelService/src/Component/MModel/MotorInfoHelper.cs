@@ -7,7 +7,6 @@ using SyneRia;
 using SyneRia.Extensions;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
-using ModelService.Component.ProductSelector;
 
 namespace ModelService.Component.MModel
 {

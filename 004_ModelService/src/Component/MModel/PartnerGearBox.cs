@@ -3,7 +3,6 @@ namespace ModelService.Component.MModel
     using System.Collections.Generic;
     using System.Linq;
     using System.Runtime.Serialization;
-    using Utility;
 
     /// <summary>
     /// The data contract uses an empty namespace, and the Order values fix the member sequence in

@@ -2,7 +2,6 @@ namespace ModelService.Component.MModel
 {
     using System.Collections.Generic;
     using System.Runtime.Serialization;
-    using Utility;
 
     [DataContract( Namespace = "" )]
     public class PartnerGearBoxSeries : ReducerSeriesAbs

@@ -1,7 +1,6 @@
 namespace ModelService.Component.MModel
 {
     using System.Runtime.Serialization;
-    using Utility;
 
     /// <summary>
     /// ドライブ対象となるモータ（サーボモータ）と共通土台の寸法(幅)上限値のデータ構造

@@ -1,7 +1,6 @@
 namespace ModelService.Component.MModel
 {
     using System.Runtime.Serialization;
-    using Utility;
 
     /// <summary>
     /// カルチャ名 ／ 優先度番号 のデータ構造

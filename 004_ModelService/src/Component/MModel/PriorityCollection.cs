@@ -4,7 +4,6 @@ namespace ModelService.Component.MModel
     using System.Globalization;
     using System.Linq;
     using System.Runtime.Serialization;
-    using Utility;
 
     /// <summary>
     /// Priorityを一次元配列化したカルチャ名 ／ 優先度番号 のデータ構造 ／ List

@@ -1,14 +1,13 @@
 namespace ModelService.Component.MModel
 {
     using System.Runtime.Serialization;
-    using Utility;
 
     /// <summary>
     /// Both subclasses are listed as known types so that a ReducerAbs-typed member can round-trip
     /// as either concrete type.
     /// </summary>
     [DataContract( Namespace = "" )]
-    [KnownType( typeof( ModelService.Component.Reducer ) )]
+    [KnownType( typeof( ModelService.Component.MModel.Reducer ) )]
     [KnownType( typeof( ModelService.Component.MModel.PartnerGearBox ) )]
     public abstract class ReducerAbs
     {

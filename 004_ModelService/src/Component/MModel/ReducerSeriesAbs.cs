@@ -3,14 +3,13 @@ namespace ModelService.Component.MModel
     using System.Collections.Generic;
     using System.Linq;
     using System.Runtime.Serialization;
-    using Utility;
 
     /// <summary>
     /// The known types let the Reducers member and series references deserialize to either concrete
     /// series.
     /// </summary>
     [DataContract( Namespace = "" )]
-    [KnownType( typeof( ModelService.Component.ReducerSeries ) )]
+    [KnownType( typeof( ModelService.Component.MModel.ReducerSeries ) )]
     [KnownType( typeof( ModelService.Component.MModel.PartnerGearBoxSeries ) )]
     public abstract class ReducerSeriesAbs
     {

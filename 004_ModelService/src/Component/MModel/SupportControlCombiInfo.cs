@@ -1,4 +1,3 @@
-using CUtil.CModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ namespace ModelService.Component.MModel
     using System;
     using System.Collections.Generic;
     using System.Runtime.Serialization;
-    using Utility;
 
     /// <summary>
     /// As a struct, this is copied on assignment; the default instance has a null Name.

@@ -86,7 +86,7 @@ namespace ModelService.Component.Mechanism
         {
             get
             {
-                var mechanismVersion = MechType.GetAttribute<Attributes.Calculate.CompatibiltyAttribute>().Version;
+                var mechanismVersion = MechType.GetAttribute<CompatibiltyAttribute>().Version;
                 var inertiaVersions = this.Where(e => e.InputSupportManager != null).SelectMany(e => e.InputSupportManager.InputSupportData.InertiaList.Select(i => i.CompatibleVersion));
                 // Cons puts the mechanism's own version in front, so Max never runs on an empty
                 // sequence when no element has input support.
@@ -500,7 +500,7 @@ namespace ModelService.Component.Mechanism
                 // floored to its display scale. For example, 51.0004 at scale 2 becomes 51.00, so
                 // the displayed minimum never exceeds the exact bound.
                 min = ConrodLength.ConvertFromStandardValue((CrankLength.StandardValue + 0.001m));
-                min = min.Round(DecimalExtensions.RoundType.StandardFloored, ConrodLength.ValueProvider.DisplayDecimalScale);
+                min = min.Round(DecimalExtensions.RoundType.RoundDown, ConrodLength.ValueProvider.DisplayDecimalScale);
             }
             var prev = ConrodLength.ValidationProvider.Validations.ElementAt(1);
             // Only the lower bound moves; the maximum and unit stay those of the current entry.

@@ -5,10 +5,10 @@ using Calculation.LoadMechanism;
 using Calculation.Scripting;
 using GalaSoft.MvvmLight;
 using ModelService.Component.Project;
+using ModelService.Component.Unit;
 using SyneRia;
 using SyneRia.Core;
 using SyneRia.Extensions;
-using SyneRia.Extensions.Collections.Generic;
 using SyneRia.Extensions.Object;
 using System;
 using System.Collections.Generic;
@@ -235,7 +235,7 @@ namespace ModelService.Component.Mechanism {
 				minValue = MaxWindingDiameter.ConvertFromStandardValue(MinWindingDiameter.StandardValue + new decimal(1, 0, 0, false, 3));// 1mm
 				// Rounds up so the shown floor never drops below Dmin + 0.001. For example, a
 				// converted 51.4 at display scale 0 becomes 52.
-				minValue = minValue.Round(SyneRia.Extensions.DecimalExtensions.RoundType.Upper, MaxWindingDiameter.ValueProvider.DisplayDecimalScale);
+				minValue = minValue.Round(SyneRia.Extensions.DecimalExtensions.RoundType.RoundUp, MaxWindingDiameter.ValueProvider.DisplayDecimalScale);
 			}
 			var current = MaxWindingDiameter.ValidationProvider.Validations.Single();
 			var maxValue = current.MaxValue;

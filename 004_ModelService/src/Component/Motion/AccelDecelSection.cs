@@ -1,9 +1,6 @@
-using Util = BrareTraService.Util;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using ModelService.Structure;
-using File = ModelService.File;
 using System;
 using ModelService.Calculation.Motion;
 using SyneRia;

@@ -7,6 +7,7 @@ using SyneRia.Extensions;
 using BrareTraService.MMvvmLight;
 using ModelService.Calculation.Motion;
 using System.Runtime.Serialization;
+using CustomAttribute = SyneRia.CustomAttribute;
 
 namespace ModelService.Component.Motion
 {

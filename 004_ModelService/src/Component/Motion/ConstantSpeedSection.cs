@@ -1,6 +1,3 @@
-using Util = BrareTraService.Util;
-using File = ModelService.File;
-using ModelService.Structure;
 using System;
 using System.Runtime.Serialization;
 using System.Collections.Generic;

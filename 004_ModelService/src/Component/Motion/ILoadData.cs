@@ -7,7 +7,6 @@ using SyneRia.Core;
 using ModelService.Calculation.Motion;
 using ModelService.Component.Mechanism;
 using ModelService.Component.Unit;
-using ModelService.Helper.Drive;
 
 namespace ModelService.Component.Motion
 {

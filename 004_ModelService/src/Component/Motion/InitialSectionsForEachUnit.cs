@@ -1,10 +1,7 @@
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 using System.Linq;
-using Util = BrareTraService.Util;
-using File = ModelService.File;
 using ModelService.Component.Unit;
-using ModelService.Collection;
 using SyneRia.Extensions.Object;
 
 namespace ModelService.Component.Motion

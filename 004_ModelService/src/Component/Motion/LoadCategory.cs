@@ -1,10 +1,7 @@
-using Util = BrareTraService.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using ModelService.Component.Mechanism;
-using ModelService.Structure;
-using File = ModelService.File;
 using System.Runtime.Serialization;
 using SyneRia.CustomAttribute;
 using System.ComponentModel;

@@ -1,14 +1,13 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using CommonModule;
+using SyneRia.CustomAttribute;
 using BrareTra.Input;
 using SyneRia;
 using SyneRia.Core;
 using SyneRia.Extensions;
 using System.Linq;
 using ModelService.Calculation.Motion;
-using BrareTra.Actions;
 using ModelService.Component.Unit;
 using ModelService.Component.Mechanism;
 
@@ -60,7 +59,7 @@ namespace ModelService.Component.Motion
 				// precision, so that the total cannot go below zero.
 				var exist = _existing;
 				var additional = this.Additional.ConvertFromStandardValue(exist.StandardValue);
-				return additional.Round(DecimalExtensions.RoundType.RoundOff, this.Additional.ValueProvider.DisplayDecimalScale);
+				return additional.Round(DecimalExtensions.RoundType.Round, this.Additional.ValueProvider.DisplayDecimalScale);
 			}
 		}
 		private bool exclusionFlag = false;

@@ -1,8 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using CommonModule;
-using BrareTra.Actions;
+using SyneRia.CustomAttribute;
 using BrareTra.Input;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;

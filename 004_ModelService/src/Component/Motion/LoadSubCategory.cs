@@ -1,12 +1,9 @@
-using Util = BrareTraService.Util;
 using ModelService.Component.Mechanism;
-using ModelService.Structure;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows;
-using File = ModelService.File;
 using BrareTraService.MMvvmLight;
 using SyneRia.CustomAttribute;
 using SyneRia;

@@ -1,4 +1,4 @@
-using CommonModule;
+using SyneRia.CustomAttribute;
 using SyneRia.Extensions;
 using BrareTraService.Localization;
 

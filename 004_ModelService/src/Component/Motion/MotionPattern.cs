@@ -11,7 +11,6 @@ using ModelService.Component.Mechanism;
 using ModelService.Component.Unit;
 using BrareTraService.MMvvmLight;
 using ModelService.Calculation;
-using ModelService.Manager;
 using ModelService.Calculation.Motion;
 using ModelService.Component.Project;
 

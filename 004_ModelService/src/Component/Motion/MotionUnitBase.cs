@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using GalaSoft.MvvmLight.Command;
-using BrareTra.Mvvm;
 using ModelService;
 using ModelService.Component.Unit;
 using SyneRia.Core;

@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight.Command;
-using BrareTra.Mvvm;
 using ModelService;
 
 namespace ModelService.Component.Motion

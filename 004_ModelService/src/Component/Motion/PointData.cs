@@ -10,8 +10,8 @@ using SyneRia.CustomAttribute;
 using SyneRia.Drawing;
 using SyneRia.Extensions;
 using BrareTraService.MMvvmLight;
-using BrareTraService.Utils;
 using ModelService.Component.Motion.Import;
+using ModelService.Component.Unit;
 
 namespace ModelService.Component.Motion
 {
@@ -232,7 +232,7 @@ namespace ModelService.Component.Motion
         {
             // Units with a detail caption get it inserted between caption and bracket, as in
             // caption, detail, then [unit]; other units show caption[unit].
-            if (unitTypeProvider.UnitType != Unit.UnitType.NONE)
+            if (unitTypeProvider.UnitType != Unit.UnitUtility.UnitType.None)
             {
                 //加速度単位(G系)の場合、表示に2つ目の括弧と名称が付与されるため、翻訳ファイルのインポート/エクスポート状態に合わせて変更
                 if (unitTypeProvider.SelectedUnit is MotionUnitBase selectedUnit)
@@ -375,7 +375,7 @@ namespace ModelService.Component.Motion
         public static string ToDisplayValue(this decimal value)
         {
             // Rounds to the nearest value at three decimal places before turning it into text.
-            return value.Round(DecimalExtensions.RoundType.ToNearest, 3).ToString();
+            return value.Round(DecimalExtensions.RoundType.Round, 3).ToString();
         }
     }
 }

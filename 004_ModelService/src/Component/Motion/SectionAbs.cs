@@ -1,7 +1,5 @@
 using SyneRia.Core;
 using ModelService.Calculation.Motion;
-using ModelService.Component.Unit.UnitSelection;
-using BrareTraService.Utility;
 using System;
 
 namespace ModelService.Component.Motion

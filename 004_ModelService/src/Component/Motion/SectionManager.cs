@@ -1,7 +1,5 @@
-using ModelService.Calculation.MoldCalc.MotionCalc;
 using ModelService.Component.Mechanism;
 using ModelService.Component.Unit;
-using ModelService.Extensions;
 using SyneRia;
 using BrareTraService.MMvvmLight;
 using System;
@@ -9,7 +7,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using GalaSoft.MvvmLight.Command;
 using ModelService.Calculation.Motion;
-using ModelService.Utility;
 using SyneRia.Extensions;
 
 namespace ModelService.Component.Motion

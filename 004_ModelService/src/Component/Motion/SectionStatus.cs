@@ -1,10 +1,8 @@
 using GalaSoft.MvvmLight;
 using BrareTraService.Chart;
 using ModelService.Component.Unit;
-using Util = BrareTraService.Util;
 using System;
 using System.ComponentModel;
-using File = ModelService.File;
 using ModelService.Calculation.Motion;
 
 namespace ModelService.Component.Motion

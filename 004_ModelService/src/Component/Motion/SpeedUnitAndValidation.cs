@@ -1,6 +1,5 @@
 using System;
 using GalaSoft.MvvmLight.Command;
-using BrareTra.Mvvm;
 using BrareTra.Controls;
 
 namespace ModelService.Component.Motion

@@ -5,6 +5,7 @@ using System.Runtime.Serialization;
 using System.Linq;
 using SyneRia;
 using SyneRia.Core;
+using CustomAttribute = SyneRia.CustomAttribute;
 
 namespace ModelService.Component.Motion
 {

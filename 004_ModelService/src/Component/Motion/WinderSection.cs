@@ -1,7 +1,5 @@
 using System;
-using CommonModule;
 using BrareTraService.Localization;
-using BrareTra.Actions;
 using BrareTra.Input;
 using ModelService.Calculation;
 using System.ComponentModel;

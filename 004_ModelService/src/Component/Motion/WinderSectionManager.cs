@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.Serialization;
 using ModelService.Component.Mechanism;
+using ModelService.Component.Unit;
 
 namespace ModelService.Component.Motion
 {

@@ -172,9 +172,9 @@ namespace ModelService.Component.MotorDriveSelection
         public Int32 PMTorqueBoost { get; }
         public string CapacityUnit { get; }
         /// <summary>
-        /// Only the inverter and non-common-bus system types choose their own regenerative option.
+        /// Only the single-axis and non-common-bus system types choose their own regenerative option.
         /// </summary>
-        public Boolean NeedsSelectRegenerativeOption => SystemType == MultiAxisType.InverterType || SystemType == MultiAxisType.NotCommonBus;
+        public Boolean NeedsSelectRegenerativeOption => SystemType == MultiAxisType.None || SystemType == MultiAxisType.NotCommonBus;
         public Boolean IsMultiAxisDrive => SystemType == MultiAxisType.MultiAxisServoAmp || SystemType == MultiAxisType.MultiAxisDriveUnit;
         public Boolean IsConnectedToBoostTypeSimpleconveter => SystemType == MultiAxisType.BoostTypeSimpleConverter || ParentType == ParentType.BoostTypeSimpleConverter;
 

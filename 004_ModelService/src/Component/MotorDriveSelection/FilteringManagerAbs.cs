@@ -61,7 +61,7 @@ namespace ModelService.Component.MotorDriveSelection
 
             // Only common-bus multi-axis groups track AxisCount, so this condition must match the
             // one in UnregisterEvent or the handler leaks or is removed unevenly.
-            if (SelectionManager.AxisSetting.GroupCategory.Type != MultiAxisType.SingleAxis &&
+            if (SelectionManager.AxisSetting.GroupCategory.Type != MultiAxisType.None &&
                 SelectionManager.AxisSetting.GroupCategory.Type != MultiAxisType.NotCommonBus)
             {
                 SelectionManager.AxisSetting.GroupCategory.PropertyChanged += OnAxisCountChanged;
@@ -114,7 +114,7 @@ namespace ModelService.Component.MotorDriveSelection
             UnregisterInverterSelectors();
             UnregisterServoSelectors();
 
-            if (SelectionManager.AxisSetting.GroupCategory.Type != MultiAxisType.SingleAxis &&
+            if (SelectionManager.AxisSetting.GroupCategory.Type != MultiAxisType.None &&
                 SelectionManager.AxisSetting.GroupCategory.Type != MultiAxisType.NotCommonBus)
             {
                 SelectionManager.AxisSetting.GroupCategory.PropertyChanged -= OnAxisCountChanged;

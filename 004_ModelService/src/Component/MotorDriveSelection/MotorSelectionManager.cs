@@ -1,6 +1,4 @@
-using CUtil;
 using SyneRia.Extensions;
-using SyneRia.Linq;
 using ModelService.Component.MModel;
 using ModelService.Component.Project;
 using System;

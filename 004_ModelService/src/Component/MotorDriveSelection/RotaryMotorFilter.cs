@@ -2,7 +2,6 @@ using SyneRia;
 using System.Collections.Generic;
 using System.Linq;
 using ModelService.Component.Project;
-using ModelService.Component.Result.Validation;
 
 namespace ModelService.Component.MotorDriveSelection
 {

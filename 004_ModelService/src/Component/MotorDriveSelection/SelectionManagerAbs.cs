@@ -262,9 +262,9 @@ namespace ModelService.Component.MotorDriveSelection
                 }
             }
 
-            // The axis count is watched only for group types other than common bus and non common
+            // The axis count is watched only for group types other than single axis and non common
             // bus. UnregisterEvent must use the same test so that subscriptions stay balanced.
-            if (AxisSetting.GroupCategory.Type != MultiAxisType.CommonBus &&
+            if (AxisSetting.GroupCategory.Type != MultiAxisType.None &&
                 AxisSetting.GroupCategory.Type != MultiAxisType.NotCommonBus)
             {
                 AxisSetting.GroupCategory.PropertyChanged += OnAxisCountChanged;
@@ -315,7 +315,7 @@ namespace ModelService.Component.MotorDriveSelection
             UnregisterInverterSelectors();
             UnregisterServoSelectors();
 
-            if (AxisSetting.GroupCategory.Type != MultiAxisType.CommonBus &&
+            if (AxisSetting.GroupCategory.Type != MultiAxisType.None &&
                 AxisSetting.GroupCategory.Type != MultiAxisType.NotCommonBus)
             {
                 AxisSetting.GroupCategory.PropertyChanged -= OnAxisCountChanged;

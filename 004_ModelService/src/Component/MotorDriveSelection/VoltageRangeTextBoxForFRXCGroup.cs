@@ -165,7 +165,7 @@ namespace ModelService.Component.MotorDriveSelection
 
     private static string ToDisplayString(decimal value)
     {
-      return value.Round(DecimalExtensions.RoundType.Floor, 3).ToInvariantString();
+      return value.Round(DecimalExtensions.RoundType.RoundDown, 3).ToInvariantString();
     }
 
     public void UpdateVoltageRangeTextBox(PowerSupply powerSupply, bool isReset = false)

@@ -4,12 +4,12 @@ using System.Runtime.Serialization;
 using ModelService.Component.MotorDriveSelection;
 using ModelService.Component.Mechanism;
 using ModelService.Component.Unit;
-using ModelService.Component.Unit.UnitUtility;
+using static ModelService.Component.Unit.UnitUtility;
 using ModelService.Component.Result;
 using BrareTraService.MSystem;
 using BrareTraService.Chart;
 using SyneRia;
-using SyneRia.Extensions.Runtime.Serialization;
+using SyneRia.Extensions;
 using SyneRia.Extensions.Object;
 
 using ModelService.Component.Project.Compatible;

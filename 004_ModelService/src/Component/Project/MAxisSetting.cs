@@ -9,9 +9,8 @@ using ModelService.Component.Unit;
 using ModelService.Component.Result;
 using SyneRia;
 using SyneRia.Extensions.Object;
-using SyneRia.Extensions.Runtime.Serialization;
+using SyneRia.Extensions;
 using BrareTraService.Chart;
-using BrareTraService.MMvvmLight.View;
 using BrareTraService.MSystem;
 using GalaSoft.MvvmLight.Messaging;
 
@@ -66,7 +65,7 @@ namespace ModelService.Component.Project
         /// regenerative settings from the axis rather than the group.
         /// </summary>
         public bool NeedsSelectRegenerativeOption =>
-            GroupCategory.Type == MultiAxisType.Single || GroupCategory.Type == MultiAxisType.NotCommonBus;
+            GroupCategory.Type == MultiAxisType.None || GroupCategory.Type == MultiAxisType.NotCommonBus;
 
         [DataMember(Order = 9)]
         public SelectionStep CurrentStep { get; set; }
@@ -122,7 +121,7 @@ namespace ModelService.Component.Project
 
         [DataMember(Order = 15)]
         public GroupCategory GroupCategory { get; private set; }
-        public bool IsMultiAxisProject => GroupCategory.Type != MultiAxisType.Single;
+        public bool IsMultiAxisProject => GroupCategory.Type != MultiAxisType.None;
 
         public bool IsSpecifiedMotorCapacity { get; set; }
         public bool IsSpecifiedDriveCapacity { get; set; }
@@ -216,7 +215,7 @@ namespace ModelService.Component.Project
             RegenerativeOptionSetting tmpRegSetting = groupSetting.RegenerativeOptionSetting;
             var tmpDriveTemperature = groupSetting.DriveTemperature;
             var tmpDriveAltitude = groupSetting.DriveAltitude;
-            if (groupSetting.GroupCategory.Type == MultiAxisType.Single || groupSetting.GroupCategory.Type == MultiAxisType.NotCommonBus)
+            if (groupSetting.GroupCategory.Type == MultiAxisType.None || groupSetting.GroupCategory.Type == MultiAxisType.NotCommonBus)
             {
                 tmpPowerSupply = axisSetting.PowerSupply;
                 tmpRegSetting = axisSetting.RegenerativeOptionSetting;

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 
 using SyneRia;
 using SyneRia.Extensions.Object;
-using SyneRia.Extensions.Runtime.Serialization;
+using SyneRia.Extensions;
 using BrareTraService.MMvvmLight;
 
 using ModelService.Component.MotorDriveSelection;

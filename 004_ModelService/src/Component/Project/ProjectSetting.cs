@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.ComponentModel;
 using SyneRia;
-using SyneRia.Extensions.Runtime.Serialization;
+using SyneRia.Extensions;
 using SyneRia.Extensions.Object;
 using BrareTraService.MSystem;
 using BrareTraService.Chart;

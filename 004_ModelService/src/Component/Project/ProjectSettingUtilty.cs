@@ -91,12 +91,12 @@ namespace ModelService.Component.Project
             var temperature = grpSet.DriveTemperature;
             var altitude = grpSet.DriveAltitude;
 
-            // Only CommonBus and NotCommonBus axes get Copy() results. For other types the axis is
+            // Only single-axis (None) and NotCommonBus axes get Copy() results. For other types the axis is
             // given the group's own objects, so changes made through the axis are seen by the
             // group.
             switch (grpSet.GroupCategory.Type)
             {
-                case MultiAxisType.CommonBus:
+                case MultiAxisType.None:
                 case MultiAxisType.NotCommonBus:    //1.3.1.0 Enum追加/削除対応
                     pwrSupply = pwrSupply.Copy();
                     regeneSet = regeneSet.Copy();

@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight.CommandWpf;
 using SyneRia;
-using SyneRia.Extensions.Collections.Generic;
 using BrareTraService.MMvvmLight;
 using System.Runtime.Serialization;
 

@@ -1,6 +1,5 @@
 using System.Linq;
 using SyneRia;
-using SyneRia.Calculation;
 using SyneRia.Core;
 using SyneRia.Extensions;
 using SyneRia.Localization;

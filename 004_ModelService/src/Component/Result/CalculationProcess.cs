@@ -13,7 +13,6 @@ using SyneRia.Extensions;
 using SyneRia.Localization;
 using BrareTra.Win32;
 using ModelService.Exceptions;
-using ModelService.Extensions;
 using BrareTraService.MMvvmLight;
 
 namespace ModelService.Component.Result

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using GalaSoft.MvvmLight;
-using SyneRia.CustomEventArgs;
 using SyneRia.Extensions;
 using BrareTraService.MMvvmLight;
 

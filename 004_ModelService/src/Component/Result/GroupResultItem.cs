@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CUtil;
 using ModelService.Calculation;
-using ModelService.Component.Message;
-using ModelService.Component.Simulate;
 using ModelService.Component.Unit;
 
 namespace ModelService.Component.Result {

@@ -9,7 +9,6 @@ using SyneRia;
 using SyneRia.Extensions;
 using ModelService.Component.MModel;
 using ModelService.Component.MotorDriveSelection;
-using ModelService.Component.Result.Helper;
 
 namespace ModelService.Component.Result
 {

@@ -289,7 +289,7 @@ namespace ModelService.Component.Result
 			{
 				var historicalValue = (M.HistoricalValue)historicalElement;
 				// Rounded down to a whole r/min, whereas the expression lines show six decimals.
-				var rpmValue        = SyneRia.Math.UnitConvert.ConvertRadsToRpm(historicalValue.ToDecimal()).Round(DecimalExtensions.RoundType.Floor);
+				var rpmValue        = SyneRia.Math.UnitConvert.ConvertRadsToRpm(historicalValue.ToDecimal()).Round(DecimalExtensions.RoundType.RoundDown);
 				var calcValues      = new M.HistoricalValue(rpmValue);
 				// Symbol and caption are kept, so the table row changes only in value and unit.
 				return new M.HistoricalValue(calcValues, historicalElement.Symbol, historicalElement.Caption, "r/min");

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Runtime.Serialization;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using ModelService.Component.Result.Validation;
 using SyneRia;
 using SyneRia.Extensions;
 using ModelService.Component.MModel;

@@ -1,10 +1,6 @@
 using ModelService.Component.Unit;
-using ModelService.Component.Message;
-using ModelService.Component.Calculation;
 using System.Windows.Controls;
 using System.Windows;
-using ModelService.Component.Simulate;
-using CUtil;
 
 namespace ModelService.Component.Result {
     public static class ResultItemHelper {
@@ -15,7 +11,7 @@ namespace ModelService.Component.Result {
                                                              string               unit){
 
             // With no unit type the value is returned unchanged and unit is ignored.
-            if (unitType == UnitUtility.UnitType.none)
+            if (unitType == UnitUtility.UnitType.None)
             {
                 return self;
             }

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using CUtil;
 using SyneRia.Extensions;
-using BrareTra.DataGrids.ContentTemplates.Binds;
 using ModelService.Component.MModel;
 
 namespace ModelService.Component.Result

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.Serialization;
-using ModelService.Main.DisplayItems;
 
 namespace ModelService.Component.Result
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SyneRia;
-using ModelService.Extensions;
 using Calculation.History;
 using Calculation;
 

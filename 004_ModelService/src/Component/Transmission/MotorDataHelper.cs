@@ -17,7 +17,7 @@ namespace ModelService.Component.Transmission
         {
             // Null-conditional: when ConditionList is null this returns null rather than throwing,
             // so callers must handle a null group.
-            return self.ConditionList?.GetConditionGroup(MotorData.Gear);
+            return self.ConditionList?.GetConditionGroup(ConditionGroup.Gear);
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace ModelService.Component.Transmission
         {
             // Returns null when ConditionList is null; the spec-name overload below does not guard
             // against that.
-            return self.ConditionList?.GetConditionGroup(MotorData.GearType);
+            return self.ConditionList?.GetConditionGroup(ConditionGroup.GearType);
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace ModelService.Component.Transmission
         public static ConditionGroup ShaftDirection(this MotorData self)
         {
             // Same null rule as Gear: a missing ConditionList yields null, not an exception.
-            return self.ConditionList?.GetConditionGroup(MotorData.ShaftDirection);
+            return self.ConditionList?.GetConditionGroup(ConditionGroup.ShaftDirection);
         }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace ModelService.Component.Transmission
         public static ConditionGroup GearRatio(this MotorData self)
         {
             // Only a group accessor exists for GearRatio; a null ConditionList yields null.
-            return self.ConditionList?.GetConditionGroup(MotorData.GearRatio);
+            return self.ConditionList?.GetConditionGroup(ConditionGroup.GearRatio);
         }
 
     }

@@ -313,11 +313,11 @@ namespace ModelService.Component.Motion.Import
 
             // ユーザー設定情報を取得
             if (ObjectExtensions.GetPropertyValue(userSetting,
-                    nameof(CsvImportUserSetting.SelectedItemUnitType)) is LoadUnitType itemUnitType)
+                    nameof(CsvImportUserSetting.SelectedItemUnitType)) is LoadUnitType selectedItemUnitType)
             {
                 // Matched by Type so that the selected unit comes from the current list. Single
                 // throws when no unit or several units match.
-                _selectedItemUnitType = ItemUnitTypes.Single(s => s.Type == itemUnitType.Type);
+                _selectedItemUnitType = ItemUnitTypes.Single(s => s.Type == selectedItemUnitType.Type);
             }
 
             // ここでnotifyしておかないとプロパティがタイムトラックに登録できない

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using SyneRia.Extensions;
+using ModelService.Component.Unit;
 
 namespace ModelService.Component.Motion.Import
 {

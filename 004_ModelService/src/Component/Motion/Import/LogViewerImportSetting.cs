@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SyneRia.Extensions.Object;
+using ModelService.Component.Unit;
 
 namespace ModelService.Component.Motion.Import
 {

@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 
-using SyneRia.Util;
 using SyneRia.Core;
 
 using ModelService.Component.Unit;
-using ModelService.Component.Common;
 
 namespace ModelService.Component.Motion.Import {
     /// <summary>

@@ -2,7 +2,6 @@ using GalaSoft.MvvmLight.Messaging;
 
 using SyneRia.Core;
 using SyneRia.Drawing;
-using SyneRia.Util;
 
 using System;
 using System.Collections.Generic;

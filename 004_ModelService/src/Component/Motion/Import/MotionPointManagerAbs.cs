@@ -5,7 +5,6 @@ using SyneRia.Drawing;
 using SyneRia.Extensions;
 using SyneRia.Extensions.Object;
 using SyneRia.Math;
-using SyneRia.Util;
 
 using BrareTra.C1Controls;
 

@@ -8,7 +8,7 @@ using ModelService.Component.Mechanism;
 using ModelService.Component.Motion;
 using ModelService.Component.Motion.Import;
 using ModelService.Component.Unit;
-using ModelService.Component.Unit.UnitUtility;
+using static ModelService.Component.Unit.UnitUtility;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -4,8 +4,6 @@ using SyneRia.Drawing;
 using SyneRia.Extensions;
 using BrareTraService.Chart;
 using BrareTraService.Component;
-using BrareTraService.View;
-using ModelService.Component.Unit.UnitUtility;
 using ModelService.Mathematics;
 using System;
 using System.Collections.Generic;

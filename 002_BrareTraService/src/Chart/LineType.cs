@@ -1,4 +1,4 @@
-namespace ModelService.Component.Motion.Import
+namespace BrareTraService.Chart
 {
     /// <summary>
     /// グラフの線のタイプ
@@ -6,9 +6,10 @@ namespace ModelService.Component.Motion.Import
     public enum LineType
     {
         /// <summary>
-        /// The two ways the graph line is drawn.
+        /// The ways the graph line is drawn.
         /// </summary>
         Line,
-        LineSymbolsSmoothed
+        LineSymbolsSmoothed,
+        Cross,
     }
 }
