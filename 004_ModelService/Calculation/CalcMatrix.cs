@@ -22,12 +22,6 @@ namespace Calculation
 
         private readonly M rows;
 
-        /// <summary>The rows as they are.</summary>
-        public CalcMatrix(IEnumerable<CalcArray<V, VA, A, AA>> rows)
-        {
-            this.rows = Adapter.Create(rows, null);
-        }
-
         /// <summary>
         /// The rows named by <paramref name="property"/>: row r is named with index r and its
         /// element c with indices r,c (counting from 1).

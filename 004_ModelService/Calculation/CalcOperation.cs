@@ -17,7 +17,7 @@ namespace Calculation
 
     /// <summary>
     /// An operation of the calculation and the way it reads in the calculation process.
-    /// Precedences: 1 = addition, 2 = multiplication, 3 = sign, 4 = power, 10 = atom.
+    /// Precedences: 1 = addition, 2 = multiplication, 3 = sign, 10 = atom.
     /// </summary>
     public sealed class CalcOperation
     {
@@ -27,7 +27,7 @@ namespace Calculation
         /// <summary>Precedence of a negative number or a negated operand.</summary>
         public const int SignPrecedence = 3;
 
-        public CalcOperation(string text, CalcOperationKind kind, int precedence, int leftMinimum, int rightMinimum)
+        private CalcOperation(string text, CalcOperationKind kind, int precedence, int leftMinimum, int rightMinimum)
         {
             this.Text = text;
             this.Kind = kind;
@@ -54,7 +54,6 @@ namespace Calculation
         public static readonly CalcOperation Subtract = new CalcOperation(" - ", CalcOperationKind.Infix, 1, 1, 2);
         public static readonly CalcOperation Multiply = new CalcOperation(" * ", CalcOperationKind.Infix, 2, 2, 2);
         public static readonly CalcOperation Divide = new CalcOperation(" / ", CalcOperationKind.Infix, 2, 2, 3);
-        public static readonly CalcOperation Power = new CalcOperation("^", CalcOperationKind.Infix, 4, 5, 4);
         public static readonly CalcOperation Negate = new CalcOperation("-", CalcOperationKind.Prefix, SignPrecedence, SignPrecedence + 1, 0);
         public static readonly CalcOperation Abs = new CalcOperation("|", CalcOperationKind.Absolute, AtomPrecedence, 0, 0);
         public static readonly CalcOperation Sum = new CalcOperation(" + ", CalcOperationKind.Infix, 1, 1, 1);

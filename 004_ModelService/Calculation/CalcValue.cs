@@ -107,24 +107,9 @@ namespace Calculation
 
         public static CalcValue<V, VA> Sqrt(CalcValue<V, VA> x) => Unary(MathEx.Sqrt(x.ToDecimal()), CalcOperation.Function("√"), x);
 
-        /// <summary>x to the power y; an integral y is computed exactly in decimal.</summary>
-        public static CalcValue<V, VA> Pow(CalcValue<V, VA> x, CalcValue<V, VA> y)
-        {
-            var exponent = y.ToDecimal();
-            var result = (exponent == decimal.Truncate(exponent) && Math.Abs(exponent) <= int.MaxValue)
-                ? MathEx.Pow(x.ToDecimal(), (int)exponent)
-                : MathEx.Pow(x.ToDecimal(), exponent);
-            return Binary(result, CalcOperation.Power, x, y);
-        }
-
         public static CalcValue<V, VA> Sin(CalcValue<V, VA> x) => Unary(MathEx.Sin(x.ToDecimal()), CalcOperation.Function("sin"), x);
 
         public static CalcValue<V, VA> Cos(CalcValue<V, VA> x) => Unary(MathEx.Cos(x.ToDecimal()), CalcOperation.Function("cos"), x);
-
-        public static CalcValue<V, VA> Atan(CalcValue<V, VA> x) => Unary(MathEx.Atan(x.ToDecimal()), CalcOperation.Function("atan"), x);
-
-        /// <summary>e to the power x.</summary>
-        public static CalcValue<V, VA> Exp(CalcValue<V, VA> x) => Unary(MathEx.Exp(x.ToDecimal()), CalcOperation.Function("exp"), x);
 
         /// <summary>Natural logarithm.</summary>
         public static CalcValue<V, VA> Log(CalcValue<V, VA> x) => Unary(MathEx.Log(x.ToDecimal()), CalcOperation.Function("ln"), x);

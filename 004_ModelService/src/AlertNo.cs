@@ -470,5 +470,142 @@ namespace ModelService
 
 
         #endregion
+
+        #region 画面警告
+        /// <summary>
+        /// ファイル選択の取り消し（表示しない）
+        /// </summary>
+        Cancel = 0x6000,
+
+        /// <summary>
+        /// ファイル選択の成功（表示しない）
+        /// </summary>
+        Success = 0x6001,
+
+        /// <summary>
+        /// プロジェクトファイルの読込失敗
+        /// </summary>
+        ErrorFailedToReadFile = 0x6002,
+
+        /// <summary>
+        /// 計算中の例外のため新規プロジェクトを作成します
+        /// </summary>
+        CalculationExceptionNewPrj = 0x6003,
+
+        /// <summary>
+        /// 出力対象の通信インターフェースが揃っていない場合の確認
+        /// </summary>
+        ConfirmCommInterface = 0x6004,
+
+        /// <summary>
+        /// モータ選定条件の変更確認
+        /// </summary>
+        ConfirmMotorSelectChange = 0x6005,
+
+        /// <summary>
+        /// 設定の初期化確認
+        /// </summary>
+        ConfirmSettingInitialize = 0x6006,
+
+        /// <summary>
+        /// 選定資料の出力失敗
+        /// </summary>
+        Export = 0x6007,
+
+        /// <summary>
+        /// 他社製ギヤボックスのアドオン数の上限
+        /// </summary>
+        GearBoxAddonLimit = 0x6008,
+
+        /// <summary>
+        /// 他社製ギヤボックスのファイル上書き確認
+        /// </summary>
+        GearBoxFileOverWrite = 0x6009,
+
+        /// <summary>
+        /// コンバータグループの貼り付け
+        /// </summary>
+        InformationPasteConverter = 0x600A,
+
+        /// <summary>
+        /// 貼り付けた名前の文字数超過
+        /// </summary>
+        InformationPasteCuttedNameCharCountOver = 0x600B,
+
+        /// <summary>
+        /// 貼り付けたモーションパターンの点数超過
+        /// </summary>
+        InformationPasteCuttedPointExcess = 0x600C,
+
+        /// <summary>
+        /// プロジェクトのバージョンが不正
+        /// </summary>
+        InvalidProjectVersion = 0x600D,
+
+        /// <summary>
+        /// 変換できないシリーズ
+        /// </summary>
+        NotConvertSeries = 0x600E,
+
+        /// <summary>
+        /// 読み込めないプロジェクト
+        /// </summary>
+        NotLoadableProject = 0x600F,
+
+        /// <summary>
+        /// 対応していないプロジェクトのバージョン
+        /// </summary>
+        NotSupportedProjectVersion = 0x6010,
+
+        /// <summary>
+        /// 変換元ファイルが不正
+        /// </summary>
+        Not_Valid_SW2SEL_File = 0x6011,
+
+        /// <summary>
+        /// プロジェクトのエラー
+        /// </summary>
+        ProjectError = 0x6012,
+
+        /// <summary>
+        /// 軸数の上限
+        /// </summary>
+        TooManyAxes = 0x6013,
+
+        /// <summary>
+        /// 軸数の上限（MR-CV/J5D）
+        /// </summary>
+        TooManyAxesMRCVJ5D = 0x6014,
+
+        /// <summary>
+        /// 追加する軸を含めた軸数の上限
+        /// </summary>
+        TooManyAxesOfAxisAdded = 0x6015,
+
+        /// <summary>
+        /// グループ数の上限
+        /// </summary>
+        TooManyGroup = 0x6016,
+
+        /// <summary>
+        /// グループ数の上限（MR-CV/J5D）
+        /// </summary>
+        TooManyGroupMRCVJ5D = 0x6017,
+
+        /// <summary>
+        /// 追加する軸を含めたグループ数の上限
+        /// </summary>
+        TooManyGroupOfAxisAdded = 0x6018,
+
+        /// <summary>
+        /// グループを追加できない（追加可能数付き）
+        /// </summary>
+        UnableToAddGroup = 0x6019,
+
+        /// <summary>
+        /// 軸を追加できない（追加可能数付き）
+        /// </summary>
+        UnableToAxesstable = 0x601A,
+        #endregion
     }
 }

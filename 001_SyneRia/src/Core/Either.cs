@@ -118,7 +118,7 @@ namespace SyneRia.Core
         /// <summary>
         /// Left from left() when isLeft holds, else Right from right(); only the chosen one is called.
         /// </summary>
-        public static Either<L, R> AsEither<L, R>(bool isLeft, Func<L> left, Func<R> right)
+        public static Either<L, R> AsEither<L, R>(this bool isLeft, Func<L> left, Func<R> right)
         {
             return isLeft ? Left<L, R>(left()) : Right<L, R>(right());
         }
@@ -160,6 +160,17 @@ namespace SyneRia.Core
         public static Either<Exception, T> TryAllCatch<T>(Func<T> func)
         {
             return Try(func, typeof(Exception));
+        }
+
+        /// <summary>
+        /// The first Right of the sequence; when every item is Left, the first Left with the
+        /// smallest key. An empty sequence throws, as Enumerable.First does.
+        /// </summary>
+        public static Either<L, R> First<L, R>(this IEnumerable<Either<L, R>> source, Func<L, int> key)
+        {
+            var items = source.ToList();
+            var right = items.FirstOrDefault(item => item.IsRight);
+            return right ?? items.OrderBy(item => item.Fold(key, _ => 0)).First();
         }
 
         /// <summary>

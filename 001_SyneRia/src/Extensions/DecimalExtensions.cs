@@ -10,7 +10,7 @@ namespace SyneRia.Extensions
         /// </summary>
         public static decimal Epsilon => new decimal(1, 0, 0, false, 28);
 
-        public static decimal Round(this decimal value, RoundType type, int scale = 0)
+        public static decimal Round(this decimal value, RoundType type = RoundType.Round, int scale = 0)
         {
             // This adds a zero with scale 28, so the value does not change.
             var offset = new decimal(0, 0, 0, false, 28);

@@ -98,7 +98,7 @@ namespace BrareTraService.Localization {
     /// <param name="format">翻訳for文字列</param>
     /// <param name="options">オプション翻訳for文字列</param>
     /// <returns>合併の翻訳for文字列</returns>
-    public static string ConvertArgumentFormat(string format, params string[] options) {
+    public static string ConvertArgumentFormat(this string format, params string[] options) {
       // e.g. ("Caption_X", "@A", "b") -> "Caption_X`@A`b". With no options the format comes back
       // unchanged.
       string retval = format;

@@ -82,7 +82,7 @@ namespace Calculation.History
         /// <summary>
         /// How this value reads as an operand in symbols: a named value by its symbol, any other by
         /// its expression, in parentheses when its precedence is below <paramref name="minimum"/>
-        /// or when it starts with a sign and stands right of an operator.
+        /// or when it starts with a minus sign and stands right of an operator.
         /// </summary>
         internal MString SymbolicText(int minimum, bool isRight)
             => this.IsNamed
@@ -96,7 +96,7 @@ namespace Calculation.History
                 : Parenthesize(this.assignedExpression, this.Precedence, minimum, isRight);
 
         private static MString Parenthesize(MString text, int precedence, int minimum, bool isRight)
-            => (precedence < minimum || (isRight && precedence == CalcOperation.SignPrecedence))
+            => (precedence < minimum || (isRight && text.ToString().StartsWith("-")))
                 ? new MString("(", text, ")")
                 : text;
 

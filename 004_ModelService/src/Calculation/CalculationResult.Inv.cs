@@ -49,7 +49,7 @@ namespace ModelService.Calculation
       : base(
           candidate,
           result,
-          candidate.MotorType != MotorType.SensorlessServo ? MotorKind.Vector : MotorKind.Servo,
+          candidate.MotorType != MotorType.SensorlessServo ? MotorKind.Inverter : MotorKind.Servo,
           $"AC{candidate.Volt}V",
           candidate.MotorDisplayName,
           SingleAxisCalculation.GetMotorCapacity(candidate).CreateNumericInfo(UnitUtility.UnitType.None),

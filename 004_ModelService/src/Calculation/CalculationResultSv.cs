@@ -66,60 +66,65 @@ namespace ModelService.Calculation
 			: base(
 			AddRegenerativeOptionToKey(candidate, regenerative, converter)
 			, result: result
-			, motorType: MotorKind.Servo
-			, powerSupplyVoltageDisplayName: candidate.PowerSupplyVoltageDisplayName
-			, motorDisplayName: candidate.MotorDisplayName
+			, motorKind: MotorKind.Servo
+			, powerSupplyVoltage: candidate.PowerSupplyVoltageDisplayName
+			, motor: candidate.MotorDisplayName
 			, motorCapacity: SingleAxisCalculation.GetMotorCapacity(candidate).CreateNumericInfo(UnitType.None)
 			, motorCapacityUnit: candidate.MotorCapacityUnit
-			, driveDisplayName: candidate.DriveDisplayName
+			, drive: candidate.DriveDisplayName
 			, driveCapacity: SingleAxisCalculation.GetDriveCapacity(candidate).CreateNumericInfo(UnitType.None)
 			, driveCapacityUnit: candidate.DriveCapacityUnit
-			, effectiveLoadTorqueOrLoadThrust: torque.EffectiveTorqueOrThrust.CreateNumericInfo(units.TorqueOrThrustUnit)
+			, effectiveTorque: torque.EffectiveTorqueOrThrust.CreateNumericInfo(units.TorqueOrThrustUnit)
 			, effectiveLoadRate: CreateEffectiveLoadRateResult(torque, current, reduceRating)
-			, peakTorqueOrThrust: torque.PeakTorqueOrThrust.CreateNumericInfo(units.TorqueOrThrustUnit)
-			, peakTorqueOrThrustRate: torque.PeakTorqueOrThrustRateWithResult.CreateDataBarInfo(string.Empty, torque.GetPeakTrqOrThrustRateMessageOption(candidate))
-			, effectiveLoadTrqOrThrustAtStop: torque.EffectiveLoadTorqueAtStop.CreateNumericInfo(units.TorqueOrThrustUnit)
+			, peakTorque: torque.PeakTorqueOrThrust.CreateNumericInfo(units.TorqueOrThrustUnit)
+			, peakLoadRate: torque.PeakTorqueOrThrustRateWithResult.CreateDataBarInfo(string.Empty, torque.GetPeakTrqOrThrustRateMessageOption(candidate))
+			, effectiveTorqueAtStop: torque.EffectiveLoadTorqueAtStop.CreateNumericInfo(units.TorqueOrThrustUnit)
 			// 停止時実効負荷トルク率も、実効負荷トルク率と同じように減速機の接続座数による判定が必要
-			, effectiveLoadTrqOrThrustAtStopRate: torque.EffectiveLoadTorqueRateAtStopWithResult.CreateDataBarInfo(string.Empty, ReduceRatingHelper.GetEffectiveLoadReduceRatingMessage(reduceRating, torque.IsValidEffectiveLoadTrqAtStopNgThreshold))
-			, maxCurrent: current.CurrentEffectiveLoadRateWithResult.CreateDataBarInfo(string.Empty, ReduceRatingHelper.GetEffectiveLoadReduceRatingMessage(reduceRating, current.IsValidNgThreshold))
-			, motorSpeed: speed.MaxSpeed.CreateNumericInfo(units.SpeedUnit)
-			, motorSpeedRate: speed.MaxSpeedRateWithResult.CreateDataBarInfo()
-			, momentaryMaxRevolutions: null
-			, momentaryMaxSpeedRate: null
-			, continuousRevolutions: null
-			, continuousMaxSpeedRate: null
-			, maxLoadInertiaOrWeight: inertia.MaxLoadInertiaOrWeight.CreateNumericInfo(units.InertiaOrMassUnit)
-			, inertiaOrWeightRate: inertia.InertiaOrWeightRatioWithResult.CreateDataBarInfo(string.Empty, inertia.GetInertiaRatioMessageOption())
-			, regenerativeAbsorption: regenerative.Return(r => r.Power.CreateNumericInfo(UnitType.Power), null)
+			, effectiveLoadRateAtStop: torque.EffectiveLoadTorqueRateAtStopWithResult.CreateDataBarInfo(string.Empty, ReduceRatingHelper.GetEffectiveLoadReduceRatingMessage(reduceRating, torque.IsValidEffectiveLoadTrqAtStopNgThreshold))
+			, currentEffectiveLoadRate: current.CurrentEffectiveLoadRateWithResult.CreateDataBarInfo(string.Empty, ReduceRatingHelper.GetEffectiveLoadReduceRatingMessage(reduceRating, current.IsValidNgThreshold))
+			, maxSpeed: speed.MaxSpeed.CreateNumericInfo(units.SpeedUnit)
+			, maxSpeedRate: speed.MaxSpeedRateWithResult.CreateDataBarInfo()
+			, maxLoadInertia: inertia.MaxLoadInertiaOrWeight.CreateNumericInfo(units.InertiaOrMassUnit)
+			, inertiaRatio: inertia.InertiaOrWeightRatioWithResult.CreateDataBarInfo(string.Empty, inertia.GetInertiaRatioMessageOption())
+			, regenerativePower: regenerative.Return(r => r.Power.CreateNumericInfo(UnitType.Power), null)
 			, regenerativeLoadRate: regenerative.Return(r => r.SelectedOption.LoadRateWithResult.CreateDataBarInfo(r.SelectedOption.ErrorReason, ReduceRatingHelper.GetRegenerativeLoadReduceRatingMessage(reduceRating, r.IsValidNgThreshold)), null)
-			, averagePower: power.AveragePower.CreateNumericInfo(UnitType.Power)
-			, averagePowerRate: power.MotorOutputRateWithResult.CreateDataBarInfo(string.Empty, ReduceRatingHelper.GetEffectiveLoadReduceRatingMessage(reduceRating, power.IsValidNgThreshold))
-			, ratedContinuousStallTorque: null
-			, maxContinuousStallTrq: null
-			, maxContinuousStallTrqRate: null
-			, ratedContinuousStallTorqueRate: null
-			, voltageConstant: null
-			, regenerativeEnergyOption: regenerative.Return(r => r.SelectedOption.Name, null)
+			, motorOutput: power.AveragePower.CreateNumericInfo(UnitType.Power)
+			, motorOutputRate: power.MotorOutputRateWithResult.CreateDataBarInfo(string.Empty, ReduceRatingHelper.GetEffectiveLoadReduceRatingMessage(reduceRating, power.IsValidNgThreshold))
+			, regenerativeOption: regenerative.Return(r => r.SelectedOption.Name, null)
 			, converterFunction: ConverterFunction.None
 			// セットしたい値は無いので作らない
 			, temperatureDerating: TemperatureDerating.None
-			// 温度ディレイティング率は単軸結果作成時点ではまだ正しい値をセットするのが難しいので、複数軸計算側で結果をセットする
-			, thermalEnvironment: null
-			, converterName: converter.Match(() => null, cnv => cnv.ConverterName)
-			, converterInertia: string.Empty
+			, converterUnit: converter.Match(() => null, cnv => cnv.ConverterName)
 			, torqueUp: candidate.MotorIsTorqueUp.ToTorqueUpName()
-			, maxRevolutions: candidate.MotorSpeedForDisplay.CreateNumericInfo(UnitType.None)
-			, motorOverload: null
-			, driveOverload: null
 			// リニアモータでは使わないー
-			, useBrake: candidate.IsLinearSv() ? null : candidate.UseBrake.ToOptionName()
-			, useOilSeal: candidate.IsLinearSv() ? null : candidate.UseOilSeal.ToOptionName()
+			, brake: candidate.IsLinearSv() ? null : candidate.UseBrake.ToOptionName()
+			, oilSeal: candidate.IsLinearSv() ? null : candidate.UseOilSeal.ToOptionName()
 			, structureSpec: candidate.IsLinearSv() ? null : ((RotateMotorInfo)candidate.MotorInfo).StructureSpec.ToStructureSpecName()
-			, gearRatio: candidate.ToDisplayRatioResult()
-			, actualSpeedRatio: candidate.ToActualRatioResult()
-			, motorCoolingMethod: candidate.IsLinearSv()
+			, reductionRatio: candidate.ToDisplayRatioResult()
+			, actualReductionRatio: candidate.ToActualRatioResult()
+			, coolingMethod: candidate.IsLinearSv()
 				? candidate.MotorCoolingMethod
 				: null
+			, minSpeed: null
+			, minSpeedRate: null
+			, maxFrequency: null
+			, maxFrequencyRate: null
+			, minFrequency: null
+			, minFrequencyRate: null
+			, motorEquivalentCurrentRate: null
+			, electronicThermalRate: null
+			, invCurrentLoadRate: null
+			, converterPowerRunningPeakCurrent: null
+			, converterPowerRunningLoadRate: null
+			, converterRegenerationPeakCurrent: null
+			, converterRegenerationLoadRate: null
+			, converterThermalLoadRate: null
+			, dedicatedReactor: null
+			, reactor: null
+			, ratedSpeed: null
+			, pole: null
+			, multipleRating: null
+			, controlMethod: null
 			, warningMessages: warningMessages
 			, infoMessages: infoMessages
 			, plotDatas: plotDatas

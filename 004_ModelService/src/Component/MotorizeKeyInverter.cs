@@ -113,7 +113,7 @@ namespace ModelService.Component
     {
       get
       {
-        var ratedCapacity = this.ApplicationInfo.InvSeriesInfo.GetCapacityConditionInvInfo( this.DriveTypeName, this.Volt, this.DrvCapacity );
+        var ratedCapacity = ApplicationInfo.InvSeriesInfo.GetCapacityConditionInvInfo( this.DriveTypeName, this.Volt, this.DrvCapacity );
         var modelType = ratedCapacity.InvType;
         var modelCapacity = ratedCapacity.InvCapacityType;
         var modelCurrentType = ratedCapacity.InvCurType;
@@ -163,7 +163,7 @@ namespace ModelService.Component
         // A null lookup is not cached, so it is queried again on each read and reported as 0.
         if ( !this._driveEfficiency.HasValue )
         {
-          this._driveEfficiency = this.ApplicationInfo.InvMotorMasterInfo.GetDriveEfficiency( this );
+          this._driveEfficiency = ApplicationInfo.InvMotorMasterInfo.GetDriveEfficiency( this );
         }
         return this._driveEfficiency ?? 0M;
       }
@@ -296,7 +296,7 @@ namespace ModelService.Component
       {
         if ( !this._isSsvSelect.HasValue )
         {
-          this._isSsvSelect = this.ApplicationInfo.SupportControlCombiInfo.IsCalcSsv( this.DriveSeriesName, this.MotorTypeName, this.MotorCapacity, this.ControlMethod );
+          this._isSsvSelect = ApplicationInfo.SupportControlCombiInfo.IsCalcSsv( this.DriveSeriesName, this.MotorTypeName, this.MotorCapacity, this.ControlMethod );
         }
         return this._isSsvSelect ?? false;
       }
@@ -325,7 +325,7 @@ namespace ModelService.Component
       {
         // Single throws if the series is missing or listed twice. The same holds for the motor
         // series below.
-        return this.ApplicationInfo.InvSeriesInfo.Single( imi => imi.InvSeriesName == this.DriveSeriesName ).CanSideBySide;
+        return ApplicationInfo.InvSeriesInfo.Single( imi => imi.InvSeriesName == this.DriveSeriesName ).CanSideBySide;
       }
     }
 
@@ -333,21 +333,21 @@ namespace ModelService.Component
     {
       get
       {
-        return this.ApplicationInfo.MotorSeriesInfo.Single( x => x.MotorSeriesName == this.MotorSeriesName ).IsMultipleRatedFreq;
+        return ApplicationInfo.MotorSeriesInfo.Single( x => x.MotorSeriesName == this.MotorSeriesName ).IsMultipleRatedFreq;
       }
     }
 
     /// <summary>
     /// SingleOrDefault throws when more than one master row matches. Rows with BoostType
-    /// NotApplicable match any boost, and rows with no poles match any pole. A null result is not
+    /// Unknown (no boost given) match any boost, and rows with no poles match any pole. A null result is not
     /// cached, and the curve properties below dereference it.
     /// </summary>
     public MotorConditionShortTimeTrqCoef ShortTimeTorqueCoef => this._shortTimeTorqueCoef ?? (
-      this._shortTimeTorqueCoef = this.ApplicationInfo.ShortTimeTrqCoefMasterInfo
+      this._shortTimeTorqueCoef = ApplicationInfo.ShortTimeTrqCoefMasterInfo
       .Where( x => x.MotorSeriesNames.Contains( this.MotorSeriesName ) )
-      .Where( x => x.TrqTypes.Contains( this.ApplicationInfo.TrqTypeMasterInfo.GetTrqType( this ) ) )
+      .Where( x => x.TrqTypes.Contains( ApplicationInfo.TrqTypeMasterInfo.GetTrqType( this ) ) )
       .SelectMany( x => x.MotorConditionShortTimeTrqCoefs )
-      .Where( y => y.BoostType == VfBoostType.NotApplicable || ( y.BoostType != VfBoostType.NotApplicable && y.BoostType == this.VfBoostType ) )
+      .Where( y => y.BoostType == VfBoostType.Unknown || ( y.BoostType != VfBoostType.Unknown && y.BoostType == this.VfBoostType ) )
       .Where( x => x.MotorCapacityRanges.FittingRange( this.MotorCapacity ) )
       .Where( x => !x.Poles.Any() || x.Poles.Contains( this.Pole ) ).SingleOrDefault() );
 
@@ -476,7 +476,7 @@ namespace ModelService.Component
       {
         if ( !this._transistorProtectedValue.HasValue )
         {
-          this._transistorProtectedValue = this.ApplicationInfo.InvMasterInfo.GetTransistorProtectionThermal( this.DriveSeriesName, this.MultipleRating );
+          this._transistorProtectedValue = ApplicationInfo.InvMasterInfo.GetTransistorProtectionThermal( this.DriveSeriesName, this.MultipleRating );
         }
         return this._transistorProtectedValue.Value;
       }
@@ -539,28 +539,28 @@ namespace ModelService.Component
     }
 
     public IEnumerable<RegenerativeOption> SupportRegenerative => this._supportRegenerative ?? (
-        this._supportRegenerative = this.ApplicationInfo.RegeneTrqCoefInfo.GetSupportRegenerativeOptions(
+        this._supportRegenerative = ApplicationInfo.RegeneTrqCoefInfo.GetSupportRegenerativeOptions(
           this.DriveSeriesName, this.MotorSeriesName, this.MultipleRating, this.Volt, this.Pole, this.DriveRatedCapacity, this.MotorCapacity ).ToArray() );
 
     public int CoolId => this._coolId ?? (
-      this._coolId = this.ApplicationInfo.MotorCoolCoefIDInfo.GetCoolCoefId( this.MotorSeriesName, this.ControlMethod, this.MotorCapacity ) ).Value;
+      this._coolId = ApplicationInfo.MotorCoolCoefIDInfo.GetCoolCoefId( this.MotorSeriesName, this.ControlMethod, this.MotorCapacity ) ).Value;
 
     public IEnumerable<SpeedConditionCoolCoef> CoolCoefs => this._coolCoefs ?? (
-       this._coolCoefs = this.ApplicationInfo.MotorCoolCoefInfo
+       this._coolCoefs = ApplicationInfo.MotorCoolCoefInfo
        .Where( x => x.CoolCoefId == this.CoolId )
        .SelectMany( x => x.SpeedConditionCoolCoefs )
        .ToArray() );
 
     public IEnumerable<MotorConditionCurrentFeature> MotorCurrentFeatureFormulas => this._motorCurrentFeatureFormulas ?? (
-        this._motorCurrentFeatureFormulas = this.ApplicationInfo.MotorCurrentFeatureInfo
+        this._motorCurrentFeatureFormulas = ApplicationInfo.MotorCurrentFeatureInfo
           .GetCurrentFeatures( this.DriveSeriesName, this.MotorSeriesName, this.Pole, this.MotorCapacity ).ToArray() );
 
     public IEnumerable<SpeedConditionElectThrmFeature> ThermalFeatureFormulas => this._thermalFeatureFormulas ?? (
-        this._thermalFeatureFormulas = this.ApplicationInfo.ElectThrmFeatureInfo
+        this._thermalFeatureFormulas = ApplicationInfo.ElectThrmFeatureInfo
           .GetThermalFeatures( this.MotorSeriesName, this.MotorRatedOutput, this.ControlMethod ).ToArray() );
 
     public override IDriveProductInfo DriveProduct => this._driveProduct ?? (
-        this._driveProduct = DriveInfoHelper.GetDriveProduct( this.ApplicationInfo.InvDriveCollection, this.DriveSeriesName ) );
+        this._driveProduct = DriveInfoHelper.GetDriveProduct( ApplicationInfo.InvDriveCollection, this.DriveSeriesName ) );
 
     #endregion Property
 
@@ -757,7 +757,7 @@ namespace ModelService.Component
       if ( optionSeriesName == "FR-HC2" )
         return null;
 
-      return this.ApplicationInfo.ConverterUnitInfo.GetConverterUnitName(
+      return ApplicationInfo.ConverterUnitInfo.GetConverterUnitName(
           this.DriveSeriesName,
           MotorizeKeyHelper.GetVoltage( this ),
           this.MultipleRating,
@@ -772,7 +772,7 @@ namespace ModelService.Component
       if ( ( optionSeriesName == "FR-HC2" ) || ( this.ConverterSelectionMode.Function == ConverterFunction.CommonBusRegeneration ) || ( this.ConverterSelectionMode.Function == ConverterFunction.HarmonicSuppression ) )
         return null;
 
-      return this.ApplicationInfo.DcReactorInfo.GetDcReactor( MotorizeKeyHelper.GetVoltage( this ), this.MotorRatedOutput, this.DriveRatedCapacity );
+      return ApplicationInfo.DcReactorInfo.GetDcReactor( MotorizeKeyHelper.GetVoltage( this ), this.MotorRatedOutput, this.DriveRatedCapacity );
     }
 
     #endregion Public Method
@@ -817,14 +817,14 @@ namespace ModelService.Component
     protected override IMotorInfo OnDeserializedMotorInfo( Func<IMotorInfo> failure )
     {
       // The field is assigned even when the lookup fails, and failure() supplies the return value.
-      this.InverterMotorInfo = MotorInfoHelper.GetInvMotorInfo( this.ApplicationInfo.InvMotorCollection, this.MotorTypeName, this.MotorCapacity, this.Volt, this.Pole );
+      this.InverterMotorInfo = MotorInfoHelper.GetInvMotorInfo( ApplicationInfo.InvMotorCollection, this.MotorTypeName, this.MotorCapacity, this.Volt, this.Pole );
 
       return this.InverterMotorInfo == null ? failure() : this.InverterMotorInfo;
     }
 
     protected override IMotorSeriesInfo OnDeserializedMotorSeriesInfo( Func<IMotorSeriesInfo> failure )
     {
-      var motorSeriesInfo = MotorInfoHelper.GetInvMotorSeries( this.ApplicationInfo.InvMotorCollection, this.MotorTypeName, this.Volt, this.Pole );
+      var motorSeriesInfo = MotorInfoHelper.GetInvMotorSeries( ApplicationInfo.InvMotorCollection, this.MotorTypeName, this.Volt, this.Pole );
       return motorSeriesInfo == null ? failure() : motorSeriesInfo;
     }
 
@@ -832,12 +832,12 @@ namespace ModelService.Component
     {
       // Matches when the saved series name contains a product name. Several matching names make
       // SingleOrDefault throw.
-      var motorProduct = this.ApplicationInfo.InvMotorCollection.SingleOrDefault( msc => this.MotorSeriesName.Contains( msc.Name ) );
+      var motorProduct = ApplicationInfo.InvMotorCollection.SingleOrDefault( msc => this.MotorSeriesName.Contains( msc.Name ) );
       return motorProduct == null ? failure() : motorProduct;
     }
     protected override IDriveInfo OnDeserializedDriveInfo( Func<IDriveInfo> failure )
     {
-      this.InverterInfo = DriveInfoHelper.GetInverterInfo( this.ApplicationInfo.InvDriveCollection, this.DriveTypeName, this.DrvCapacity, this.MotorTypeName, this.MotorCapacity, this.Pole, this.Volt, this.MultipleRating );
+      this.InverterInfo = DriveInfoHelper.GetInverterInfo( ApplicationInfo.InvDriveCollection, this.DriveTypeName, this.DrvCapacity, this.MotorTypeName, this.MotorCapacity, this.Pole, this.Volt, this.MultipleRating );
 
       return this.InverterInfo == null ? failure() : this.InverterInfo;
     }

@@ -12,6 +12,15 @@ namespace ModelService.Component
         G5,
         G7,
         PartnerGearBox,
+        // Reducers of the inverter geared motors
+        Standard_Type_Standard,
+        Wide_Type_Standard,
+        Non_GIM_Standard,
+        Standard_Type_Depth_Standard,
+        Wide_Type_Depth_Standard,
+        Standard_Type_Depth_Reverse,
+        Wide_Type_Depth_Reverse,
+        Standard_Type_High_Accuracy,
     }
 
     /// <summary>

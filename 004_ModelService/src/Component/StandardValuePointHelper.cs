@@ -16,7 +16,7 @@ namespace ModelService.Component
         /// Y at x on the straight line through the two points. A flat line returns its Y without
         /// dividing, so two points with the same X and Y give no error.
         /// </summary>
-        public static StandardValue CalculateY(StandardValuePoint point1, StandardValuePoint point2, StandardValue x)
+        public static StandardValue CalculateY(this StandardValuePoint point1, StandardValuePoint point2, StandardValue x)
         {
             if (point1.Y == point2.Y)
             {

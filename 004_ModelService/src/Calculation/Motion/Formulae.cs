@@ -105,7 +105,7 @@ namespace ModelService.Calculation.Motion
             return Either.Right<MotionCalcError, CalcValues>(res);
         }
 
-        public void Add(S returnSymbol, Func<CalcValues, M.StandardValue> formula, S[] argSymbols)
+        public void Add(S returnSymbol, Func<CalcValues, M.StandardValue> formula, params S[] argSymbols)
         {
             _formulae.Add(new FormulaDefinition(returnSymbol, formula, argSymbols));
         }

@@ -83,7 +83,7 @@ namespace ModelService.Calculation.Motion
         /// <summary>
         /// Checks run in the order they are added here.
         /// </summary>
-        public void Add(Func<CalcValues, Either<MotionCalcError, CalcValues>> validation, CalcSymbol[] argSymbols)
+        public void Add(Func<CalcValues, Either<MotionCalcError, CalcValues>> validation, params CalcSymbol[] argSymbols)
         {
             validations.Add(new MotionCalcValidation(validation, argSymbols));
         }

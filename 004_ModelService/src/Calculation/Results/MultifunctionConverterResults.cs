@@ -18,6 +18,27 @@ namespace ModelService.Calculation.Results
         where M : IList<CalcArray<V, VA, A, AA>>
         where MA : IMatrixAdapter<V, VA, A, AA, M>, new()
     {
+        /// <summary>
+        /// Single-axis form: one inverter without a common bus. The segment powers are the motor
+        /// output powers, and the instantaneous powers are velocity times torque at the start and
+        /// at the end of each segment, in pairs, as the single-axis calculation source holds them.
+        /// </summary>
+        internal MultifunctionConverterResults(MultifunctionConverterInfo converter,
+            PowerResults<V, VA, A, AA> power, MotorSideResults<V, VA, A, AA> motorSide,
+            CalcArray<V, VA, A, AA> times, CalcValue<V, VA> totalTime, decimal minVoltage, decimal maxVoltage,
+            decimal voltage, InverterData<V, VA> inverterData, ThresholdSetting peakPowerRunningThreshold,
+            ThresholdSetting peakRegenerationThreshold, ThresholdSetting thremalLoadRateThreshold, Option<CalcHistory> calcHistory)
+            : this(converter,
+                  new[] { power.OutputPowersOfSegment.Select(p => p.ToDecimal()).ToArray() },
+                  new[] { motorSide.BeginningVelocities.Zip(motorSide.OutputTorquesOrThrusts, (v, t) => (v * t).ToDecimal())
+                      .Zip(motorSide.EndVelocities.Zip(motorSide.OutputTorquesOrThrusts, (v, t) => (v * t).ToDecimal()), (b, e) => new[] { b, e })
+                      .SelectMany(pair => pair).ToArray() },
+                  times, totalTime, minVoltage, maxVoltage, voltage, new[] { inverterData },
+                  peakPowerRunningThreshold, peakRegenerationThreshold, thremalLoadRateThreshold,
+                  Option<CommonBusResults<V, VA, A, AA, M, MA>>.None, calcHistory)
+        {
+        }
+
         internal MultifunctionConverterResults(MultifunctionConverterInfo converter,
             IEnumerable<IEnumerable<decimal>> powers, IEnumerable<IEnumerable<decimal>> instantaneousPowers,
             CalcArray<V, VA, A, AA> times, CalcValue<V, VA> totalTime, decimal minVoltage, decimal maxVoltage,
@@ -229,12 +250,10 @@ namespace ModelService.Calculation.Results
                 }
                 else
                 {
-                    return new Result?[]
-                    {
+                    return ResultHelper.JudgeResult(
                         this.PeakPowerRunningLoadRateWithResult.Result,
                         this.PeakRegenerationLoadRateWithResult.Result,
-                        this.ElectricThermalLoadRateWithResult.Result
-                    }.JudgeResult();
+                        this.ElectricThermalLoadRateWithResult.Result);
                 }
             }
         }

@@ -133,6 +133,24 @@ namespace ModelService.Calculation.Results
             });
         }
 
+        /// <summary>
+        /// Takes the motor-side results instead of the peak regenerative power and derives the
+        /// peak from them: the largest instantaneous regenerative power at the start or the end of
+        /// a regenerating segment.
+        /// </summary>
+        internal RegenerativeResultsSv(MotorizeKeyServo candidate, ServoData<V, VA> servo, CalcArray<V, VA, A, AA> times, CalcValue<V, VA> totalTime, MotorSideResults<V, VA, A, AA> motorSide, CalcArray<V, VA, A, AA> energies, ThresholdSetting threshold, Option<CalcHistory> calcHistory, Option<ReduceRatingValues> reduceRating)
+            : this(candidate, servo, energies, times, totalTime, GetMaxRegenerativePower(servo, motorSide, energies), threshold, calcHistory, reduceRating)
+        {
+            calcHistory.Do((history) => history.AddCalcs(this.MaxPower));
+        }
+
+        private static CalcValue<V, VA> GetMaxRegenerativePower(ServoData<V, VA> servo, MotorSideResults<V, VA, A, AA> motorSide, CalcArray<V, VA, A, AA> energies)
+        {
+            var beginningPowers = ElectromagnetismCalc.BeginningInstantaneousRegenerativePowers(servo.MotorReverseEfficiency, motorSide.BeginningVelocities, motorSide.OutputTorquesOrThrusts, energies);
+            var endPowers = ElectromagnetismCalc.EndInstantaneousRegenerativePowers(servo.MotorReverseEfficiency, motorSide.EndVelocities, motorSide.OutputTorquesOrThrusts, energies);
+            return CalcValue<V, VA>.Max(beginningPowers.Max(), endPowers.Max()).ToCalcValue(CalcItemProperties.MaxRegenerativePower);
+        }
+
         public override ModelService.Component.Result.Result EntireResult => this.SelectedOption.Result;
 
         /// <summary>
@@ -352,6 +370,36 @@ namespace ModelService.Calculation.Results
 
     class RegenerativeResultsInv<V, VA, A, AA> : RegenerativeResultsAbs<V, VA, A, AA> where VA : IValueAdapter<V>, new() where A : IList<CalcValue<V, VA>> where AA : IArrayAdapter<V, VA, A>, new()
     {
+        /// <summary>
+        /// Judges one regenerative option of an inverter or sensorless servo drive: the average
+        /// regenerative power against the option's continuous permissible power, and the power of
+        /// each regenerating segment against the option's short-time permissible power for the
+        /// segment's length. %ED is the share of the cycle in which the resistor consumes energy.
+        /// </summary>
+        internal RegenerativeResultsInv(IDriveData<V, VA> drive, CalcArray<V, VA, A, AA> times, CalcValue<V, VA> totalTime, CalcArray<V, VA, A, AA> ampOutputEnergies, ThresholdSetting threshold, RegenerativeOption option, Option<CalcHistory> calcHistory)
+            : base(drive, times, totalTime, ampOutputEnergies, calcHistory)
+        {
+            var allowableContinuousPower = option.ContinuousPower.ToCalcValue<V, VA>(CalcItemProperties.AllowableContinuousPower);
+            this.LoadRateWithResult = GetLoadRate(this.Power, allowableContinuousPower, threshold, Option<RestrictionSetting>.None);
+
+            var shortTimePowers = Enumerable.Range(0, times.Count)
+                .Select(i => this.PowersOfSegment[i].ToDecimal() == 0 ? 0 : option.GetShortTimePower(times[i].ToDecimal()))
+                .ToCalcArray<V, VA, A, AA>(CalcItemProperties.PermissibleRegenerativePower);
+            var shortPermRate = GetShortPermRate(this.PowersOfSegment, shortTimePowers, threshold);
+
+            this.EffectiveDutyCycle = (this.RegenerativeEnergyConsumingTime / totalTime * 100).ToCalcValue(CalcItemProperties.RegenerativeLoadTimeRate);
+            this.TotalLoadRateResult = ResultHelper.JudgeResult(this.LoadRateWithResult.Result, shortPermRate.Result);
+
+            calcHistory.Do((history) =>
+            {
+                history.AddSymbols(allowableContinuousPower);
+                history.AddCalcs(this.LoadRateWithResult);
+                history.AddCalcs(shortTimePowers);
+                history.AddCalcs(shortPermRate);
+                history.AddCalcs(this.EffectiveDutyCycle);
+            });
+        }
+
         public override ModelService.Component.Result.Result EntireResult => TotalLoadRateResult;
 
         internal CalcValueWithResult<V, VA> LoadRateWithResult { get; }

@@ -209,8 +209,8 @@ namespace ModelService.Calculation.Results
                 // A failing peak is reported against the maximum regenerative power field,
                 // otherwise the fault is attributed to the group load rate.
                 if (PeakLoadRateResult == Result.Ng)
-                    return nameof(KHAxisSimpleConverterCalculationPageViewModel.MaxRegenerativePower);
-                return nameof(KHAxisSimpleConverterCalculationPageViewModel.GroupRegenerativeLoadRate);
+                    return "MaxRegenerativePower";
+                return "GroupRegenerativeLoadRate";
             }
         }
 

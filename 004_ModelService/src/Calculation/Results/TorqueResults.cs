@@ -92,7 +92,7 @@ namespace ModelService.Calculation.Results
                                 , BeginningMotorSideTorqueResult);
 
             //ピークトルクorスラストのレート算出
-            this.PeakTorqueOrThrustRateWithResult = AddResult(
+            this.PeakTorqueOrThrustRateWithResult = CalcValueWithResultHelper.AddResult(
                             PeakTorqueRate, pwrResult, maxValueOfPeakLoadRate);
             //実効トルク値orスラストの定格トルク率算出クラス生成
             this.EffectiveTrqCalc = new EffectiveTorqueCalc(
@@ -520,7 +520,7 @@ namespace ModelService.Calculation.Results
                     this.EffectiveLoadTorqueRateAtStopWithResult = this.EffectiveLoadTorqueAtStop.Bind(torque =>
                     {
                         var rate = MachineryDynamicsCalc.EffectiveLoadTorqueRateAtStop(drive.MotorRatedTorque, torque, drive.IsLinear);
-                        return AddResult(rate, effectiveLoadTorqueRateAtStopThreshold.Judge(rate.ToDecimal(), 100, restrictionSetting), 100);
+                        return CalcValueWithResultHelper.AddResult(rate, effectiveLoadTorqueRateAtStopThreshold.Judge(rate.ToDecimal(), 100, restrictionSetting), 100);
                     });
 
                     calcHistory.Do(history =>
@@ -570,7 +570,7 @@ namespace ModelService.Calculation.Results
                     .PeakLoadRate(drive.MotorRatedTorque, this.PeakTorqueOrThrust, drive.IsLinear);
 
                 //ピークトルクor推力の定格トルク定格推力に対する比率
-                this.PeakTorqueRateWithResult = AddResult(PeakTorqueRate, peakLoadRateThreshold.Judge(
+                this.PeakTorqueRateWithResult = CalcValueWithResultHelper.AddResult(PeakTorqueRate, peakLoadRateThreshold.Judge(
                             this.PeakTorqueOrThrust.ToDecimal(), drive.MotorMaxTorque.ToDecimal()), maxValueOfPeakLoadRate);
                 // History records the torque before its rate, matching the order of calculation.
                 calcHistory.Do(history =>
@@ -690,7 +690,7 @@ namespace ModelService.Calculation.Results
 
                     // The judgement compares effective torque with rated torque directly, while
                     // the stored value is the percentage rate.
-                    this.TorqueOrThrustEffectiveLoadRateWithResult = AddResult(torqueOrThrustEffectiveLoadRate
+                    this.TorqueOrThrustEffectiveLoadRateWithResult = CalcValueWithResultHelper.AddResult(torqueOrThrustEffectiveLoadRate
                         , effectiveLoadRateThreshold.Judge(effectiveTorque.ToDecimal(), drive.MotorRatedTorque.ToDecimal(), restrictionSetting)
                         , 100).AsOption();
 
@@ -744,7 +744,7 @@ namespace ModelService.Calculation.Results
                         // e.g. 15 against 10 gives 150.
                         var beginningTrq = new CalcValue<V, VA>((CalcValue<V, VA>)v / zeroSpeedTorque * 100, CalcItemProperties.BeginningTorqueRate);
 
-                        var result = AddResult(beginningTrq, peakLoadRateThreshold, 100 ,100);
+                        var result = CalcValueWithResultHelper.AddResult(beginningTrq, peakLoadRateThreshold, 100 ,100);
                         calcHistory.Do(history =>
                         {
                             history.AddCalcs(zeroSpeedTorque);

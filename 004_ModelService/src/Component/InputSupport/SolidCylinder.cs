@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Calculation.History;
-using Calculation.History.HistoricalValueExtensions;
 using SyneRia;
 
 namespace ModelService.Component.InputSupport
@@ -25,12 +24,12 @@ namespace ModelService.Component.InputSupport
         {
             // Weight comes either from D, L and ρ or from the entered W; CalculateWeight chooses
             // between the two.
-            var weight = CalculateWeight(() => Calculation.InertiaCalc.SolidCylinderWeight<HistoricalValue, HistoricalValueAdapter>(CalcValueCollection["D"], CalcValueCollection["L"], CalcValueCollection["ρ"]),
-                                         () => CalcValueCollection["W"]);
+            var weight = CalculateWeight(() => (HistoricalValue)global::Calculation.InertiaCalc.SolidCylinderWeight<HistoricalValue, HistoricalValueAdapter>(CalcValueCollection["D"], CalcValueCollection["L"], CalcValueCollection["ρ"]),
+                                         () => (HistoricalValue)CalcValueCollection["W"]);
 
             // The weight is computed first because the inertia formula takes it as an input,
             // together with D, R and n.
-            return Calculation.InertiaCalc.SolidCylinderInertia<HistoricalValue, HistoricalValueAdapter>(CalcValueCollection["D"], CalcValueCollection["R"], weight, CalcValueCollection["n"]);
+            return (HistoricalValue)global::Calculation.InertiaCalc.SolidCylinderInertia<HistoricalValue, HistoricalValueAdapter>(CalcValueCollection["D"], CalcValueCollection["R"], weight, CalcValueCollection["n"]);
         }
     }
 }

@@ -21,13 +21,13 @@ namespace ModelService.Component.InputSupport {
 
 		public override HistoricalValue CalculateInertia() {
 			var w = CalculateWeight(
-				() => (HistoricalValue)InertiaCalc.TruncatedConeWeight<HistoricalValue, HistoricalValueAdapter>(
+				() => (HistoricalValue)InertiaCalcExtra.TruncatedConeWeight<HistoricalValue, HistoricalValueAdapter>(
 					CalcValueCollection[new MString("D1")], CalcValueCollection[new MString("D2")],
 					CalcValueCollection[new MString("L")], CalcValueCollection[new MString("ρ")]
 				),
 				() => (HistoricalValue)CalcValueCollection[new MString("W")]
 			);
-			return (HistoricalValue)InertiaCalc.TruncatedConeInertia<HistoricalValue, HistoricalValueAdapter>(
+			return (HistoricalValue)InertiaCalcExtra.TruncatedConeInertia<HistoricalValue, HistoricalValueAdapter>(
 				CalcValueCollection[new MString("D1")], CalcValueCollection[new MString("D2")],
 				CalcValueCollection[new MString("R")],
 				(CalcValue<HistoricalValue, HistoricalValueAdapter>)w,

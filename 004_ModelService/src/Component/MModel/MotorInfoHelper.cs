@@ -772,10 +772,10 @@ namespace ModelService.Component.MModel
                 return motorSeries;
             }
             // Choosing "with seal" keeps Standard, Standard2 and Option. Choosing "without" keeps
-            // NoOil and Option. Option motors therefore pass both choices.
+            // Unsupport and Option. Option motors therefore pass both choices.
             return motorSeries.Cast<RotateMotorSeries>().Select(ms => ms.UpdateMotorInfos(ms.MotorInfos.Cast<RotateMotorInfo>().Where(motor => filter.Any(
                 b => b ? (motor.OilSeal == OilSeal.Standard || motor.OilSeal == OilSeal.Standard2 || motor.OilSeal == OilSeal.Option) 
-                    : (motor.OilSeal == OilSeal.NoOil || motor.OilSeal == OilSeal.Option)))))
+                    : (motor.OilSeal == OilSeal.Unsupport || motor.OilSeal == OilSeal.Option)))))
                     .Where(ms => ms.MotorInfos.Any());
         }
 

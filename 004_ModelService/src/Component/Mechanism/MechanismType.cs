@@ -67,5 +67,8 @@ namespace ModelService.Component.Mechanism
         /// The highest value in use is 13.
         /// </summary>
         [Compatibilty("1.000A")] LinearServo = 13,
+
+        ///<summary>負荷機構なし（不明）</summary>
+        [Compatibilty("1.000A")] Unknown = -1,
     }
 }

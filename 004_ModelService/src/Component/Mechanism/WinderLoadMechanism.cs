@@ -131,7 +131,7 @@ namespace ModelService.Component.Mechanism {
 				if (MinWindingDiameter.HasError) return true;
 
 				// No display value for Dmax counts as an error.
-				if (TryGetDisplayValue(MaxWindingDiameter) == null) return true;
+				if (!TryGetDisplayValue(MaxWindingDiameter).HasValue) return true;
 
 				// The -1 fallback lies below the 0.001 floor, so it is always rejected.
 				var maxWindingDiameterValue = TryGetDisplayValue(MaxWindingDiameter).GetOr(() => decimal.MinusOne);

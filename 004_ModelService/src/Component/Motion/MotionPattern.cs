@@ -345,7 +345,7 @@ namespace ModelService.Component.Motion
 
             // A load-side or frequency speed unit needs the motor distance per revolution, so its
             // absence is reported as a unit error.
-            if (this.MotionUnitManager.SelectedSpeedUnit != SpeedUnit.Motor_r_per_min
+            if (this.MotionUnitManager.SelectedSpeedUnit != SpeedUnit.MotorEnd
              && MotorMMperRev.Match(() => true, v => false))
                 yield return new MotionExternalError(MotionExternalErrorType.ErrorMotorUnit, this.MotionUnitManager.SelectedSpeedUnit.GetEnumName());
         }

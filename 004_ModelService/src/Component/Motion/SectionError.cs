@@ -96,7 +96,7 @@ namespace ModelService.Component.Motion
                             }
                             // Speed and feed-speed inputs map to their own types; any other input
                             // type becomes the feed error.
-                            return (trapezoid.Base.InputType.Type == TrapezoidSectionInputType.Speed)
+                            return (trapezoid.Base.InputType.Type == TrapezoidSectionInputType.SpeedTime)
                                 ? SectionErrorType.ErrorTrapezoidSpeed
                                 : (trapezoid.Base.InputType.Type == TrapezoidSectionInputType.FeedSpeed)
                                 ? SectionErrorType.ErrorTrapezoidFeedSpeed

@@ -181,7 +181,7 @@ namespace ModelService.Component.Motion
                 SignMovement(this.Base.Speed, this.Base.Feed);
                 this.Base.Speed.EnableDirectionDesignation = false;
             }
-            else if ((before == TrapezoidSectionInputType.FeedSpeed || before == TrapezoidSectionInputType.None) && after == TrapezoidSectionInputType.SpeedTime)
+            else if (before == TrapezoidSectionInputType.FeedSpeed && after == TrapezoidSectionInputType.SpeedTime)
             {
                 SignMovement(this.Base.Feed, this.Base.Speed);
                 this.Base.Speed.EnableDirectionDesignation = true;

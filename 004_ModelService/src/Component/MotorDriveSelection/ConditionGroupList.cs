@@ -56,7 +56,7 @@ namespace ModelService.Component.MotorDriveSelection
     public ConditionGroup ShaftDirectionCondition => GetConditionGroup(ConditionGroup.ShaftDirection);
     public ConditionGroup GearRatioCondition => GetConditionGroup(ConditionGroup.GearRatio);
     public ConditionGroup VendorCondition => GetConditionGroup(ConditionGroup.Vendor);
-    public ConditionGroup GearRatioByPartnerVendorCondition => GetConditionGroup(ConditionGroup.GearRatioByPartnerVendor);
+    public SingleSelectionComboBoxGroup GearRatioByPartnerVendorCondition => GetConditionGroup(ConditionGroup.GearRatioByPartnerVendor) as SingleSelectionComboBoxGroup;
     public ConditionGroup NumberOfPolesCondtion => GetConditionGroup(ConditionGroup.NumberOfPoles);
 
     // 回生

@@ -23,12 +23,12 @@ namespace ModelService.Component.MotorDriveSelection {
       /// <summary>
       /// モデル名
       /// </summary>
-      string SeriesName { get; }
+      public string SeriesName { get; }
 
       /// <summary>
       /// モータ情報リスト
       /// </summary>
-      IEnumerable<IMotorSeriesInfo> MotorInfos { get; }
+      public IEnumerable<IMotorSeriesInfo> MotorInfos { get; }
 
       #region Filtering
       /// <summary>

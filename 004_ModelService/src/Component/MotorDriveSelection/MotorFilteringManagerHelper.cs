@@ -87,21 +87,21 @@ namespace ModelService.Component.MotorDriveSelection
                                                                        RotaryMotorFilter filter)
         {
             // Each step narrows the previous sequence, so a series must pass every condition. The
-            // gear-related and environment steps take IsUseGear as their skip flag, which makes
-            // them pass through unchanged when it is set. GearRatio also receives the brake value,
-            // so the brake choice affects ratio matching.
+            // gear-related and environment steps take IsUseGear, so gear conditions apply only
+            // when a gear is used. GearRatio also receives the brake value, so the brake choice
+            // affects ratio matching.
             return motor.Product.SeriesList.FilteringVoltage(filter.PowerSupplyVoltage)
                                            .FilteringOutput(filter.Output)
                                            .FilteringRatedTorque(filter.Torque)
                                            .FilteringRatedCurrent(filter.Current)
                                            .FilteringHasBrake(filter.Brake)
                                            .FilteringRatedSpeed(filter.RatedSpeed)
-                                           .FilteringAltitude(filter.Altitude, isSkip: filter.IsUseGear)
-                                           .FilteringHasGear(isSkip: filter.IsUseGear)
-                                           .FilteringGearType(filter.GearType, isSkip: filter.IsUseGear)
-                                           .FilteringAxisDirection(filter.AxisDirection, isSkip: filter.IsUseGear)
-                                           .FilteringGearRatio(filter.GearRatio, isSkip: filter.IsUseGear, brakeValue: filter.Brake)
-                                           .FilteringInstallation(filter.Mounting, isSkip: filter.IsUseGear)
+                                           .FilteringAltitude(filter.Altitude, withGear: filter.IsUseGear)
+                                           .FilteringHasGear(filter.IsUseGear, filter.IsSelectedPartnerGearBox)
+                                           .FilteringGearType(filter.GearType, withGear: filter.IsUseGear)
+                                           .FilteringAxisDirection(filter.AxisDirection, withGear: filter.IsUseGear)
+                                           .FilteringGearRatio(filter.GearRatio, withGear: filter.IsUseGear, brakeFilter: filter.Brake)
+                                           .FilteringInstallation(filter.Mounting, withGear: filter.IsUseGear)
                                            .FilteringWaterproof(filter.Waterproof, filter.IsUseGear)
                                            .FilteringDustproof(filter.Dustproof, filter.IsUseGear)
                                            .FilteringTemperature(filter.Temperature, filter.IsUseGear);

@@ -11,7 +11,7 @@ namespace ModelService.Component.MotorDriveSelection
   /// </summary>
   /// <typeparam name="T">出力タイプ</typeparam>
 	public static class SPMParameterLoader<T>
-    where T : MRow
+    where T : MRow, new()
   {
     /// <summary>
     /// 値

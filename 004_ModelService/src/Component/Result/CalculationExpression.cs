@@ -31,7 +31,7 @@ namespace ModelService.Component.Result
 			assignedExpression : value.AssignedExpression,
 			value              : value.ValueForDisplay ?? NullValue,
 			unit               : value.Unit,
-			result             : value.GetResult())
+			result             : value.GetResult<M.HistoricalValue, M.HistoricalValueAdapter>())
 		{
 		}
 
@@ -45,7 +45,7 @@ namespace ModelService.Component.Result
 			assignedExpression : UnitConvertAssignedExpression(value.AssignedExpression, isVelocityResult),
 			value              : value.ValueForDisplay ?? NullValue,
 			unit               : value.Unit,
-			result             : value.GetResult())
+			result             : value.GetResult<M.HistoricalValue, M.HistoricalValueAdapter>())
 		{
 			RpmValue = ConvertRpmValue(Value, isVelocityCalculation);
 			HzValue = ConvertHzValue(Value, isVelocityCalculation, pole);

@@ -182,10 +182,10 @@ namespace ModelService.Component.Result
                     // Blanks as wide as the symbol make the continuation "=" line up under the
                     // first one. Example: "    Ta = x" is followed by "       = y".
                     var spaceByWidthOfExpression = new string(' ', expression.Symbol.ToString().LengthB());
-                    builder.AppendLine("    " + expression.Symbol + " = " + expression.Expression);
-                    builder.AppendLine("    " + spaceByWidthOfExpression + " = " + expression.AssignedExpression);
+                    builder.AppendLine(("    " + expression.Symbol + " = " + expression.Expression).ToString());
+                    builder.AppendLine(("    " + spaceByWidthOfExpression + " = " + expression.AssignedExpression).ToString());
                     // A result that is not OK gets its translated name added after the unit.
-                    if (expression.Result != ExpressionResult.OK)
+                    if (expression.Result != Result.Ok)
                     {
                         builder.AppendLine("    " + spaceByWidthOfExpression + " = " + expression.Value + " [" + expression.Unit + "]  ..... <" + Translater.Translate(expression.Result.ToString(), false) + ">");
                     }

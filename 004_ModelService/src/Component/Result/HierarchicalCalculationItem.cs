@@ -11,12 +11,12 @@ namespace ModelService.Component.Result
 		/// The sequences are stored as given, not copied, so later changes to the source
 		/// collections show through.
 		/// </summary>
-		public HierarchicalCalculationItem(string number, string caption, IEnumerable<CalculationExpression> expressions, IEnumerable<HierarchicalCalculationItem> chirdren)
+		public HierarchicalCalculationItem(string number, string caption, IEnumerable<CalculationExpression> expressions, IEnumerable<HierarchicalCalculationItem> children)
 		{
 			Number = number;
 			Caption = caption;
 			Expressions = expressions;
-			Children = chirdren;
+			Children = children;
 		}
 
 		public string Number

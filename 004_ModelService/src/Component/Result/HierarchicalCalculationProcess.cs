@@ -142,8 +142,8 @@ namespace ModelService.Component.Result
 						builder.AppendLine($"\t\t{item3.Number,2}.{Translater.Translate(item3.Caption)}");
 						foreach (var item4 in item3.Expressions)
 						{
-							builder.AppendLine("\t\t\t" + item4.Symbol + " = " + item4.Expression);
-							builder.AppendLine("\t\t\t\t = " + item4.AssignedExpression);
+							builder.AppendLine(("\t\t\t" + item4.Symbol + " = " + item4.Expression).ToString());
+							builder.AppendLine(("\t\t\t\t = " + item4.AssignedExpression).ToString());
 							// A pass/fail tag is written only when the value has a result; plain
 							// values end at the unit.
 							if (item4.Result != Result.None)

@@ -286,7 +286,7 @@ namespace ModelService.Component.Result
                                double initColumnWidth,
                                int initColumnIndex,
                                bool initIsDisplay,
-                               FilterValueAbs initFilterValue)
+                               FilterValueAbs initFilterValue = null)
         {
             this.columnInfo = columnInfo;
             this.prjResultColumn = prjResultColumn;

@@ -158,7 +158,7 @@ namespace ModelService.Component.Result
                 // This is evaluated on every read, so it follows the current UserSettingInfo. It
                 // is true only for the column named "CurrentEffectiveLoadRate" while the enabled
                 // function list contains Code.CurrentEffectiveLoadRate.
-                return Name == nameof(Result.CurrentEffectiveLoadRate) && UserSettingInfo.ValidFuncList.ValidFuncName.Any(x => x.SecretFunctionCode == Code.CurrentEffectiveLoadRate);
+                return Name == nameof(Calculation.CalculationResult.CurrentEffectiveLoadRate) && UserSettingInfo.ValidFuncList.ValidFuncName.Any(x => x.SecretFunctionCode == Code.CurrentEffectiveLoadRate);
             }
         }
 

@@ -1,6 +1,7 @@
 using GalaSoft.MvvmLight;
 using SyneRia;
 using SyneRia.Extensions;
+using SyneRia.Localization;
 using ModelService.Calculation;
 using ModelService.Component.MModel;
 using ModelService.Component.MotorDriveSelection;

@@ -1,5 +1,6 @@
 using SyneRia;
 using SyneRia.Extensions;
+using SyneRia.Localization;
 
 namespace ModelService.Component.Result
 {

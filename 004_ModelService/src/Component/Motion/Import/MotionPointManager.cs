@@ -2,6 +2,7 @@ using GalaSoft.MvvmLight.Messaging;
 
 using SyneRia.Core;
 using SyneRia.Drawing;
+using SyneRia.Extensions;
 
 using System;
 using System.Collections.Generic;
