@@ -87,7 +87,7 @@ namespace SyneRia.Extensions
         /// <param name="enumType">解析対象の Enum の型</param>
         /// <param name="ignoreCase">大文字小文字を区別するか否か</param>
         /// <returns>value が enumType として解析できなかった場合 false、そうでなければ true</returns>
-        public static bool TryParseEnum(this string value, out object res, Type enumType, bool ignoreCase)
+        public static bool TryParseEnum(this string value, out object res, Type enumType, bool ignoreCase = false)
         {
             try
             {

@@ -42,7 +42,67 @@ namespace ModelService.Calculation
         /// <summary>
         /// 再計算
         /// </summary>
-        CalculationRestarted
+        CalculationRestarted,
+        /// <summary>
+        /// 負荷条件の追加
+        /// </summary>
+        AddLoadCondition,
+        /// <summary>
+        /// 負荷条件の削除
+        /// </summary>
+        RemoveLoadCondition,
+        /// <summary>
+        /// 計算開始の指示
+        /// </summary>
+        CalculationStart,
+        /// <summary>
+        /// 省エネ計算の確認
+        /// </summary>
+        CalculateEnergyCheck,
+        /// <summary>
+        /// 電力表の計算
+        /// </summary>
+        CalculatePowerTable,
+        /// <summary>
+        /// ブレーキ抵抗の選定
+        /// </summary>
+        SelectBrakingResistor,
+        /// <summary>
+        /// 回生オプションの選定
+        /// </summary>
+        SelectRegenerativeOption,
+        /// <summary>
+        /// シリーズの固定
+        /// </summary>
+        FixSeries,
+        /// <summary>
+        /// シリーズ固定の解除
+        /// </summary>
+        CancelSeries,
+        /// <summary>
+        /// 固定モードの変更
+        /// </summary>
+        FixedModeChanged,
+        /// <summary>
+        /// ドライブ選定条件の変更（全体の再計算）
+        /// </summary>
+        ProcessAll,
+        /// <summary>
+        /// サーボ／インバータの切替
+        /// </summary>
+        ServoOrInverter,
+        /// <summary>
+        /// 結果の初期化
+        /// </summary>
+        ResultInitailized,
+        /// <summary>
+        /// 候補の更新
+        /// </summary>
+        UpdateCatalog,
+        /// <summary>
+        /// 候補の更新（形名のみ）
+        /// </summary>
+        UpdateCatalogModelOnly
     }
 
     /// <summary>
@@ -140,5 +200,57 @@ namespace ModelService.Calculation
         /// the end renumbers those after it.
         /// </summary>
         LoadMechanismNotSupportByMultifunctionConverter,
+        /// <summary>
+        /// 計算中
+        /// </summary>
+        Calculating,
+        /// <summary>
+        /// 計算完了
+        /// </summary>
+        Finish,
+        /// <summary>
+        /// 計算の中止
+        /// </summary>
+        StopCalcCalcurate,
+        /// <summary>
+        /// 候補なし
+        /// </summary>
+        No_Candidate,
+        /// <summary>
+        /// 結果なし
+        /// </summary>
+        EmptyResult,
+        /// <summary>
+        /// 計算開始前
+        /// </summary>
+        BeforeStart,
+        /// <summary>
+        /// 多機能コンバータのためサーボを使用できない
+        /// </summary>
+        CantUseServoByDriveType,
+        /// <summary>
+        /// 計算対象外
+        /// </summary>
+        NotCalculated,
+        /// <summary>
+        /// 計算待ち
+        /// </summary>
+        Waiting,
+        /// <summary>
+        /// 編集中
+        /// </summary>
+        Editing,
+        /// <summary>
+        /// 固定中の編集
+        /// </summary>
+        FixEditing,
+        /// <summary>
+        /// 収束しない
+        /// </summary>
+        NonConvergence,
+        /// <summary>
+        /// 成功
+        /// </summary>
+        Success,
     }
 }

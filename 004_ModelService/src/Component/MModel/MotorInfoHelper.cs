@@ -920,7 +920,7 @@ namespace ModelService.Component.MModel
             }
         }
         
-        public static string GetMaxSpeedSpecialSymbol(IMotorSeriesInfo motorSeries)
+        public static string GetMaxSpeedSpecialSymbol(this IMotorSeriesInfo motorSeries)
         {
             if (IsMaxSpeedUpMotor(motorSeries))
             {
@@ -928,7 +928,7 @@ namespace ModelService.Component.MModel
             }
             return string.Empty;
         }
-        public static string GetVoltageWideRangeSymbol(IMotorSeriesInfo motorSeries)
+        public static string GetVoltageWideRangeSymbol(this IMotorSeriesInfo motorSeries)
         {
             // "W" is shown only for series whose name contains "HK-" and that have at least one
             // motor name ending in "W".
@@ -941,13 +941,13 @@ namespace ModelService.Component.MModel
             }
             return string.Empty;
         }
-        public static string GetDisplayRatedSpeed(IMotorSeriesInfo motorSeries)
+        public static string GetDisplayRatedSpeed(this IMotorSeriesInfo motorSeries)
         {
             // Linear series show m/s, and all other series show r/min.
             string unit = motorSeries is LinearMotorSeries ? "m/s" : "r/min";
             return motorSeries.RatedSpeed.ToString() + unit;
         }
-        public static string GetDisplayPowerSupplyVoltage(IMotorSeriesInfo motorSeries)
+        public static string GetDisplayPowerSupplyVoltage(this IMotorSeriesInfo motorSeries)
         {
             int voltage = motorSeries.PowerSupplyVoltage;
             // Only 24 and 48 are labelled as DC. For example, 48 gives "DC48V" and 200 gives

@@ -64,11 +64,26 @@ namespace ModelService.Component.Mechanism
         ///<remarks>直動</remarks>
         [Compatibilty("1.000A")]GenericLinear = 12,
         /// <summary>
-        /// The highest value in use is 13.
+        /// The highest value of the mechanisms the program calculates is 13.
         /// </summary>
         [Compatibilty("1.000A")] LinearServo = 13,
 
         ///<summary>負荷機構なし（不明）</summary>
         [Compatibilty("1.000A")] Unknown = -1,
+
+        ///<summary>乾燥機（計算対象外の回転機構）</summary>
+        [Compatibilty("1.000A")] DryMfg = 14,
+
+        ///<summary>回転（計算対象外の回転機構）</summary>
+        [Compatibilty("1.000A")] Rotation = 15,
+
+        ///<summary>振動（計算対象外の機構）</summary>
+        [Compatibilty("1.000A")] Vibration = 16,
+
+        ///<summary>接触リンク（計算過程を表示しない機構）</summary>
+        [Compatibilty("1.000A")] contact_link = 17,
+
+        ///<summary>歯車（計算過程を表示しない機構）</summary>
+        [Compatibilty("1.000A")] gear = 18,
     }
 }

@@ -55,5 +55,25 @@ namespace ModelService.Component.MotorDriveSelection
         /// </summary>
         [EnumMember]
         VoltageRangeTextBoxForFRXC,
+        /// <summary>
+        /// ドライブ種類
+        /// </summary>
+        [EnumMember] DriveType,
+        /// <summary>
+        /// ドライバ
+        /// </summary>
+        [EnumMember] Driver,
+        /// <summary>
+        /// ギヤ形状選択
+        /// </summary>
+        [EnumMember] GearShapeSelection,
+        /// <summary>
+        /// 定格電圧
+        /// </summary>
+        [EnumMember] RatedVoltage,
+        /// <summary>
+        /// サーボモータ
+        /// </summary>
+        [EnumMember] Servomotor,
     }
 }

@@ -46,5 +46,97 @@ namespace ModelService.Component.Project
         /// ブースト式簡易コンバーター[1.060N]
         /// </summary>
         [Compatibilty("1.060N")]BoostTypeSimpleConverter,
+        /// <summary>
+        /// コンバータ
+        /// </summary>
+        [Compatibilty("1.000A")]Converter,
+        /// <summary>
+        /// コンバータと多軸ドライブ
+        /// </summary>
+        [Compatibilty("1.000A")]ConverterMultiAxisDrive,
+        /// <summary>
+        /// 多軸リアルタイム
+        /// </summary>
+        [Compatibilty("1.000A")]MultiAxisRealTime,
+        /// <summary>
+        /// 自由設定
+        /// </summary>
+        [Compatibilty("1.000A")]FreeSetting,
+        /// <summary>
+        /// センター設定
+        /// </summary>
+        [Compatibilty("1.000A")]DensoCenter,
+        /// <summary>
+        /// ドライブ
+        /// </summary>
+        [Compatibilty("1.000A")]Drive,
+        /// <summary>
+        /// 駆動伝達
+        /// </summary>
+        [Compatibilty("1.000A")]DriveTransmission,
+        /// <summary>
+        /// 機構
+        /// </summary>
+        [Compatibilty("1.000A")]Mechanism,
+        /// <summary>
+        /// 多軸
+        /// </summary>
+        [Compatibilty("1.000A")]MultiAxes,
+        /// <summary>
+        /// 多軸（新規作成）
+        /// </summary>
+        [Compatibilty("1.000A")]MultiAxis,
+        /// <summary>
+        /// マニピュレータ軸
+        /// </summary>
+        [Compatibilty("1.000A")]ManipulatorAxes,
+        /// <summary>
+        /// 簡易マニピュレータ軸
+        /// </summary>
+        [Compatibilty("1.000A")]SimpleManipulatorAxes,
+        /// <summary>
+        /// レポート
+        /// </summary>
+        [Compatibilty("1.000A")]Report,
+        /// <summary>
+        /// サーボパック
+        /// </summary>
+        [Compatibilty("1.000A")]ServoPack,
+        /// <summary>
+        /// 使用しない
+        /// </summary>
+        [Compatibilty("1.000A")]NoUse,
+        /// <summary>
+        /// 独立
+        /// </summary>
+        [Compatibilty("1.000A")]Independent,
+        /// <summary>
+        /// 非連動の多軸
+        /// </summary>
+        [Compatibilty("1.000A")]NonInterlockingMulti,
+        /// <summary>
+        /// XY
+        /// </summary>
+        [Compatibilty("1.000A")]XY,
+        /// <summary>
+        /// ガントリ
+        /// </summary>
+        [Compatibilty("1.000A")]Gantry,
+        /// <summary>
+        /// タンデム
+        /// </summary>
+        [Compatibilty("1.000A")]Tandem,
+        /// <summary>
+        /// グループ2-1
+        /// </summary>
+        [Compatibilty("1.000A")]Group2_1,
+        /// <summary>
+        /// グループ2-2
+        /// </summary>
+        [Compatibilty("1.000A")]Group2_2,
+        /// <summary>
+        /// グループ2-3
+        /// </summary>
+        [Compatibilty("1.000A")]Group2_3,
     }
 }

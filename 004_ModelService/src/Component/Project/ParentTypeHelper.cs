@@ -1,7 +1,7 @@
 namespace ModelService.Component.Project
 {
     /// <summary>
-    /// ParentType のヘルパー
+    /// ParentType と MultiAxisType の変換
     /// </summary>
     public static class ParentTypeHelper
     {
@@ -20,6 +20,24 @@ namespace ModelService.Component.Project
                     return MultiAxisType.BoostTypeSimpleConverter;
                 default:
                     return MultiAxisType.None;
+            }
+        }
+
+        /// <summary>
+        /// 複数軸構成の種類を、子のグループから見た同じ名前の親の種類に変換します。
+        /// </summary>
+        public static ParentType ConvertToParentType(this MultiAxisType multiAxisType)
+        {
+            switch (multiAxisType)
+            {
+                case MultiAxisType.PowerRegenerationConverterJ5:
+                    return ParentType.PowerRegenerationConverterJ5;
+                case MultiAxisType.SimpleConverter:
+                    return ParentType.SimpleConverter;
+                case MultiAxisType.BoostTypeSimpleConverter:
+                    return ParentType.BoostTypeSimpleConverter;
+                default:
+                    return ParentType.None;
             }
         }
     }

@@ -29,5 +29,17 @@ namespace ModelService.Component.Project
         /// ドライブ選定
         /// </summary>
         DriveSelection,
+        /// <summary>
+        /// 計算結果
+        /// </summary>
+        CalculationResult,
+        /// <summary>
+        /// 選定結果の詳細
+        /// </summary>
+        Selection,
+        /// <summary>
+        /// 設定メニュー
+        /// </summary>
+        SettingMenu,
     }
 }

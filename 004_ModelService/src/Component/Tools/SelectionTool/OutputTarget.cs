@@ -11,5 +11,13 @@ namespace ModelService.Component.Tools.SelectionTool
         /// </summary>
         Servo,
         InverterSensorlessServo,
+        /// <summary>
+        /// すべて
+        /// </summary>
+        All,
+        /// <summary>
+        /// モータ
+        /// </summary>
+        Motor,
     }        
 }
