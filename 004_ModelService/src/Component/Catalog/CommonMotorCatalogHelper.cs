@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+
 namespace ModelService.Component.Catalog
 {
     /// <summary>
@@ -79,6 +82,18 @@ namespace ModelService.Component.Catalog
             {
                 return d.ToString("F0");
             }
+        }
+
+        /// <summary>
+        /// Joins translation keys into one cell that the translation step formats: "Flange" and
+        /// "Foot" give "{0}/{1}`@Flange`@Foot". No key gives "-".
+        /// </summary>
+        public static string ToKeyListFormattedString(this IEnumerable<string> keys)
+        {
+            var keyList = keys.ToList();
+            if (!keyList.Any()) return "-";
+
+            return string.Join("/", keyList.Select((key, i) => "{" + i + "}")) + string.Concat(keyList.Select(key => "`@" + key));
         }
         #endregion
     }
