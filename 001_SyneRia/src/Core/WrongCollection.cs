@@ -1,5 +1,6 @@
 namespace SyneRia.Core
 {
+    using System;
     using System.Collections;
     using System.Collections.Generic;
     using System.Linq;
@@ -25,6 +26,12 @@ namespace SyneRia.Core
         /// True when it holds at least one failure.
         /// </summary>
         public bool HasWrong => this.wrongs.Any();
+
+        /// <summary>
+        /// The failures as one exception, to carry them as the inner exception of another; wrongs
+        /// without an exception contribute none.
+        /// </summary>
+        public Exception ToException() => new AggregateException(this.wrongs.Where(w => w.Exception != null).Select(w => w.Exception));
 
         public IEnumerator<Wrong> GetEnumerator() => this.wrongs.GetEnumerator();
 

@@ -145,8 +145,8 @@ namespace ModelService.Component.Motion
             {
                 // Drops ranges lying inside a larger one that shares or extends either end, e.g.
                 // 2..3 inside 2..5. Identical ranges are not dropped.
-                if ((self.BeginIndex <= item.BeginIndex && self.EndIndex < item.EndIndex)
-                     || (self.BeginIndex < item.BeginIndex && self.EndIndex <= item.EndIndex))
+                if ((item.BeginIndex <= self.BeginIndex && self.EndIndex < item.EndIndex)
+                     || (item.BeginIndex < self.BeginIndex && self.EndIndex <= item.EndIndex))
                 {
                     return true;
                 }
