@@ -17,8 +17,6 @@ using SyneRia.Core;
 using SyneRia.Diagnostics;
 using SyneRia.Extensions;
 using SyneRia.Extensions.ExceptionExt;
-using SyneRia.Extensions.MFunction1;
-using SyneRia.Extensions.MTool;
 using SyneRia.Globalization;
 using SyneRia.IO;
 using BrareTra;
@@ -34,28 +32,14 @@ using ModelService;
 using ModelService.Component.Motion;
 using ModelService.Component.MotorDriveSelection;
 using ModelService.Component.MModel;
-using ModelService.Component.Project.ProjectSettingUtilty;
-using ModelService.Component.ServerConnection;
 using ModelService.Component.Unit;
 using SyneRia.Extensions.Object;
 using ModelService.Exceptions;
 using Views.Catalog.View;
 using Views.Common;
-using Views.HelpViewer.Model;
 using Views.MainFrame.ViewModel;
 using Views.Project;
-using MediaInfo = ModelService.Component.ServerConnection.MediaInfo;
-using ModelService.Component.Rails;
-using SyneRia.Exceptions;
-using SyneRia.Generic;
 using Views.MainFrame.View;
-using ModelService.Component.Unit.DistanceUnitAbs;
-using ModelService.Component.Unit.ForceUnitAbs;
-using ModelService.Component.Unit.MassUnitAbs;
-using ModelService.Component.Unit.SpeedUnitAbs;
-using ModelService.Component.Unit.TorqueUnitAbs;
-using Views.Debug;
-using Views.Project.Model;
 
 namespace Views
 {
@@ -218,7 +202,7 @@ namespace Views
                     ApplicationInfo.InitialSectionsForEachUnit.GetInitSection(sectionType, speedUnitType, massUnitType, trustUnitType);
 
             //ImageConverterに「画像が見つからない時に返す画像」情報を渡す。
-            ImageConverter.NotFoundImage = () => Properties.Resources.NoImage;
+            ImageConverter.NotFoundImage = () => Views.Properties.Resources.NoImage;
 
         }
 
@@ -363,7 +347,7 @@ namespace Views
         /// </summary>
         /// <param name="writer">出力先</param>
         /// <param name="exception">例外オブジェクト</param>
-        private static void WriteBackTrace(StreamWriter writer, Exception exception)
+        private static void WriteBackTrace(TextWriter writer, Exception exception)
         {
             // The header holds OS version, domain, machine and user name, then a blank line.
             writer.WriteLine(Environment.OSVersion);

@@ -3,7 +3,6 @@ namespace Views.InputSupport
 	using BrareTra.UIKit;
 	using System.Windows;
 	using Views.InputSupport.View;
-	using ViewModel = Views.InputSupport.ViewModel;
 
 	/// <summary>
 	/// A modal dialog wrapper that owns an InputSupportView for the given view model.

@@ -64,8 +64,8 @@ namespace Views.Motion
         /// </summary>
         static readonly IDictionary<ImportedFileType, string[]> SelectFileType = new Dictionary<ImportedFileType, string[]>
         {
-            { ImportedFileType.CommaSeparated, new string[]{"CommaTextFile", "*.csv"} },
-            { ImportedFileType.LogViewerFormat, new string[]{"LogViewerFile", "*.csv;*.txt"}
+            { ImportedFileType.Csv, new string[]{"CommaTextFile", "*.csv"} },
+            { ImportedFileType.Lv, new string[]{"LogViewerFile", "*.csv;*.txt"}
         } };
 
         /// <summary>
@@ -114,7 +114,7 @@ namespace Views.Motion
             Either<WrongCollection, string> selectFilePath = FileDialogHelper.SelectFilePath(false,
                 type[0], type[1], string.Empty,
                 typeof(MainFrameView),
-                () => new WrongCollection(new Wrong(new AlertException(AlertNo.No0), 0)));
+                () => new WrongCollection(new Wrong(new AlertException(AlertNo.Cancel), 0)));
 
             // 全てのWrongを畳む
             return selectFilePath.BindTrans(wrongs => wrongs.HasWrong ? wrongs.ElementAt(0) : new Wrong(null, 0));

@@ -61,17 +61,17 @@ namespace Views.Project
         /// <summary>
         /// Every group type except a single axis prints a group name.
         /// </summary>
-        public bool ShouldPrintGroupName => GroupSetting.GroupCategory.Type != MultiAxisType.SINGLE_AXIS;
+        public bool ShouldPrintGroupName => GroupSetting.GroupCategory.Type != MultiAxisType.None;
 
         public bool ShouldPrintPowerRegenerativeConverterName => GroupSetting.GroupCategory.IsPowerRegenerationConverter;
 
         public bool ShouldPrintDriveName => GroupSetting.GroupCategory.IsMultiAxisDrive;
 
-        public bool ShouldPrintRegenertiveOptionName => GroupSetting.GroupCategory.Type == MultiAxisType.CONVERTER_WITH_REGENERATION;
+        public bool ShouldPrintRegenertiveOptionName => GroupSetting.GroupCategory.Type == MultiAxisType.PowerRegenerationCommonConverter;
 
         public bool ShouldPrintSimpleConverterName => GroupSetting.GroupCategory.IsSimpleConverter;
 
-        public bool ShouldPrintMultifunctionConverterName => GroupSetting.GroupCategory.Type == MultiAxisType.MULTI_POWER_CONVERTER;
+        public bool ShouldPrintMultifunctionConverterName => GroupSetting.GroupCategory.Type == MultiAxisType.MultifunctionConverter;
 
         public override bool IsModify(SizingModelAbs original)
         {

@@ -12,16 +12,13 @@ using BrareTra.Extensions;
 using BrareTra.Localization;
 using BrareTra.UIKit;
 using ModelService.Component;
-using ModelService.Component.Report;
 using ModelService.Component.Project;
 using ModelService.Calculation;
-using ModelService.Cost;
 using ModelService.Component.Mechanism;
 using ModelService.Component.Result;
 using ModelService.Component.SecretFunction;
-using ModelService.Component.Shaft;
 using ModelService.Exceptions;
-using SyneRia.Extensions.Cloning;
+using SyneRia.Extensions.Object;
 using System.Windows.Threading;
 using Views.Common;
 using MechanismType = ModelService.Component.Mechanism.MechanismType;
@@ -154,7 +151,7 @@ namespace Views.Project
         {
             get
             {
-                var isMulti = this.AxisSetting.GroupCategory.Type != MultiAxisType.Single;
+                var isMulti = this.AxisSetting.GroupCategory.Type != MultiAxisType.None;
                 var l = this.SizingModel.MechanismViewModel.SelectedLoadMechanism;
                 var name = l.Name;
                 var winder = l as WinderLoadMechanism;
@@ -211,7 +208,7 @@ namespace Views.Project
             if (Application.Current != null)
             {
                 Application.Current.Dispatcher.InvokeAsync(() =>
-                    this.msgInstance.Send(CalculationEvent.Recalc), DispatcherPriority.Input);
+                    this.msgInstance.Send(CalculationEvent.CalculationRestarted), DispatcherPriority.Input);
             }
             // The handler is attached only to the winder that is selected at registration time.
             // UnregisterEvent detaches it from whatever winder is selected then, so the selection
@@ -288,7 +285,7 @@ namespace Views.Project
                     // With no calculator created yet, the series count starts at 0.
                     this.CandidateSeriesCount = this.sizeCalculator?.SeriesCount ?? 0;
                     break;
-                case CalculationStatus.Rated:
+                case CalculationStatus.SeriesCalculationEnd:
                     this.CalculationResultCount++;
                     break;
                 case CalculationStatus.CalculationEnd:
@@ -298,12 +295,12 @@ namespace Views.Project
                     this.CalculationResultCount = this.CandidateSeriesCount;
                     await Task.Delay(500);
                     break;
-                case CalculationStatus.Cancel:
+                case CalculationStatus.StopCalcCalcurate:
                     // Cancel only reaches the most recently created calculator. Earlier runs are
                     // stopped through their own token sources.
                     this.sizeCalculator?.Cancel();
                     break;
-                case CalculationStatus.Error:
+                case CalculationStatus.CalculationError:
                     // エラー発生時はカウントのクリアを行わない
                     break;
                 case CalculationStatus.Success:
@@ -345,8 +342,8 @@ namespace Views.Project
             if (calculationEvent == CalculationEvent.UpdateCatalog)
             {
                 // モータ選定とレポート単独出力以外は軸情報が初期化されたタイミングでギヤボックスを初期化する
-                if (this.AxisSetting.GroupCategory.Type == MultiAxisType.Single ||
-                    this.AxisSetting.GroupCategory.Type == MultiAxisType.ConSingle)
+                if (this.AxisSetting.GroupCategory.Type == MultiAxisType.None ||
+                    this.AxisSetting.GroupCategory.Type == MultiAxisType.NotCommonBus)
                 {
                     if (this.HasCandidates)
                     {
@@ -396,7 +393,7 @@ namespace Views.Project
 
                     if (this.CanCalculation)
                     {
-                        if (msg == CalculationEvent.Recalc || msg == CalculationEvent.SelectRegenerativeOption ||
+                        if (msg == CalculationEvent.CalculationRestarted || msg == CalculationEvent.SelectRegenerativeOption ||
                             msg == CalculationEvent.UpdateCatalog || msg == CalculationEvent.UpdateCatalogModelOnly ||
                             msg == CalculationEvent.FixSeries || msg == CalculationEvent.AddLoadCondition ||
                             msg == CalculationEvent.RemoveLoadCondition)
@@ -468,12 +465,12 @@ namespace Views.Project
             {
                 // 選定条件の収集が完了しているかどうか
                 if (isChanged && this.IsResultSelectChanged &&
-                    this.Parent.SystemType != MultiAxisType.Single && this.Parent.SystemType != MultiAxisType.ConSingle)
+                    this.Parent.SystemType != MultiAxisType.None && this.Parent.SystemType != MultiAxisType.NotCommonBus)
                 {
                     this.TopParent.InitializeCandidates();
                     // 原反交換装置であれば、その子供も初期化する。
                     // グループ機能があるので、GroupCategoryのPropertyの方は親だけ
-                    if(this.Parent.GroupSetting.GroupCategory.ParentType != MultiAxisType.Single)
+                    if(this.Parent.GroupSetting.GroupCategory.ParentType != ParentType.None)
                     {
                         this.Parent.InitializeCandidates();
                     }

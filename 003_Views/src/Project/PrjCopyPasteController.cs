@@ -30,11 +30,11 @@ namespace Views.Project
                 // unreadable data gives a null item to CopyItemCount.
                 if (this.CopyItemCount == CopyItemCount.None)
                 {
-                    if (!ContainsData(CopyPasteControllerBase<MAxisAbs>.Key))
+                    if (!ContainsData(Key))
                     {
                         return false;
                     }
-                    this.CopyItemCount = new CopyItemCount(RestoreCopyData(CopyPasteControllerBase<MAxisAbs>.Key).GetOr(() => null));
+                    this.CopyItemCount = new CopyItemCount(RestoreCopyData(Key).GetOr(() => null));
                 }
                 // Once clipboard data exists, pasting depends only on whether the project is
                 // multi-axis.
@@ -68,7 +68,7 @@ namespace Views.Project
                 // The count is taken when the action is requested, before the action stores the
                 // data.
                 this.CopyItemCount = new CopyItemCount(this.Project.CurrentItem);
-                return () => StoreCopyData(CopyPasteControllerBase<MAxisAbs>.Key, this.Project.CurrentItem);
+                return () => StoreCopyData(Key, this.Project.CurrentItem);
             }
         }
 
@@ -79,7 +79,7 @@ namespace Views.Project
                 return id =>
                 {
                     this.CopyItemCount = new CopyItemCount(this.Project.CurrentItem);
-                    StoreCopyData(CopyPasteControllerBase<MAxisAbs>.Key, this.Project.CurrentItem);
+                    StoreCopyData(Key, this.Project.CurrentItem);
                     // The item stays in the tree, marked with the cut id. It is removed only when
                     // the paste carries that id.
                     this.Project.CurrentItem.CutID = id;
@@ -96,7 +96,7 @@ namespace Views.Project
             }
         }
 
-        public Option<MAxisAbs> CopyData => RestoreCopyData(CopyPasteControllerBase<MAxisAbs>.Key);
+        public Option<MAxisAbs> CopyData => RestoreCopyData(Key);
 
         protected override Action<Guid> OnCutRelease => _ => { this.Project.ReleaseCuttedItem(); };
 

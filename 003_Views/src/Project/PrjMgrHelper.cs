@@ -43,13 +43,13 @@ namespace Views.Project {
 		/// </summary>
 		public static int GetAddableAxisCount ( this MAxisGroup group) {
 			switch (group.SystemType) {
-				case MultiAxisType.MultiAmp:
-				case MultiAxisType.ConcealedMultiAmp:
+				case MultiAxisType.MultiAxisServoAmp:
+				case MultiAxisType.MultiAxisDriveUnit:
 					return AddableAxisCountForMultiAmp;
 				case MultiAxisType.MultiAxisRealTime:
 					return AddableAxisCountForMRCVJ5D;
 				case MultiAxisType.SimpleConverter:
-				case MultiAxisType.ConcealedSimpleConverter:
+				case MultiAxisType.NotCommonBus:
 				case MultiAxisType.DensoCenter:
 					return AddableAxisCountForSimpleCnv;
 				case MultiAxisType.BoostTypeSimpleConverter:
@@ -143,7 +143,7 @@ namespace Views.Project {
 
 
 			// カテゴリが「R-Parallel」or「SingleAxis」の場合
-			if (prj.CurrentGroup.SystemType == MultiAxisType.ConcealedMultiAmp || prj.CurrentGroup.SystemType == MultiAxisType.MultiAmp) {
+			if (prj.CurrentGroup.SystemType == MultiAxisType.MultiAxisDriveUnit || prj.CurrentGroup.SystemType == MultiAxisType.MultiAxisServoAmp) {
 				if (prj.CurrentGroup.AxisCount + 1 > AddableAxisCountForMultiAmp) {
 					return Either.Left<WrongCollection, int>(new WrongCollection(new Wrong(new AlertException(AlertNo.UnableToAxesstable, "`" + AddableAxisCountForMultiAmp), 0)));
 				} else if (prj.CurrentGroup.Parent.IsRoot == false && prj.CurrentGroup.Parent.SystemType == MultiAxisType.BoostTypeSimpleConverter) {
@@ -171,7 +171,7 @@ namespace Views.Project {
 			//MR-CV-J5D単軸プロジェクトか
 			if (IsSingleMRJ5DProject(project)) {
 				//追加しようとしているカテゴリがMR-Jの時,追加後のグループ数がAddableGroupCountForMRCVJ5Dを超えるときか,追加後の軸数がAddableAxisCountForMRCVJ5D数を超えるとき
-				if (additionalCategory.Type == MultiAxisType.MultiAmp) {
+				if (additionalCategory.Type == MultiAxisType.MultiAxisServoAmp) {
 					// The group limit allows one more than its constant: 26 root children here and
 					// 7 in the checks below. With 25 children and 2 groups added, 27 > 26 is
 					// refused.
@@ -215,7 +215,7 @@ namespace Views.Project {
 				}
 			}
 
-			if (additionalCategory.Type == MultiAxisType.ConcealedMultiAmp && project.CurrentGroup.SystemType == MultiAxisType.BoostTypeSimpleConverter) {
+			if (additionalCategory.Type == MultiAxisType.MultiAxisDriveUnit && project.CurrentGroup.SystemType == MultiAxisType.BoostTypeSimpleConverter) {
 				// Read as (!isPaste && ParentType == SimpleConverter) || isPaste. Pastes are
 				// always checked; other additions only when the category's parent is a simple
 				// converter.
@@ -249,7 +249,7 @@ namespace Views.Project {
 		/// </summary>
 		public static MAxisGroupSetting CreateGroupSetting ( ProjectManager prj, int grpNo, string name, GroupCategory category ) {
 			var c = category.Copy();
-			if (c.ParentType != ParentType.Root) {
+			if (c.ParentType != ParentType.None) {
 				return new MAxisGroupSetting(
 					prj.ProjectSetting,
 					prj.ProjectMessenger,
@@ -371,7 +371,7 @@ namespace Views.Project {
 			var condition = ApplicationInfo.GetInitialDriveConditionGroupList(mechaName);
 
 			// The first group is a single-axis group at the root, numbered 1, with an empty name.
-			var category = new GroupCategory(MultiAxisType.SingleAxis, ParentType.Root, 0);
+			var category = new GroupCategory(MultiAxisType.None, ParentType.None, 0);
 
 			return new MAxisGroupSetting(
 				projectSetting,
@@ -398,8 +398,8 @@ namespace Views.Project {
 			// For these two types the axis is given the results of Copy() instead of the group's
 			// own instances; other types pass the group's instances. The first group is
 			// SingleAxis, so the copies are always made here.
-			if (groupSetting.GroupCategory.Type == MultiAxisType.SingleAxis ||
-					groupSetting.GroupCategory.Type == MultiAxisType.ConcealedSimpleConverter) {
+			if (groupSetting.GroupCategory.Type == MultiAxisType.None ||
+					groupSetting.GroupCategory.Type == MultiAxisType.NotCommonBus) {
 				pow = pow.Copy();
 				reg = reg.Copy();
 				drv_temp = drv_temp.Copy();
@@ -414,13 +414,13 @@ namespace Views.Project {
 				1,
 				string.Empty,
 				tdt,
-				new GroupCategory(groupSetting.GroupCategory.Type, ParentType.Root, 0),
+				new GroupCategory(groupSetting.GroupCategory.Type, ParentType.None, 0),
 				pow,
 				condition.MaximallyIncreasedTorqueCondition,
 				condition.GearOptionCondition,
 				reg,
 				mechaName,
-				SelectionStep.Step_1,
+				SelectionStep.Mechanism,
 				new MultiAxisChartCondition(1),
 				units,
 				units,

@@ -7,7 +7,6 @@ using ModelService.Component.Project;
 using ModelService.Component.Result;
 using ModelService.Component.SecretFunction;
 using SyneRia.Core;
-using BrareTra.Core.OS;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,7 +14,6 @@ using System.Linq;
 using Views.Common;
 using Views.Project.Converter;
 using Views.Result.ViewModel;
-using Views.Result.ViewModel.MotorModel;
 
 namespace Views.Project
 {
@@ -122,7 +120,7 @@ namespace Views.Project
                     // The prompt callbacks assign result. Accepting keeps the private codes so the
                     // axes can use them temporarily, and declining returns an empty Wrong that
                     // cancels the load.
-                    PrjFileLoadHelper.ShowMessageForLoading(AlertNo.AL4360, string.Empty, (_) => result = Either<Wrong>.Right<IEnumerable<Code>>(privateCodes), (_) => result = Either<IEnumerable<Code>>.Left<Wrong>(new Wrong()));
+                    PrjFileLoadHelper.ShowMessageForLoading(AlertNo.UnknownSeries, string.Empty, (_) => result = Either<Wrong>.Right<IEnumerable<Code>>(privateCodes), (_) => result = Either<IEnumerable<Code>>.Left<Wrong>(new Wrong()));
                 }
 
                 return result;
@@ -136,7 +134,7 @@ namespace Views.Project
                     return Either<IEnumerable<Code>>.Left<Wrong>(() => ProjectFileManagerCommon.ToWrong(ProjectFileManagerCommon.WrongNumber.LoadProjectFileLoadFail, ex, ((ModelService.Exceptions.AlertException)ex.InnerException).AlertNo));
                 }
 
-                return Either<IEnumerable<Code>>.Left<Wrong>(() => ProjectFileManagerCommon.ToWrong(ProjectFileManagerCommon.WrongNumber.LoadProjectFileLoadFail, ex, AlertNo.AL003));
+                return Either<IEnumerable<Code>>.Left<Wrong>(() => ProjectFileManagerCommon.ToWrong(ProjectFileManagerCommon.WrongNumber.LoadProjectFileLoadFail, ex, AlertNo.FileLoadUnknownError));
             }
         }
 
@@ -154,12 +152,12 @@ namespace Views.Project
                 // that case only AL20485 is shown, so the user sees one message, not two.
                 if (!string.IsNullOrEmpty(unknownModelName) && !hasUnknownGear)
                 {
-                    PrjFileLoadHelper.ShowMessageForLoading(AlertNo.AL4355, "`" + unknownModelName, (_) => { });
+                    PrjFileLoadHelper.ShowMessageForLoading(AlertNo.ProjectLoadUnknownProduct, "`" + unknownModelName, (_) => { });
                 }
 
                 if (hasUnknownGear)
                 {
-                    PrjFileLoadHelper.ShowMessageForLoading(AlertNo.AL20485, (_) => { });
+                    PrjFileLoadHelper.ShowMessageForLoading(AlertNo.UnknownPartnerCompanyReducer, (_) => { });
                 }
 
                 return Either<Wrong>.Right<object>(ProjectFileManagerCommon.RightEmpty);
@@ -206,7 +204,7 @@ namespace Views.Project
                 // independently, so an old file can trigger several of them.
                 if (version < new AppVersion("1.040S"))
                 {
-                    PrjFileLoadHelper.ShowMessageForLoading(AlertNo.AL4374, string.Empty, (_) => { });
+                    PrjFileLoadHelper.ShowMessageForLoading(AlertNo.InertiaRatioChangeCalcMethod, string.Empty, (_) => { });
                 }
 
                 IEnumerable<string> result = Enumerable.Empty<string>();
@@ -218,7 +216,7 @@ namespace Views.Project
                         // The series name is returned only through the prompt callback. It is
                         // passed on to each axis as a cancellation target, and it stays empty if
                         // the callback never runs.
-                        PrjFileLoadHelper.ShowMessageForLoading(AlertNo.AL4373, string.Empty, (_) => result = new string[] { PeripheralHelper.SeriesNameFRXC });
+                        PrjFileLoadHelper.ShowMessageForLoading(AlertNo.FRXCChangeCalcMethod, string.Empty, (_) => result = new string[] { PeripheralHelper.SeriesNameFRXC });
                     }
                 }
 
@@ -228,7 +226,7 @@ namespace Views.Project
                                                           (motorizeAxisKey.MotorSeriesName == "EM-A")) &&
                                                            motorizeAxisKey.DriveSeriesName == "FR-E700EX"))
                     {
-                        PrjFileLoadHelper.ShowMessageForLoading(AlertNo.AL4375, string.Empty, (_) => { });
+                        PrjFileLoadHelper.ShowMessageForLoading(AlertNo.E700EXChangeINVEfficiency, string.Empty, (_) => { });
                     }
                 }
 
@@ -247,7 +245,7 @@ namespace Views.Project
                 return Either<T>.Left<Wrong>(() => ProjectFileManagerCommon.ToWrong(ProjectFileManagerCommon.WrongNumber.LoadProjectFileLoadFail, ex, ((ModelService.Exceptions.AlertException)ex.InnerException).AlertNo));
             }
 
-            return Either<T>.Left<Wrong>(() => ProjectFileManagerCommon.ToWrong(ProjectFileManagerCommon.WrongNumber.LoadProjectFileLoadFail, ex, AlertNo.AL003));
+            return Either<T>.Left<Wrong>(() => ProjectFileManagerCommon.ToWrong(ProjectFileManagerCommon.WrongNumber.LoadProjectFileLoadFail, ex, AlertNo.FileLoadUnknownError));
         }
 
         /// <summary>
@@ -286,7 +284,7 @@ namespace Views.Project
                     {
                         return ProjectFileManagerCommon.ToWrong(wrongNum, ex, ((ModelService.Exceptions.AlertException)ex.InnerException).AlertNo);
                     }
-                    return ProjectFileManagerCommon.ToWrong(wrongNum, ex, AlertNo.AL003);
+                    return ProjectFileManagerCommon.ToWrong(wrongNum, ex, AlertNo.FileLoadUnknownError);
                 });
         }
 

@@ -95,12 +95,12 @@ namespace Views.Project
 		private static AlertNo GetAlertNoByException(System.Exception ex)
 		{
 			if (ex is PathTooLongException)
-				return AlertNo.Fatal_0005;
+				return AlertNo.FileSavePathTooLong;
 
 			if (ex is System.UnauthorizedAccessException)
-				return AlertNo.Fatal_0006;
+				return AlertNo.FileSaveUnauthorizedAccess;
 
-			return AlertNo.Fatal_0007;
+			return AlertNo.FileSaveUnknownError;
 		}
 
 
@@ -255,7 +255,7 @@ namespace Views.Project
 			// refused instead of replaced.
 			if (!paramSave.IsOverwrite && isTargetExists)
 			{
-				return Either<object>.Left<Wrong>(ProjectFileManagerCommon.ToWrong(ProjectFileManagerCommon.WrongNumber.SaveCommitTargetExist, AlertNo.Fatal_0007));
+				return Either<object>.Left<Wrong>(ProjectFileManagerCommon.ToWrong(ProjectFileManagerCommon.WrongNumber.SaveCommitTargetExist, AlertNo.FileSaveUnknownError));
 			}
 
 			var ret = BackupFile(paramSave);

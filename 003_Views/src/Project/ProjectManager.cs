@@ -9,6 +9,7 @@ using System.Text.RegularExpressions;
 
 using SyneRia.Core;
 using SyneRia.Extensions;
+using SyneRia.Extensions.Object;
 
 using BrareTra.UIKit;
 using BrareTra.Win32;
@@ -378,7 +379,7 @@ namespace Views.Project
                            else
                            {
                                var grp = (MAxisGroup)copy;
-                               var canGroupInPrjRes = PrjMgrHelper.CanAddGroup(this, grp.GroupSetting.GroupCategory, grp.AxisCount, grp.GroupCount, isCut: true);
+                               var canGroupInPrjRes = PrjMgrHelper.CanAddGroup(this, grp.GroupSetting.GroupCategory, grp.AxisCount, grp.GroupCount, isPaste: true);
                                var copyRes = canGroupInPrjRes.SelectMany(_ =>
                                                  CreateUniqueName(grp, CreateGroupNameList(CurrentGroup, grp.GroupSetting.GroupCategory)),
                                              (_, na) => new { _, na });
@@ -776,7 +777,7 @@ namespace Views.Project
                                                prj.CurrentAxis.AxisSetting.AxisId, prj.CurrentAxis.AxisSetting.AxisName,
                                                prj.ProjectSetting.GetTargetDriveType(mechName).Copy(), prj.CurrentAxis.AxisSetting.GroupCategory.Copy(),
                                                powerSupply, mechCondition.MaximallyIncreasedTorqueCondition, mechCondition.GearOptionCondition, regenerativeOption,
-                                               mechName, SelectionStep.SelectMechanism,
+                                               mechName, SelectionStep.Mechanism,
                                                new MultiAxisChartCondition(prj.CurrentAxis.AxisSetting.AxisId), prj.CurrentGroup.GroupSetting.GroupUnitList, UnitUtility.GetUnitTypes().Copy<IEnumerable<UnitTypeAbs>>(),
                                                driveTemp, driveAlt);
             var axisRes = DefalutProjectLoader.CreateDefaultAxis(prj.CurrentGroup, axisSetting);

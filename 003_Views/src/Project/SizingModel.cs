@@ -4,6 +4,7 @@ using GalaSoft.MvvmLight.Messaging;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
+using SyneRia.Core;
 using SyneRia.Extensions;
 using SyneRia.CustomAttribute;
 using ModelService.Calculation;
@@ -160,7 +161,7 @@ namespace Views.Project
 		/// <remarks>設定がされない場合は行を詰めて印刷する。</remarks>
 		/// <returns>
 		/// </returns>
-		public bool ShouldPrintAxisName => AxisSetting.GroupCategory.Type != AxisType.Legacy;
+		public bool ShouldPrintAxisName => AxisSetting.GroupCategory.Type != MultiAxisType.None;
 
 		/// <summary>
 		/// モータ名を印字するか。
@@ -295,12 +296,12 @@ namespace Views.Project
 		private Either<CalculationStatus, bool> CanCreateCalculationSource()
 		{
 			if (!IsSettingComplete)
-				return Either.Left<CalculationStatus, bool>(CalculationStatus.CalcCancellation_0007);
+				return Either.Left<CalculationStatus, bool>(CalculationStatus.IncompleteSetting);
 
 			// Checked only after the settings are complete, so incomplete settings always report
 			// CalcCancellation_0007.
 			if (!MotionPatternViewModel.MotionPattern.CanCalculation)
-				return Either.Left<CalculationStatus, bool>(CalculationStatus.CalcCancellation_0008);
+				return Either.Left<CalculationStatus, bool>(CalculationStatus.TooManyMotionPattern);
 			
 			return Either.Right<CalculationStatus, bool>(true);
 		}

@@ -254,42 +254,42 @@ namespace Views.Catalog.ViewModel
                 var motorType = motorProductInfo.Key;
                 switch (motorType)
                 {
-                    case MotorType.Rotary:
+                    case MotorType.RotaryServo:
                         yield return new CatalogNode(
                             "{0}`@RotaryServoMotors",
                             CreateMotorSeriesNodes(motorProductInfo).ToArray(),
                             null);
                         break;
 
-                    case MotorType.Direct:
+                    case MotorType.DirectDrive:
                         yield return new CatalogNode(
                             "{0}`@DirectDriveMotors",
                             CreateMotorSeriesNodes(motorProductInfo).ToArray(),
                             null);
                         break;
 
-                    case MotorType.Liniear:
+                    case MotorType.LinearServo:
                         yield return new CatalogNode(
                             "{0}`@LinearServoMotors",
                             CreateMotorSeriesNodes(motorProductInfo).ToArray(),
                             null);
                         break;
 
-                    case MotorType.Induction:
+                    case MotorType.InductionInv:
                         yield return new CatalogNode(
                             "{0}`@InductionMotor",
                             CreateMotorSeriesNodes(motorProductInfo).ToArray(),
                             null);
                         break;
 
-                    case MotorType.IPM:
+                    case MotorType.IPMInv:
                         yield return new CatalogNode(
                             "{0}`@IPMMotor",
                             CreateMotorSeriesNodes(motorProductInfo).ToArray(),
                             null);
                         break;
 
-                    case MotorType.Sensorless:
+                    case MotorType.SensorlessServo:
                         yield return new CatalogNode(
                             "{0}`@PMSensorless",
                             CreateMotorSeriesNodes(motorProductInfo).ToArray(),
@@ -514,14 +514,14 @@ namespace Views.Catalog.ViewModel
             // space is shown, since the speed is shown separately.
             string serisName = motorSeries.SeriesName.Contains("r/min") ? motorSeries.SeriesName.Split(' ')[0] : motorSeries.SeriesName;
 
-            if (motorSeries.RatedType == MotorRatedType.Freq)
+            if (motorSeries.RatedType == MotorRatedType.Hz)
             {
                 // Doubled braces leave literal {0} and {1} placeholders in the interpolated string
                 // for later formatting.
                 return $"{serisName} {motorSeries.DisplayRatedFreq} {motorSeries.Pole}{{0}}" + 
                        $" ({{1}}："+ motorSeries.GetDisplayPowerSupplyVoltage() +$")`@Pole`@PowerSupplyVoltage";
             }
-            else if (motorSeries.RatedType == MotorRatedType.Speed)
+            else if (motorSeries.RatedType == MotorRatedType.Rpm)
             {
                 return $"{serisName} {motorSeries.GetDisplayRatedSpeed()}" +
                        $" ({{0}}：" + motorSeries.GetDisplayPowerSupplyVoltage() + $")`@PowerSupplyVoltage";

@@ -62,7 +62,7 @@ namespace Views.InputSupport.ViewModel
 				if (this.SupportContent.InputSupportData.InertiaList.Count() >= MaxInertia)
 				{
 					Action<string> yes = _ => { };
-					AlertMessenger.Show(ModelService.ViewMessage.MaxInertia, yes);
+					AlertMessenger.Show(ModelService.AlertNo.CannotAddShape, yes);
 					return;
 				}
 
@@ -80,7 +80,7 @@ namespace Views.InputSupport.ViewModel
 
 				Action<string> yes = _ => this.SupportContent.Remove();
 				Action<string> no = _ => { }; ;
-				AlertMessenger.Show(ModelService.ViewMessage.ItemDeleteConfirmation, yes, no);
+				AlertMessenger.Show(ModelService.AlertNo.ConfirmDeleteShape, yes, no);
 			}));
 
 
@@ -108,7 +108,7 @@ namespace Views.InputSupport.ViewModel
 					// The alert is expected to run the chosen callback before returning; only the
 					// "no" answer keeps the dialog open.
 					Action<string> no = _ => close = false;
-					AlertMessenger.Show(ModelService.ViewMessage.ClosingConfirmation, yes, no);
+					AlertMessenger.Show(ModelService.AlertNo.ConfirmInputSupportCancel, yes, no);
 				}
 
 				if (close)

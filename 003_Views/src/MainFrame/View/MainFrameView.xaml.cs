@@ -85,6 +85,12 @@ namespace Views.MainFrame.View
 
 		protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
 		{
+			// The project is offered for saving first; cancelling that prompt keeps the window open.
+			if (!this.vmMainFrame.CloseConfirmCommand())
+			{
+				e.Cancel = true;
+			}
+
 			base.OnClosing(e);
 			// If a handler cancelled the close, children stay open and user data is not saved.
 			if (e.Cancel) return;
@@ -291,6 +297,15 @@ namespace Views.MainFrame.View
 		private void SizingModelList_SelectionChanged(object sender, SelectionChangedEventArgs e) => _focusManager.SizingModelList_SelectionChanged(sender, e);
 
 		private void AxisList_SelectionChanged(object sender, SelectionChangedEventArgs e) => _focusManager.AxisList_SelectionChanged(sender, e);
+
+		/// <summary>
+		/// A project file dropped on the window is opened; of several files only the first is used.
+		/// </summary>
+		private void OnDrop(object sender, DragEventArgs e)
+		{
+			var files = e.Data.GetData(DataFormats.FileDrop) as string[];
+			this.vmMainFrame.DropOpenCommand.Execute(files?.FirstOrDefault());
+		}
 
 		private void OnRenameMenuClick(object sender, RoutedEventArgs e)
 		{

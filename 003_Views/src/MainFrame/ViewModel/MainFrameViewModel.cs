@@ -147,7 +147,7 @@ namespace Views.MainFrame.ViewModel
                 else
                 {
                     // プロジェクトファイル以外をコマンドラインより受け取った旨のアラートを表示する必要がある。
-                    AlertMessenger.Show((int)AlertNo.LoadWrongFileType, _ => { });
+                    AlertMessenger.Show((int)AlertNo.ProjectLoadInvalidFile, _ => { });
                      
                 }
             }
@@ -166,7 +166,7 @@ namespace Views.MainFrame.ViewModel
         public void CreateSingleAXPrj()
         {
             // 0 is passed as the MultiAxisType for a single-axis project.
-            ConfirmSaveProject(AlertNo.PrjCreateConfirm, () => NewProject(false, 0));
+            ConfirmSaveProject(AlertNo.SaveByNewProject, () => NewProject(false, 0));
         }
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace Views.MainFrame.ViewModel
         /// </summary>
         public void CreateMultiAXPrj()
         {
-            ConfirmSaveProject(AlertNo.PrjCreateConfirm, () => NewProject(false, MultiAxisType.MultiAxis));
+            ConfirmSaveProject(AlertNo.SaveByNewProject, () => NewProject(false, MultiAxisType.MultiAxis));
         }
 
         private bool SaveInner(bool isOverwrite)
@@ -275,7 +275,7 @@ namespace Views.MainFrame.ViewModel
 
         public void LoadProject(string path)
         {
-            ConfirmSaveProject(AlertNo.PrjLoadConfirm, () =>
+            ConfirmSaveProject(AlertNo.SaveByOpen, () =>
             {
                 LoadProcess(path);
             });
@@ -400,7 +400,7 @@ namespace Views.MainFrame.ViewModel
                     }
                     else
                     {
-                        ShowWrong(new WrongCollection(ProjectFileManagerCommon.ToWrong((ProjectFileManagerCommon.WrongNumber)w.MessageId, AlertNo.CreateProject)));
+                        ShowWrong(new WrongCollection(ProjectFileManagerCommon.ToWrong((ProjectFileManagerCommon.WrongNumber)w.MessageId, AlertNo.NewProjectUnknownError)));
                         return false;
                     }                  
                 },
@@ -746,7 +746,7 @@ namespace Views.MainFrame.ViewModel
                         // multi-axis group a mechanism group; any other type gives a parentless
                         // drive group.
                         var category =
-                            new GroupCategory(MultiAxisType.Drive, ParentType.Non, 0);
+                            new GroupCategory(MultiAxisType.Drive, ParentType.None, 0);
                         if (groupType == MultiAxisType.Mechanism)
                         {
                             category =
@@ -809,7 +809,7 @@ namespace Views.MainFrame.ViewModel
                         Action<string> cancel = _ => { };
                         // The "`@" prefix passes the category name as an option to the
                         // confirmation alert text.
-                        AlertMessenger.Show((int)AlertNo.PrjChangeGroupType, string.Empty, "`@" + category.TypeName, action, cancel);
+                        AlertMessenger.Show((int)AlertNo.ChangeGroupAndInitialize, string.Empty, "`@" + category.TypeName, action, cancel);
                     });
                 }
 
@@ -838,11 +838,11 @@ namespace Views.MainFrame.ViewModel
                             int alertNo = 0;
                             if (Project.CurrentItem is MAxis)
                             {
-                                alertNo = (int)AlertNo.PrjDelete;
+                                alertNo = (int)AlertNo.ConfirmDeleteAxis;
                             }
                             else
                             {
-                                alertNo = (int)AlertNo.PrjGroupDelete;
+                                alertNo = (int)AlertNo.ConfirmDeleteGroup;
                             }
                             // The current item is read when the user confirms, not when the alert
                             // opens.
@@ -983,7 +983,7 @@ namespace Views.MainFrame.ViewModel
                             // Any load failure from a dropped file is recorded so the alert can
                             // offer to save an error log.
                             App.SetException(ex);
-                            AlertMessenger.Show((int)AlertNo.Exception, _ => App.SaveErrorLog(), _ => { });
+                            AlertMessenger.Show((int)AlertNo.SystemError, _ => App.SaveErrorLog(), _ => { });
                         }
 
                     }, path => !string.IsNullOrEmpty(path));
@@ -1046,7 +1046,7 @@ namespace Views.MainFrame.ViewModel
                             Project.CurrentAxis.CanCalculation = true;
                             Project.CurrentAxis.IsCalculationCancel = !Project.CurrentAxis.CanCalculation;
                             // ここで計算中にする
-                            Project.CurrentAxis.Send(CalculationStatus.Calcurating);
+                            Project.CurrentAxis.Send(CalculationStatus.Calculating);
 
                             Project.CurrentAxis.Send(CalculationEvent.CalculationStart);
                         }
@@ -1064,7 +1064,7 @@ namespace Views.MainFrame.ViewModel
         {
             // Returns true only when closing may proceed without waiting on an alert; with an open
             // prompt it returns false.
-            get { return _closeConfirmCommand ?? (_closeConfirmCommand = () => ConfirmSaveProject(AlertNo.PrjCloseConfirm, () => { })); }
+            get { return _closeConfirmCommand ?? (_closeConfirmCommand = () => ConfirmSaveProject(AlertNo.SaveByClose, () => { })); }
         }
 
         #endregion

@@ -72,6 +72,24 @@ namespace Views.Motion.View
             }
         }
 
+        /// <summary>
+        /// The panel that has the focus is the one copy and paste act on.
+        /// </summary>
+        private void OnSettingPanelFocused(object sender, RoutedEventArgs e)
+        {
+            MainViewModel.MotionPatternViewModel.SelectedPanel = MotionPanel.Setting;
+        }
+
+        private void OnListPanelFocused(object sender, RoutedEventArgs e)
+        {
+            MainViewModel.MotionPatternViewModel.SelectedPanel = MotionPanel.List;
+        }
+
+        private void OnGraphPanelFocused(object sender, RoutedEventArgs e)
+        {
+            MainViewModel.MotionPatternViewModel.SelectedPanel = MotionPanel.Graph;
+        }
+
         private void OnCurrentStepChanged(object sender, EventArgs e)
         {
             // Collapsing and showing again within one call forces the first tab to lay out again

@@ -243,7 +243,7 @@ namespace Views.Motion.View
             return newAxis;
         }
 
-        private static XYDataSeries CreateXYDataSeries(string type, WaveCaption caption, SmoothingWaveDisplaySetting displaySetting, WavePlot plot)
+        private static XYDataSeries CreateXYDataSeries(string type, WaveCaption caption, WaveDisplaySetting displaySetting, WavePlot plot)
         {
             XYDataSeries series = new XYDataSeries();
             // Must match the Name of the axis created in CreateYAxis for the same type.

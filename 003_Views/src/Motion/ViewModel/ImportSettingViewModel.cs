@@ -1,10 +1,8 @@
 using System.Linq;
 using GalaSoft.MvvmLight;
 using ModelService.Component.Motion.Import;
-using BrareTra.DependencyProperty.Binding;
 using BrareTra.Input;
 using BrareTraService.Chart;
-using Views.Motion.Util.CalculationPoint;
 
 namespace Views.Motion.ViewModel
 {
@@ -45,9 +43,9 @@ namespace Views.Motion.ViewModel
         /// Going to the next step is blocked by a setting error or by any import error other than
         /// the point limit; too many points alone only sets IsOverPoints.
         /// </summary>
-        public bool CanMove => !Setting.HasError && !ErrorInfos.WhetherOtherErrorItem(ImportPointError.EXCEED_MAXIMUM_DATA_POINTS);
+        public bool CanMove => !Setting.HasError && !ErrorInfos.WhetherOtherErrorItem(ImportPointError.OverPoints);
         public int SelectedTabItem { get; set; }
-        public bool IsOverPoints => ErrorInfos.WhetherErrorItem(ImportPointError.EXCEED_MAXIMUM_DATA_POINTS);
+        public bool IsOverPoints => ErrorInfos.WhetherErrorItem(ImportPointError.OverPoints);
         MotionPointManagerAbs MotionPointManager { get; }
         public ImportSettingAbs Setting => MotionPointManager.ImportSetting;
         public DataTableManager DataTableManager => MotionPointManager.DataTableManager;

@@ -9,14 +9,8 @@ using ModelService.Component;
 using ModelService.Component.Mechanism;
 using SyneRia.Core;
 using SyneRia.Collections;
-using BrareTra.Content;
 using System.Collections.Generic;
-using BrareTra.Events;
-using BrareTraService.MessageKit;
-using Views.Motion.Util.CalculationPoint;
-using Views.Importer.RulesChecker.Util;
 using BrareTra.UIKit;
-using BrareTra.Utilities;
 
 namespace Views.Motion.ViewModel
 {
@@ -37,7 +31,7 @@ namespace Views.Motion.ViewModel
             MotionPointManagerAbs motionPointManager = null;
             // Only the CSV time-value type uses the generic manager; every other type is cast to
             // log-viewer data, and an input of another type fails that cast.
-            if (fileData.GetImportedFileType() == ImportedFileType.CSV_DT_VALUE)
+            if (fileData.GetImportedFileType() == ImportedFileType.Csv)
             {
                 motionPointManager = new MotionPointManager(
                     fileData,
@@ -117,7 +111,7 @@ namespace Views.Motion.ViewModel
                                             if (TotalCount + CreateMotionPointData().Points.Points.Count() > ProjectSetting.UpperLimitOfPoints)
                                             {
                                                 AlertMessenger.Show(
-                                                    GUIDNumber.IMPORT_OVERFLOW_POINTS,
+                                                    ModelService.AlertNo.TooManyTotalMotionPatternError,
                                                     s => { });
                                             }
                                             else

@@ -3,11 +3,9 @@ using GalaSoft.MvvmLight;
 using ModelService.Component;
 using SyneRia.Extensions;
 using BrareTra;
-using BrareTra.DependencyProperty.Binding;
 using BrareTra.Input;
 using BrareTra.Localization;
 using BrareTraService.MMvvmLight;
-using BrareTra.Localization.TranslateExtension;
 
 namespace Views.Motion.ViewModel
 {
@@ -78,7 +76,7 @@ namespace Views.Motion.ViewModel
 
             // Rebuilds the display value whenever the language changes; UnregisterEvent must
             // discard this switcher or it keeps the cell alive.
-            switcher = new TranslationSwitcher(() => ElementHelper.RequestNotifyDisplayValue(Element));
+            switcher = new TranslationSwitcher(() => RaisePropertyChanged(nameof(Value)));
         }
 
         public void UnregisterEvent()

@@ -4,7 +4,7 @@ using SyneRia.Extensions;
 using GalaSoft.MvvmLight;
 using ModelService.Component.Motion;
 using BrareTra.Localization;
-using BrareTra.Localization.TranslateExtension;
+using static BrareTra.Localization.TranslateExtension;
 
 namespace Views.Motion.ViewModel
 {
@@ -47,7 +47,7 @@ namespace Views.Motion.ViewModel
         {
             // The name is translated only for display, so the copied text is the localized name;
             // OnPaste turns it back into a key first.
-            return SelectedItem.Translate();
+            return Translate(SelectedItem, false);
         }
 
         #region IEditorCell
@@ -55,7 +55,7 @@ namespace Views.Motion.ViewModel
         {
             // Text that maps to no key is ignored; a key that is not an enum name is then dropped
             // by the SelectedItem setter.
-            value.ConvertToKey().Match(
+            ConvertToKey(value).Match(
                 () => { },
                 k => SelectedItem = k);
 
@@ -63,7 +63,7 @@ namespace Views.Motion.ViewModel
 
         public bool IsValid(string value)
         {
-            return value.ConvertToKey().Match(
+            return ConvertToKey(value).Match(
                 () => false,
                 k => k.TryParseEnum(out _, InputType.GetEnumType()));
         }

@@ -2,6 +2,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using ModelService.Component;
 using ModelService.Component.Motion;
+using ModelService.Component.Unit;
 using SyneRia.Core;
 using SyneRia.Extensions;
 using BrareTra.Localization;
@@ -409,8 +410,8 @@ namespace Views.Motion.ViewModel
         /// </summary>
         Dictionary<MotionItemType, ColHeaderCaption> _colNameConvertTable = new Dictionary<MotionItemType, ColHeaderCaption>()
         {
-            { MotionItemType.AddMass, new ColHeaderCaption(SpecificationType.AddMass, "Add") },
-            { MotionItemType.AddThrust, new ColHeaderCaption(SpecificationType.AddThrust, "Add") }
+            { MotionItemType.AddMass, new ColHeaderCaption(SpecificationType.MassOfLoad, "Add") },
+            { MotionItemType.AddThrust, new ColHeaderCaption(SpecificationType.Thrustload, "Add") }
         };
 
         public SectionListColHeaderCellSetting(MotionItemType type, Func<SpecificationType, String> specificationNameGetter, SectionListColumnSetting sectionListColumnSetting)

@@ -1,7 +1,6 @@
 using System.Linq;
 using GalaSoft.MvvmLight;
 using ModelService.Component.Motion.Import;
-using Views.Motion.Util.CalculationPoint;
 
 namespace Views.Motion.ViewModel
 {
@@ -39,8 +38,8 @@ namespace Views.Motion.ViewModel
         /// Same rule as the import page, but it reads the smoothing settings and the smoothing
         /// error list.
         /// </summary>
-        public bool CanMove => !Setting.HasError && !ErrorInfos.WhetherOtherErrorItem(ImportPointError.EXCEED_MAXIMUM_DATA_POINTS);
-        public bool IsOverPoints => ErrorInfos.WhetherErrorItem(ImportPointError.EXCEED_MAXIMUM_DATA_POINTS);
+        public bool CanMove => !Setting.HasError && !ErrorInfos.WhetherOtherErrorItem(ImportPointError.OverPoints);
+        public bool IsOverPoints => ErrorInfos.WhetherErrorItem(ImportPointError.OverPoints);
         public MotionPointManagerAbs MotionPointManager { get; }
         public ImportedFileType Type => MotionPointManager.ImportedFileType;
         public SmoothingSetting Setting => MotionPointManager.SmoothingSetting;

@@ -1,6 +1,7 @@
 using GalaSoft.MvvmLight;
 using SyneRia.Core;
 using ModelService.Component;
+using ModelService.Component.Unit;
 
 namespace Views.Motion.ViewModel
 {

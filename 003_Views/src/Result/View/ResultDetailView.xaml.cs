@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using C1.WPF.DataGrid;
 using SyneRia.Localization;
 using SyneRia.Core;
-using SyneRia.UI;
 using ModelService.Component.Result;
 using ModelService.Exceptions;
 using BrareTra;

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
+using C1.WPF;
 using C1.WPF.DataGrid;
 using SyneRia.Extensions.Object;
 using ModelService.Component.Result;

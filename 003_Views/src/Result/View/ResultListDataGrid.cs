@@ -109,8 +109,8 @@ namespace Views.Result.View
 					ResultListTemplateColumn column = null;
 					switch (item.ColumnType)
 					{
-						case ColumnType.CheckBox:
-						case ColumnType.Radio:
+						case ColumnType.Fix:
+						case ColumnType.Select:
 							column = CreateSelectColumn(item.Name, item.IsFixedDuringSelectionAndFixation);
 							break;
 						case ColumnType.Result:
@@ -120,14 +120,14 @@ namespace Views.Result.View
 							column = CreateMotorKindColumn(item.Name, item.IsFixedDuringSelectionAndFixation);
 							break;
 						case ColumnType.Text:
-						case ColumnType.Enclosure:
+						case ColumnType.Motor:
 							column = CreateTextColumn(item.Name, item.IsFixedDuringSelectionAndFixation);
 							break;
 						case ColumnType.Numeric:
 							column = CreateNumericColumn(item.Name, item.IsFixedDuringSelectionAndFixation);
 							break;
-						case ColumnType.AxisPosition:
-						case ColumnType.AxisRPM:
+						case ColumnType.DataBar:
+						case ColumnType.DisplayOnNgDataBar:
 							column = CreateDataBarColumn(item.Name, item.IsFixedDuringSelectionAndFixation);
 							break;
 						default:

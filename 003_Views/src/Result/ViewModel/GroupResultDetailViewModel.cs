@@ -14,8 +14,6 @@ using ModelService.Component.Result;
 using ModelService.Component.Unit;
 using ModelService.Component.UnitSetting;
 using BrareTraService.Chart;
-using Views.Control;
-using Views.Control.ResultDrive;
 using Views.Project;
 
 namespace Views.Result.ViewModel
@@ -34,7 +32,7 @@ namespace Views.Result.ViewModel
 
         protected override SpecificationType XItem
         {
-            get { return SpecificationType.OperationTime; }
+            get { return SpecificationType.Time; }
         }
 
         protected override IEnumerable<SpecificationType> YItems
@@ -45,13 +43,13 @@ namespace Views.Result.ViewModel
                 // first read. ZConvGroup groups also chart effective current.
                 if (_yItems == null)
                 {
-                    if (GroupSetting.GroupCategory.Type == MultiAxisType.ZConvGroup)
+                    if (GroupSetting.GroupCategory.Type == MultiAxisType.MultifunctionConverter)
                     {
-                        _yItems = new SpecificationType[] { SpecificationType.PowerUsageRate, SpecificationType.CurrentEffective };
+                        _yItems = new SpecificationType[] { SpecificationType.Output, SpecificationType.Current };
                     }
                     else
                     {
-                        _yItems = new SpecificationType[] { SpecificationType.PowerUsageRate };
+                        _yItems = new SpecificationType[] { SpecificationType.Output };
                     }
                 }
                 return _yItems;
@@ -224,7 +222,7 @@ namespace Views.Result.ViewModel
             {
                 EnergySavingMessage = "SimpleConverterMessage";
             }
-            else if(groupSetting.GroupCategory.Type == MultiAxisType.ZConvGroup)
+            else if(groupSetting.GroupCategory.Type == MultiAxisType.MultifunctionConverter)
             {
                 EnergySavingMessage = "MultifunctionConverterMessage";
             }
@@ -239,9 +237,9 @@ namespace Views.Result.ViewModel
         {
             switch (type)
             {
-                case SpecificationType.PowerUsageRate:
+                case SpecificationType.Output:
                     return WaveCaptionHelper.CreateWaveCaption("Output", "kW");
-                case SpecificationType.CurrentEffective:
+                case SpecificationType.Current:
                     return WaveCaptionHelper.CreateWaveCaption("Current", "A");
                 default:
                     return base.CreateWaveCaption(type);
@@ -256,10 +254,10 @@ namespace Views.Result.ViewModel
 
             switch (type)
             {
-                case SpecificationType.PowerUsageRate:
+                case SpecificationType.Output:
                     return StandardValuePointHelper.ConvertFromStandardValuePoints(points, unit,
                         UnitInfoHelper.GetUnitType(GroupSetting.GroupUnitList, UnitUtility.UnitType.Power).GetUnit("kW"));
-                case SpecificationType.CurrentEffective:
+                case SpecificationType.Current:
                     return StandardValuePointHelper.ConvertFromStandardValuePoints(points, unit,
                         UnitInfoHelper.GetUnitType(GroupSetting.GroupUnitList, UnitUtility.UnitType.Current).GetUnit("A"));
                 default:

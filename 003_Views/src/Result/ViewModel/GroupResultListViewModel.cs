@@ -43,7 +43,7 @@ namespace Views.Result.ViewModel
             {
                 // The command is created on first read and reused, so every binding gets the same
                 // instance.
-                if (_toDriveSelectionCommand == null) _toDriveSelectionCommand = new RelayCommand(() => GroupSetting.ProjectMessenger.Send(SelectionStep.DriveSetting));
+                if (_toDriveSelectionCommand == null) _toDriveSelectionCommand = new RelayCommand(() => GroupSetting.ProjectMessenger.Send(SelectionStep.DriveSelection));
                 return _toDriveSelectionCommand;
             }
         }
@@ -208,7 +208,7 @@ namespace Views.Result.ViewModel
                     break;
 
                 // オーバーカウントなら
-                case CalculationStatus.OverCountError:
+                case CalculationStatus.OverCount:
                     ErrorMessage = "MSG_OverCountError";
                     // Unlike the other errors, an over-count also resets the candidates held by
                     // the list.

@@ -84,7 +84,7 @@ namespace Views.Result.ViewModel
             {
                 // Asks, through the project messenger, to move to the motion-pattern step for the
                 // given axis. Whoever handles the Tuple message performs the actual switch.
-                return _toMotionPatternCommand ?? (_toMotionPatternCommand = new RelayCommand<MAxis>(axis => { Project.ProjectMessenger.Send(new Tuple<MAxis, SelectionStep>(axis, SelectionStep.Motion)); }));
+                return _toMotionPatternCommand ?? (_toMotionPatternCommand = new RelayCommand<MAxis>(axis => { Project.ProjectMessenger.Send(new Tuple<MAxis, SelectionStep>(axis, SelectionStep.MotionPattern)); }));
             }
         }
         private RelayCommand<MAxis> _toMotionPatternCommand;

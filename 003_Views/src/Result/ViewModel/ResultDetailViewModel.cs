@@ -18,6 +18,7 @@ using SyneRia;
 using SyneRia.Extensions;
 using SyneRia.Math;
 using BrareTraService.Chart;
+using SpeedUnit = ModelService.Component.Motion.SpeedUnit;
 
 namespace Views.Result.ViewModel
 {
@@ -107,7 +108,7 @@ namespace Views.Result.ViewModel
         /// プロットグラフのXアイテム
         /// ResultDetailViewModelはモータ回転数固定
         /// </summary>
-        protected override SpecificationType XItem => SpecificationType.MotorEndFrequency;
+        protected override SpecificationType XItem => SpecificationType.Time;
 
         /// <summary>
         /// 計算過程を表示するコマンドです。
@@ -187,13 +188,13 @@ namespace Views.Result.ViewModel
                         return WaveCaptionHelper.CreateWaveCaption("MotorEndSpeed", "m/s");
                     }
 
-                    if (AxisSetting.SpeedUnitGetter() == SpeedUnit.Frequency)
+                    if (AxisSetting.SpeedUnitGetter() == SpeedUnit.OperatingFrequency)
                     {
                         return WaveCaptionHelper.CreateWaveCaption("MotorEndSpeed", "Hz");
                     }
                     return WaveCaptionHelper.CreateWaveCaption("MotorEndSpeed", "r/min");
 
-                case SpecificationType.MotorEndTorque:
+                case SpecificationType.Torque:
                     if (AxisSetting.IsLinearServo)
                     {
                         return WaveCaptionHelper.CreateWaveCaption("MotorEndThrust", "N");
@@ -222,18 +223,18 @@ namespace Views.Result.ViewModel
                         return StandardValuePointHelper.ConvertFromStandardValuePoints(points, xUnit, UnitInfoHelper.GetUnitType(AxisSetting.AxisUnitList, UnitUtility.UnitType.Speed).GetUnit("m/s"));
                     }
 
-                    if (AxisSetting.SpeedUnitGetter() == SpeedUnit.Frequency)
+                    if (AxisSetting.SpeedUnitGetter() == SpeedUnit.OperatingFrequency)
                     {
                         // Frequency display needs the pole count, so this branch assumes the
                         // selected item's key is a MotorizeKeyInverter; any other key type throws
                         // on the cast.
                         var pole = ((MotorizeKeyInverter)SelectedItem.MotorizeKey).Pole;
                         // X is taken raw, without the xUnit conversion used by the other branches.
-                        return points.Points.Select((p) => new Point(p.X.Value, UnitConvert.ConvertRadsToHz(p.Y.Value, pole)));
+                        return points.Points.Select((p) => new Point((double)p.X.Value, (double)UnitConvert.ConvertRadsToHz(p.Y.Value, pole)));
                     }
                     return StandardValuePointHelper.ConvertFromStandardValuePoints(points, xUnit, UnitInfoHelper.GetUnitType(AxisSetting.AxisUnitList, UnitUtility.UnitType.AngularSpeed).GetUnit("r/min"));
 
-                case SpecificationType.MotorEndTorque:
+                case SpecificationType.Torque:
                     if (AxisSetting.IsLinearServo)
                     {
                         return StandardValuePointHelper.ConvertFromStandardValuePoints(points, xUnit, UnitInfoHelper.GetUnitType(AxisSetting.AxisUnitList, UnitUtility.UnitType.Force).GetUnit("N"));

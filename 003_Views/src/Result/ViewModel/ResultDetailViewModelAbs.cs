@@ -186,8 +186,8 @@ namespace Views.Result.ViewModel
         {
             get
             {
-                return SelectedItem != null ? SelectedItem.Result.Value == ModelService.Component.Result.Result.Selection_Complete ||
-                                              SelectedItem.Result.Value == ModelService.Component.Result.Result.Fix            : false;
+                return SelectedItem != null ? SelectedItem.Result.Value == ModelService.Component.Result.Result.Ok ||
+                                              SelectedItem.Result.Value == ModelService.Component.Result.Result.Warning            : false;
             }
         }
 
@@ -232,12 +232,12 @@ namespace Views.Result.ViewModel
             // Only the display settings for this view's Y items are kept, with application
             // defaults used for any that are missing.
             var waveDisplaySettingsPart = waveDisplaySettings.Part(YItems.Select(i => i.GetEnumName()), ApplicationInfo.InitialWaveDisplaySettings);
-            // The chart X axis is always built from MotorEndFrequency here; UpdateChartCaptions
-            // later uses XItem instead.
-            ChartSetting = CreateChartSetting(SpecificationType.MotorEndFrequency, YItems, waveDisplaySettingsPart);
+            // The chart X axis is always built from Time here; UpdateChartCaptions later uses XItem
+            // instead.
+            ChartSetting = CreateChartSetting(SpecificationType.Time, YItems, waveDisplaySettingsPart);
             // The calculation process view starts enabled only if the user's valid function list
             // has that code; OnSecretFunctionChanged can toggle it later.
-            EnabledCalculationProcessView = UserSettingInfo.ValidFuncList.ValidFuncName.Any(x => x.SecretFunctionCode == ModelService.Component.SecretFunction.Code.HierarchicalCalculationProcess);
+            EnabledCalculationProcessView = UserSettingInfo.ValidFuncList.ValidFuncName.Any(x => x.SecretFunctionCode == ModelService.Component.SecretFunction.Code.CalculationResultView);
         }
 
         /// <summary>
@@ -354,12 +354,12 @@ namespace Views.Result.ViewModel
         {
             // The hierarchical process code toggles the process view; the assumption checkbox code
             // only rebuilds the details list.
-            if (code.Item1 == ModelService.Component.SecretFunction.Code.HierarchicalCalculationProcess)
+            if (code.Item1 == ModelService.Component.SecretFunction.Code.CalculationResultView)
             {
                 EnabledCalculationProcessView = code.Item2;
             }
 
-            if (code.Item1 == ModelService.Component.SecretFunction.Code.HierarchicalAssumptionDisplayCheckBox)
+            if (code.Item1 == ModelService.Component.SecretFunction.Code.CurrentEffectiveLoadRate)
             {
                 UpdateResultDetails();
             }

@@ -204,12 +204,12 @@ namespace Views.Result.ViewModel
         {
             switch (status)
             {
-                case CalculationStatus.Executing:
+                case CalculationStatus.CalculationStart:
                     ErrorMessage = null;
                     IsWarning = true;
                     ResultList.CalculationStart();
                     break;
-                case CalculationStatus.GoodResult:
+                case CalculationStatus.CalculationEnd:
                     IsWarning = true;
                     // A fixed result is passed when the user specified either the motor capacity
                     // or the drive capacity. The first item that is marked as selected becomes the
@@ -234,12 +234,12 @@ namespace Views.Result.ViewModel
                     ResultDetail.SelectedItem = null;
                     IsWarning = true;
                     break;
-                case CalculationStatus.ImproperSetting:
+                case CalculationStatus.IncompleteSetting:
                     ErrorMessage = "MSG_IncompleteSetting";
                     ResultDetail.SelectedItem = null;
                     IsWarning = true;
                     break;
-                case CalculationStatus.ExceedsMotionPatternMax:
+                case CalculationStatus.TooManyMotionPattern:
                     ErrorMessage = "MSG_TooManyMotionPattern";
                     ResultDetail.SelectedItem = null;
                     IsWarning = true;
@@ -330,7 +330,7 @@ namespace Views.Result.ViewModel
         /// <param name="code">秘密機能</param>
         private void OnSecretFunctionChanged(Tuple<Code, bool> code)
         {
-            if (code.Item1 == Code.EnabledRateColumn)
+            if (code.Item1 == Code.CurrentEffectiveLoadRate)
             {
                 // Enabling the rate column changes which columns are display settings. The cache
                 // is cleared and the list is re-announced, so the bound view rebuilds it.

@@ -20,6 +20,7 @@ using SyneRia.Core;
 using Views.Project;
 using SyneRia.Globalization;
 using ModelService.Component.MModel;
+using ModelService.Exceptions;
 
 namespace Views.Tools.ViewModel
 {

@@ -154,7 +154,7 @@ namespace Views.Tools.ViewModel
          else
          {
             // マルチアンプとサーボアンプが1個のみのサーボアンプ軸であれば、配下に軸があるか否かで有効を判定
-            if (Source.SystemType == MultiAxisType.NoUse || Source.SystemType == MultiAxisType.MultiAmp)
+            if (Source.SystemType == MultiAxisType.NoUse || Source.SystemType == MultiAxisType.MultiAxisServoAmp)
             {
                IsEnabled = Children.Any(child => child.IsEnabled);
             }
@@ -184,7 +184,7 @@ namespace Views.Tools.ViewModel
       {
          if (parent.Parent == null)
          {
-            if (parent.Source.SystemType == MultiAxisType.MultiAmp)
+            if (parent.Source.SystemType == MultiAxisType.MultiAxisServoAmp)
             {
                return true;
             }

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Views.Common;
 using BrareTraService.MMvvmLight;
-using ModelService.Component.MCalculation.DriveCalcInfo;
 
 namespace Views.Transmission.View
 {

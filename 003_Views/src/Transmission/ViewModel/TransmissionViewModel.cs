@@ -54,7 +54,7 @@ namespace Views.Transmission.ViewModel
 
         public override SelectionStep SelectionStep
         {
-            get { return SelectionStep.Transmission; }
+            get { return SelectionStep.TransMission; }
         }
 
         /// <summary>
@@ -143,7 +143,7 @@ namespace Views.Transmission.ViewModel
             {
                 if (_linkToMotorCommand == null)
                 {
-                    _linkToMotorCommand = new RelayCommand(() => Send(SelectionStep.Motor));
+                    _linkToMotorCommand = new RelayCommand(() => Send(SelectionStep.MotorSelection));
                 }
                 return _linkToMotorCommand;
             }

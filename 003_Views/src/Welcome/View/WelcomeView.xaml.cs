@@ -7,7 +7,6 @@ using System.Windows.Media.Animation;                   //!<アニメーショ�
 using System.Windows.Threading;                         //!< DispatcherTimer
 using ModelService;                                     //!< ModelService
 using SyneRia;                                            //!< SyneRia
-using SyneRia.Extensions.Delegate;                        //!< API
 using BrareTra;
 using BrareTra.Controls;                                //!< MUSBGroupBox
 using BrareTra.Win32;                                   //!< API

@@ -2,7 +2,7 @@ using System.Runtime.Serialization; //!< データコントラクト属性・デ
 using SyneRia.Localization;           //!< 多言語対応
 using ModelService.Component.MotorDriveSelection;
 using ModelService.Component.Project;
-using ModelService.Component.Project.ProjectSettingUtilty;
+using static ModelService.Component.Project.ProjectSettingUtilty;
 
 namespace Views.Welcome.ViewModel
 {

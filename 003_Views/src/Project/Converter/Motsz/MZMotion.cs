@@ -5,6 +5,7 @@ using ModelService;
 using ModelService.Component;
 using ModelService.Component.Motion;
 using Views.Project.Converter.Helper;
+using SpeedUnit = SyneRia.Math.SpeedUnit;
 
 namespace Views.Project.Converter.Motsz
 {
@@ -147,14 +148,14 @@ namespace Views.Project.Converter.Motsz
                 {
                     // AddRight makes the new section the selected one, and the cast on the next
                     // line depends on that.
-                    vm.MotionPattern.SectionManager.AddRight(SectionType.TrapezoidSection, null);
+                    vm.MotionPattern.SectionManager.AddRight(SectionType.Trapezoid, null);
                     var tSection = (TrapezoidSection) vm.MotionPattern.SectionManager.SelectedSection;
 
                     // 速度設定
                     if (indexSetting.AccelerationData.FeedRateBackColor == 0xFFFFFF)
                     {
                         // 速度を入力する
-                        tSection.Base.InputType.Type = TrapezoidSectionInputType.周期速度OR移動時間決定;
+                        tSection.Base.InputType.Type = TrapezoidSectionInputType.FeedSpeed;
                         // FeedRate and every other Value read in this method is assumed non-null;
                         // a null value throws InvalidOperationException.
                         tSection.Base.Speed.SetValue(
@@ -163,7 +164,7 @@ namespace Views.Project.Converter.Motsz
                     else
                     {
                         // 移動時間を入力する
-                        tSection.Base.InputType.Type = TrapezoidSectionInputType.移動量OR周期速度OR移動時間決定;
+                        tSection.Base.InputType.Type = TrapezoidSectionInputType.FeedTime;
                         // When the speed cell is not white, the saved positioning time is used in
                         // its place.
                         tSection.Base.Time.SetValue(
@@ -188,7 +189,7 @@ namespace Views.Project.Converter.Motsz
                     }
 
                     // 加減速度
-                    tSection.AccelDecel.InputType.Type = TrapezoidSectionAccelDecelInputType.加減速度と時間;
+                    tSection.AccelDecel.InputType.Type = TrapezoidSectionAccelDecelInputType.Time;
                     tSection.AccelDecel.AccelTime.SetValue(
                         new StandardValue(indexSetting.AccelerationData.AccelerationTime.Value));
 
@@ -209,7 +210,7 @@ namespace Views.Project.Converter.Motsz
                 else
                 {
                     // The saved dwell time becomes the length of the constant-speed section.
-                    vm.MotionPattern.SectionManager.AddRight(SectionType.ConstantSpeedSection, null);
+                    vm.MotionPattern.SectionManager.AddRight(SectionType.ConstantSpeed, null);
                     var cSection = (ConstantSpeedSection) vm.MotionPattern.SectionManager.SelectedSection;
                     cSection.Base.Time.SetValue(
                         new StandardValue(indexSetting.DecelerationData.DwellTime.Value));
@@ -301,11 +302,11 @@ namespace Views.Project.Converter.Motsz
                 {
                     // AddRight selects the new section, and the cast on the next line depends on
                     // that.
-                    vm.MotionPattern.SectionManager.AddRight(SectionType.AccelDecelSection, null);
+                    vm.MotionPattern.SectionManager.AddRight(SectionType.AccelDecel, null);
                     var aSection = (AccelDecelSection) vm.MotionPattern.SectionManager.SelectedSection;
 
                     // 速度を入力する
-                    aSection.Base.InputType.Type = AccelDecelSectionInputType.時間と傾き;
+                    aSection.Base.InputType.Type = AccelDecelSectionInputType.FinalVelocity;
                     // The end speed is scaled into m/s, or rad/s for a rotary table, using the
                     // same factor map as positioning.
                     aSection.Base.FinalVelocity.SetValue(new StandardValue(
@@ -314,7 +315,7 @@ namespace Views.Project.Converter.Motsz
                 }
                 else
                 {
-                    vm.MotionPattern.SectionManager.AddRight(SectionType.ConstantSpeedSection, null);
+                    vm.MotionPattern.SectionManager.AddRight(SectionType.ConstantSpeed, null);
                     var cSection = (ConstantSpeedSection) vm.MotionPattern.SectionManager.SelectedSection;
                     // With equal start and end speeds, only the duration is carried over.
                     cSection.Base.Time.SetValue(new StandardValue(indexSetting.SpeedOperationPointData.Time.Value));

@@ -253,7 +253,7 @@ namespace Views.Project.Converter.Motsz
                                                               false);
             var motorInfos = motorInfo as RotateMotorInfo;
             // Only rotary motors with a four-way or six-way oil seal count as having one.
-            bool hasOilSeal = motorInfos != null && (motorInfos.OilSeal == OilSeal.四方 || motorInfos.OilSeal == OilSeal.六方);
+            bool hasOilSeal = motorInfos != null && (motorInfos.OilSeal == OilSeal.Standard || motorInfos.OilSeal == OilSeal.Standard2);
 
             // HJ-KS and HJ-FS models whose raw name ends in J always count as having an oil seal,
             // whatever the motor data says.
@@ -300,13 +300,13 @@ namespace Views.Project.Converter.Motsz
             switch (typeName)
             {
                 case "G1":
-                    reducerType = ReducerType.GK;
+                    reducerType = ReducerType.G1;
                     break;
                 case "G5":
-                    reducerType = ReducerType.GV;
+                    reducerType = ReducerType.G5;
                     break;
                 case "G7":
-                    reducerType = ReducerType.GN;
+                    reducerType = ReducerType.G7;
                     break;
                 default:
                     return null;

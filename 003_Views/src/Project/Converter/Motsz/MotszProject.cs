@@ -106,15 +106,15 @@ namespace Views.Project.Converter.Motsz
                     {
                         return null;
                     }
-                    return AlertNo.E00902;
+                    return AlertNo.ProjectLoadUnknownMotor;
 
                 }
-                return AlertNo.E00903;
+                return AlertNo.ProjectLoadUnknownDrive;
 
             }
             // Reached when the motor result is null or empty, which is treated as an unfinished
             // selection.
-            return AlertNo.E00905;
+            return AlertNo.ProjectLoadNotSelected;
         }
 
         /// <summary>MR-J4(MR-J4Wを除く)/MR-JEシリーズの選定対象か？</summary>

@@ -4,6 +4,7 @@ using Sprache;
 using SyneRia.Extensions;
 using SyneRia.Parser;
 using SyneRia.Drawing;
+using SyneRia.Math;
 
 namespace Views.Project.Converter.Motsz
 {

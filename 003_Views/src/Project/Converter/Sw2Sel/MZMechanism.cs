@@ -2,7 +2,6 @@ using System;
 using ModelService.Component;
 using SyneRia.Math;
 using System.Linq;
-using Views.Project.Converter.Sw2SelBaseConverter.BasicSettingGenerator;
 using Views.Project.Converter.Helper;
 using SyneRia.Extensions;
 using Views.Mechanism.ViewModel;

@@ -130,13 +130,13 @@ namespace Views.Project.Converter.Sw2Sel
                 case SpeedUnit.MPerMinute:
                 case SpeedUnit.MPerSecond:
                 case SpeedUnit.DegreePerMinute:
-                    vm.MotionPattern.MotionUnitManager.SelectedSpeedUnit = ModelService.Component.Motion.SpeedUnit.MpM;
+                    vm.MotionPattern.MotionUnitManager.SelectedSpeedUnit = ModelService.Component.Motion.SpeedUnit.LoadEnd;
                     break;
                 case SpeedUnit.RPerMinute:
-                    vm.MotionPattern.MotionUnitManager.SelectedSpeedUnit = ModelService.Component.Motion.SpeedUnit.rpm;
+                    vm.MotionPattern.MotionUnitManager.SelectedSpeedUnit = ModelService.Component.Motion.SpeedUnit.MotorEnd;
                     break;
                 case SpeedUnit.Hz:
-                    vm.MotionPattern.MotionUnitManager.SelectedSpeedUnit = ModelService.Component.Motion.SpeedUnit.FrequencySpeed;
+                    vm.MotionPattern.MotionUnitManager.SelectedSpeedUnit = ModelService.Component.Motion.SpeedUnit.OperatingFrequency;
                     // int.Parse throws if the pole text is empty or not numeric.
                     vm.MotionPattern.MotionUnitManager.Pole = int.Parse(content.MotorOptionSettingData.Pole);
                     break;
@@ -157,7 +157,7 @@ namespace Views.Project.Converter.Sw2Sel
                 if (perLineData.InitialSpeed != perLineData.EndSpeed)
                 {
                     // ・加減速セクション
-                    vm.MotionPattern.SectionManager.AddRight(SectionType.AccelDecelSection, default(ImportedResult));
+                    vm.MotionPattern.SectionManager.AddRight(SectionType.AccelDecel, default(ImportedResult));
                     // AddRight leaves the new section selected, and the casts and the load
                     // corrections below rely on that.
                     var sec = (AccelDecelSection)vm.MotionPattern.SectionManager.SelectedSection;
@@ -181,7 +181,7 @@ namespace Views.Project.Converter.Sw2Sel
                 else
                 {
                     // ・速度一定セクション
-                    vm.MotionPattern.SectionManager.AddRight(SectionType.ConstantSpeedSection, default(ImportedResult));
+                    vm.MotionPattern.SectionManager.AddRight(SectionType.ConstantSpeed, default(ImportedResult));
                     var sec = (ConstantSpeedSection)vm.MotionPattern.SectionManager.SelectedSection;
                     sec.Base.Time.SetValue(new StandardValue(perLineData.Time.Value));
                 }

@@ -184,10 +184,10 @@ namespace Views.Project.Converter.Sw2Sel {
 		/// (super).
 		/// </summary>
 		public static readonly IDictionary<int, MMultipleRating> MultipleRatingMap = new Dictionary<int, MMultipleRating> {
-			{ 0, MMultipleRating.Variable },
-			{ 1, MMultipleRating.Standard },
-			{ 2, MMultipleRating.High },
-			{ 3, MMultipleRating.Super }
+			{ 0, MMultipleRating.SLD },
+			{ 1, MMultipleRating.LD },
+			{ 2, MMultipleRating.ND },
+			{ 3, MMultipleRating.HD }
 		};
 
 		/// <summary>
@@ -196,16 +196,16 @@ namespace Views.Project.Converter.Sw2Sel {
 		/// PMTrqBoostValueMap.
 		/// </summary>
 		public static readonly IDictionary<int, MMControlMethod> ControlMethodMap = new Dictionary<int, MMControlMethod> {
-			{ 26, MMControlMethod.V_F },
-			{ 27, MMControlMethod.AdvancedMagneticFlux },
-			{ 4, MMControlMethod.GeneralSensorlessVector },
-			{ 9, MMControlMethod.VectorControlForTorqueCharacteristics },
-			{ 11, MMControlMethod.RealSensorlessVector },
-			{ 28, MMControlMethod.GeneralMagneticFluxVector },
-			{ 18, MMControlMethod.PMSensorlessVector },
-			{ 19, MMControlMethod.PMSensorlessVector },
-			{ 20, MMControlMethod.PMSensorlessVector },
-			{ 23, MMControlMethod.PMSensorlessVector }
+			{ 26, MMControlMethod.VFControlConstant },
+			{ 27, MMControlMethod.AdvancedMagneticFluxVectorControl },
+			{ 4, MMControlMethod.RealSensorlessVectorControl },
+			{ 9, MMControlMethod.VectorControl },
+			{ 11, MMControlMethod.RealSensorlessVectorControl },
+			{ 28, MMControlMethod.AdvancedMagneticFluxVectorControl },
+			{ 18, MMControlMethod.PMSensorlessVectorControlSync },
+			{ 19, MMControlMethod.PMSensorlessVectorControlSync },
+			{ 20, MMControlMethod.PMSensorlessVectorControlSync },
+			{ 23, MMControlMethod.PMSensorlessVectorControlSync }
 		};
 
 		/// <summary>
@@ -213,8 +213,8 @@ namespace Views.Project.Converter.Sw2Sel {
 		/// InverterResult.GetVfBoostType.
 		/// </summary>
 		private static readonly IDictionary<string, MMVfBoostType> VfBoostTypeMap = new Dictionary<string, MMVfBoostType> {
-			{ "ﾌﾞｰｽﾄ標準", MMVfBoostType.Standard },
-			{ "ﾌﾞｰｽﾄ大", MMVfBoostType.Large }
+			{ "ﾌﾞｰｽﾄ標準", MMVfBoostType.BoostStandard },
+			{ "ﾌﾞｰｽﾄ大", MMVfBoostType.BoostBig }
 		};
 
 		/// <summary>

@@ -90,15 +90,15 @@ namespace Views.Project.Converter.Sw2Sel
             // passed.
             if (!IsSupportedInverterSeries())
             {
-                return AlertNo.M4359;
+                return AlertNo.ProjectLoadUnknownDrive;
             }
             if (!IsSupportedMotorSeries())
             {
-                return AlertNo.M4358;
+                return AlertNo.ProjectLoadUnknownMotor;
             }
             if (!IsSelectionCompleted())
             {
-                return AlertNo.M4361;
+                return AlertNo.ProjectLoadNotSelected;
             }   
             return null;
         }

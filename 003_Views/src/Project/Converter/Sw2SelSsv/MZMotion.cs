@@ -147,7 +147,7 @@ namespace Views.Project.Converter.Sw2SelSsv
                     // SwMLの計算手法(3：時間,2：速度)に合わせて修正
                     if (record.AccelerationData.FeedRateBackColor == 0xFFFFFF)                // 加速設定が空白の場合
                     {
-                        ts.Base.InputType.Type = TrapezoidSectionInputType.Acceleration;      // 計算手法を「加速度」
+                        ts.Base.InputType.Type = TrapezoidSectionInputType.FeedSpeed;      // 計算手法を「加速度」
 
                         // A white background on the acceleration cell marks an empty setting. In
                         // that case the feed rate becomes the section speed and no positioning
@@ -156,7 +156,7 @@ namespace Views.Project.Converter.Sw2SelSsv
                     }
                     else                                                                      // 加速設定が空白以外の場合
                     {
-                        ts.Base.InputType.Type = TrapezoidSectionInputType.Speed;             // 計算手法を「速度」
+                        ts.Base.InputType.Type = TrapezoidSectionInputType.FeedTime;             // 計算手法を「速度」
 
                         ts.Base.Time.SetValue(new StandardValue(record.FeedDistanceData.PositioningTime.Value));
                     }
@@ -287,7 +287,7 @@ namespace Views.Project.Converter.Sw2SelSsv
                     var ad = (AccelDecelSection)vm.MotionPattern.SectionManager.SelectedSection;
 
                     // 時間と終了速度による計算手法に変更
-                    ad.Base.InputType.Type = AccelDecelSectionInputType.Time;
+                    ad.Base.InputType.Type = AccelDecelSectionInputType.FinalVelocity;
 
                     // The end speed is scaled to SI units with the same factor as the positioning
                     // rows. For example 30 m/min gives 0.5 m/s.

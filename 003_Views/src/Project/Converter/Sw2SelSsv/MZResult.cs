@@ -44,7 +44,7 @@ namespace Views.Project.Converter.Sw2SelSsv
         public static readonly IDictionary<string, ControlMethod> ControlMethodMap =
             new Dictionary<string, ControlMethod>
             {
-                { "PMｾﾝｻﾚｽﾍﾞｸﾄﾙ制御(高周波重畳制御)", ControlMethod.PmVectorControlWithoutSpeedSensors },
+                { "PMｾﾝｻﾚｽﾍﾞｸﾄﾙ制御(高周波重畳制御)", ControlMethod.PMSensorlessVectorControlHigh },
             };
 
         private static IDictionary<string, MModel.RegenerativeOption> _regenerativeOptionMap;
@@ -120,10 +120,10 @@ namespace Views.Project.Converter.Sw2SelSsv
             // "2.2K" becomes 2.2 once the trailing K is removed.
             var basicCapacity = driveUnitResult.Capacity.TrimEnd('K').ParseToInvariantDecimal(NumberStyles.Number);
 
-            var multipleRating = MModel.MultipleRating.Multiple2;
+            var multipleRating = MModel.MultipleRating.ND;
 
             var controlMethod = content.SelectionResultData.OptionData.ControlMethod;
-            var vfBoostType = MModel.VfBoostType.None;
+            var vfBoostType = MModel.VfBoostType.Unknown;
             var regetiveOption = RegenerativeOptionMap[content.SelectionResultData.OptionData.BrakeUnit];
 
             //モーターの検索
@@ -147,8 +147,7 @@ namespace Views.Project.Converter.Sw2SelSsv
             {
                 reducerKey = new ReducerKey(
                 inverterMotorGearRatio,
-                invMotorSeries.ReducerType,
-                gearRatioSelectionCondition: null);
+                invMotorSeries.ReducerType);
             }
 
             var driveType = new ModelService.Component.MotorDriveSelection.DriveType(inverterDriverSeriesName, new System.Collections.Generic.List<string>() { string.Empty });

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MModel = ModelService.Component.MModel;
 using ModelService;
-using MView = Views.Component.MView;
+using MView = Views.Project.Converter.Sw2SelSsv;
 using SyneRia.Extensions;
 
 namespace Views.Project.Converter.Sw2SelSsv
@@ -79,7 +79,7 @@ namespace Views.Project.Converter.Sw2SelSsv
         {
             if (!IsSelectionCompleted())
             {
-                return AlertNo.Msg4361;
+                return AlertNo.ProjectLoadNotSelected;
             }
 
             return null;
@@ -111,7 +111,7 @@ namespace Views.Project.Converter.Sw2SelSsv
             string motorSeriesName = MView.MZResult.GetMotorSeries(motorResult.ModelName);
             // The lookup is fixed to the combination rating at 200 V; pairs listed only under
             // other ratings or voltages are reported as unsupported.
-            MModel.MultipleRating multipleRated = MModel.MultipleRating.Combination;
+            MModel.MultipleRating multipleRated = MModel.MultipleRating.ND;
             int volt = 200;
             // Capacity strings are stripped of their unit before parsing, e.g. "3.7 kW" gives 3.7
             // and "3.7K" gives 3.7, so both sides compare as decimals.
