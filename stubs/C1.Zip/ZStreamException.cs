@@ -7,7 +7,7 @@ namespace C1.C1Zip.ZLib
     /// <summary>
     /// The archive data is not a readable zip archive.
     /// </summary>
-    public class ZStreamException : Exception
+    public class ZStreamException : SystemException
     {
         public ZStreamException(string message, Exception innerException)
             : base(message, innerException)

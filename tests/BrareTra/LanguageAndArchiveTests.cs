@@ -14,6 +14,7 @@ namespace Tests.BrareTra
 
     using Xunit;
 
+    [Collection("ModelService")]
     public class LanguageAndArchiveTests
     {
         [Fact]

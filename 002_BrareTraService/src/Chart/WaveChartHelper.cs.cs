@@ -759,7 +759,7 @@ namespace BrareTraService.Chart
         [DataMember(Order = 1, Name = "WaveDisplaySettings")]
         private IDictionary<string, WaveDisplaySetting> _waveDisplaySettings = new Dictionary<string, WaveDisplaySetting>();
 
-        private WaveDisplaySettings(IDictionary<string, WaveDisplaySetting> src, WaveDisplaySettings defaultSetting)
+        public WaveDisplaySettings(IDictionary<string, WaveDisplaySetting> src, WaveDisplaySettings defaultSetting)
         {
             _waveDisplaySettings = src;
             DefaultSettings = defaultSetting;

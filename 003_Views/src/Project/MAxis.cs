@@ -396,7 +396,9 @@ namespace Views.Project
                         if (msg == CalculationEvent.CalculationRestarted || msg == CalculationEvent.SelectRegenerativeOption ||
                             msg == CalculationEvent.UpdateCatalog || msg == CalculationEvent.UpdateCatalogModelOnly ||
                             msg == CalculationEvent.FixSeries || msg == CalculationEvent.AddLoadCondition ||
-                            msg == CalculationEvent.RemoveLoadCondition)
+                            msg == CalculationEvent.RemoveLoadCondition || msg == CalculationEvent.ResultInitailized ||
+                            msg == CalculationEvent.MotorDriveChanged || msg == CalculationEvent.PowerSupplyVoltageChanged ||
+                            msg == CalculationEvent.PartnerGearBoxChanged || msg == CalculationEvent.ResultSettingsChanged)
                         {
                             // カタログ取り込みは機構が無くても動作する。
                             // 計算をするときしかおかしくなることはない

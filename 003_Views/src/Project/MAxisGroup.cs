@@ -461,6 +461,7 @@ namespace Views.Project
         {
             this.CollectionChanged?.Invoke(this, e);
             this.RaisePropertyChanged(nameof(this.HasChildren));
+            this.RaisePropertyChanged(nameof(this.AxisList));
         }
 
         /// <summary>

@@ -252,6 +252,7 @@ namespace Views.Project
 			// The motion pattern depends on the selected load mechanism and the distance per
 			// revolution computed just above.
 			MotionPatternViewModel.Initialize(AxisSetting, this.MechanismViewModel.SelectedLoadMechanism, dpr);
+			AxisSetting.SpeedUnitGetter = () => MotionPatternViewModel.MotionPattern.MotionUnitManager.SelectedSpeedUnit;
 
 			 MotorSelectionViewModel.Initialize(AxisSetting, codes);
 			 DriveSelectionViewModel.Initialize(AxisSetting, codes);

@@ -52,22 +52,6 @@ namespace ModelService.Calculation
         /// </summary>
         RemoveLoadCondition,
         /// <summary>
-        /// 計算開始の指示
-        /// </summary>
-        CalculationStart,
-        /// <summary>
-        /// 省エネ計算の確認
-        /// </summary>
-        CalculateEnergyCheck,
-        /// <summary>
-        /// 電力表の計算
-        /// </summary>
-        CalculatePowerTable,
-        /// <summary>
-        /// ブレーキ抵抗の選定
-        /// </summary>
-        SelectBrakingResistor,
-        /// <summary>
         /// 回生オプションの選定
         /// </summary>
         SelectRegenerativeOption,
@@ -79,18 +63,6 @@ namespace ModelService.Calculation
         /// シリーズ固定の解除
         /// </summary>
         CancelSeries,
-        /// <summary>
-        /// 固定モードの変更
-        /// </summary>
-        FixedModeChanged,
-        /// <summary>
-        /// ドライブ選定条件の変更（全体の再計算）
-        /// </summary>
-        ProcessAll,
-        /// <summary>
-        /// サーボ／インバータの切替
-        /// </summary>
-        ServoOrInverter,
         /// <summary>
         /// 結果の初期化
         /// </summary>

@@ -122,7 +122,7 @@ namespace ModelService.Calculation
 									if (s.MotorOption.IsCapManualSetting || s.DriveOption.IsCapManualSetting) {
 										var results = from candKey in series
 																	from value in SingleAxisCalculation.CreateResult(candKey, s, scriptResult, transmissionSideResults, Option<CalcHistory>.None)
-																	select value;
+																	select (CalculationResult)value;
 										// Send results
 										foreach (var r in results) {
 											SendMessage(self, messenger, r);

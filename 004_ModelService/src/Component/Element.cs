@@ -187,8 +187,8 @@ namespace ModelService.Component
         }
 
         /// <summary>
-        /// Takes the unit and the value of the other element. A value in error is taken as the
-        /// text shown, so the error stays visible.
+        /// Takes the unit and the value of the other element, and the shapes of its inertia input
+        /// support. A value in error is taken as the text shown, so the error stays visible.
         /// </summary>
         public void UpdateValue(Element other)
         {
@@ -204,6 +204,10 @@ namespace ModelService.Component
             {
                 StandardValue = other.StandardValue;
                 ValueProvider.Validate();
+            }
+            if (InputSupportManager != null && other.InputSupportManager != null)
+            {
+                InputSupportManager.UpdateValue(other.InputSupportManager);
             }
         }
 

@@ -97,7 +97,7 @@ namespace ModelService.Component
     public AmpSeries DriveSeries { get; private set; }
 
     public override IDriveProductInfo DriveProduct => this._driveProduct ?? (
-      this._driveProduct = ApplicationInfo.AmpCollection.FirstOrDefault( product => product.DriveSeries.Contains( this.DriveSeries ) ) );
+      this._driveProduct = ApplicationInfo.AmpCollection.FirstOrDefault( product => product.DriveSeries.Any( series => series.AmpSeriesName == this._ampSeriesName ) ) );
 
     public override MotorType MotorType => this.MotorSeries?.MotorType ?? MotorType.Unknown;
 
@@ -113,8 +113,8 @@ namespace ModelService.Component
     public override string MotorDisplayName => this.MotorTypeName + ( this.UseBrake ? "B" : string.Empty );
 
     /// <summary>
-    /// Amplifier name without its model symbol, followed by the valid model symbols, e.g.
-    /// "MR-J4-40A/B".
+    /// Amplifier name with the valid model symbols in the place of its "_", e.g. "XD-40_" with A
+    /// and B gives "XD-40A/B".
     /// </summary>
     public override string DriveDisplayName
     {
@@ -125,7 +125,7 @@ namespace ModelService.Component
         {
           return this.DriveTypeName;
         }
-        return amp.NameWithoutModelSymbol + string.Join( "/", this.ValidAmpType.ModelSymbols );
+        return amp.NameWithoutModelSymbol.Replace( "_", string.Join( "/", this.ValidAmpType.ModelSymbols ) );
       }
     }
 

@@ -27,6 +27,9 @@ namespace Views.Catalog.View
             // Placement is created before Reset so that it is never null, even though Reset does
             // not touch it.
             this.Placement = new WindowPlacement();
+            // Before the catalogue is first closed there is no selected node; an empty one
+            // selects the first leaf.
+            this.PreviousSelectedNode = new NodeState();
             Reset();
         }
 

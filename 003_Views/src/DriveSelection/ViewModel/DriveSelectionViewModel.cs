@@ -220,15 +220,15 @@ namespace Views.DriveSelection.ViewModel
 
         private void StartCalculation(string caller)
         {
-            // A supply voltage change recalculates everything. Any other caller recalculates only
-            // the servo/inverter part.
+            // A supply voltage change and any other condition change each ask the axis to
+            // calculate again.
             if (caller == ConditionGroup.PowerSupplyVoltage)
             {
-                this.Send(CalculationEvent.ProcessAll);
+                this.Send(CalculationEvent.PowerSupplyVoltageChanged);
             }
             else
             {
-                this.Send(CalculationEvent.ServoOrInverter);
+                this.Send(CalculationEvent.MotorDriveChanged);
             }
         }
     }

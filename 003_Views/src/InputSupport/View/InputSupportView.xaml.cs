@@ -4,6 +4,7 @@ namespace Views.InputSupport.View
 	using ModelService.Component.Project;
 	using GalaSoft.MvvmLight.Messaging;
 	using System;
+	using System.ComponentModel;
 	using System.Windows;
 
 	using Views.InputSupport.ViewModel;
@@ -31,6 +32,17 @@ namespace Views.InputSupport.View
 		}
 
 		#region Event Handler
+		/// <summary>
+		/// Every way of closing asks the view model; closing without applying restores the shapes
+		/// the dialog started with.
+		/// </summary>
+		protected override void OnClosing(CancelEventArgs e)
+		{
+			var data = this.DataContext as InputSupportViewModel;
+			e.Cancel = !data.CloseConfirmCommand();
+			base.OnClosing(e);
+		}
+
 		protected override void OnClosed(EventArgs e)
 		{
 			// Unregistering runs on every close path, including Apply, the cancel button and the

@@ -1048,7 +1048,7 @@ namespace Views.MainFrame.ViewModel
                             // ここで計算中にする
                             Project.CurrentAxis.Send(CalculationStatus.Calculating);
 
-                            Project.CurrentAxis.Send(CalculationEvent.CalculationStart);
+                            Project.CurrentAxis.Send(CalculationEvent.CalculationRestarted);
                         }
                     });
                 }

@@ -8,7 +8,11 @@ using ModelService.Calculation;
 using ModelService.Component;
 using ModelService.Component.Mechanism;
 using ModelService.Component.Motion;
+using ModelService.Component.Motion.Import;
 using ModelService.Component.Project;
+using ModelService.Component.Unit;
+using SyneRia.Extensions;
+using BrareTra.UIKit;
 using Views.Common;
 
 namespace Views.Motion.ViewModel
@@ -31,6 +35,8 @@ namespace Views.Motion.ViewModel
         private RelayCommand<SectionType> _addSectionCommand;
         private RelayCommand<ToolBarItem> _toolBarCommand;
         private RelayCommand<SectionSelectItem> _selectSectionCommand;
+        private PointDataRequestMessenger _pointDataRequestMessenger;
+        private SectionType _importSectionType;
 
         #endregion
 
@@ -125,7 +131,7 @@ namespace Views.Motion.ViewModel
         {
             get
             {
-                var types = new[] { SectionType.Trapezoid, SectionType.Triangle, SectionType.AccelDecel, SectionType.ConstantSpeed };
+                var types = new[] { SectionType.Trapezoid, SectionType.Triangle, SectionType.AccelDecel, SectionType.ConstantSpeed, SectionType.CsvFile, SectionType.LogViewerFile };
                 return MotionPattern.MechanismType == MechanismType.WinderUnwinder ? types.Concat(new[] { SectionType.WinderUnwinder }) : types;
             }
         }
@@ -142,6 +148,7 @@ namespace Views.Motion.ViewModel
 
         /// <summary>
         /// セクション追加コマンド
+        /// A file section is added with the points read from the file.
         /// </summary>
         public RelayCommand<SectionType> AddSectionCommand
         {
@@ -150,7 +157,14 @@ namespace Views.Motion.ViewModel
                 return _addSectionCommand ?? (_addSectionCommand = new RelayCommand<SectionType>(type =>
                 {
                     SectionOperationError = string.Empty;
-                    MotionPattern.SectionManager.AddRight(type);
+                    if (type == SectionType.CsvFile || type == SectionType.LogViewerFile)
+                    {
+                        RequestPointData(type);
+                    }
+                    else
+                    {
+                        MotionPattern.SectionManager.AddRight(type);
+                    }
                 }));
             }
         }
@@ -258,6 +272,7 @@ namespace Views.Motion.ViewModel
                 SectionListDisplaySettings = ApplicationInfo.InitialSectionListDisplaySettings;
             }
             _loadMechanism = loadMechanism;
+            _pointDataRequestMessenger = new PointDataRequestMessenger(OnImportedPointData);
         }
 
         /// <summary>
@@ -291,6 +306,7 @@ namespace Views.Motion.ViewModel
         public void RegisterEvent()
         {
             MotionPattern.SectionManager.SectionOperationErrorOccurred += OnSectionOperationErrorOccurred;
+            MotionPattern.MotionUnitManager.ErrorOccurred += OnMotionUnitErrorOccurred;
         }
 
         /// <summary>
@@ -300,6 +316,7 @@ namespace Views.Motion.ViewModel
         public void UnregisterEvent()
         {
             MotionPattern.SectionManager.SectionOperationErrorOccurred -= OnSectionOperationErrorOccurred;
+            MotionPattern.MotionUnitManager.ErrorOccurred -= OnMotionUnitErrorOccurred;
             _copyPasteManager?.UnregisterEvent();
             _sectionListSetting?.UnregisterEvent();
             MotionPattern.UnregisterEvent();
@@ -331,6 +348,42 @@ namespace Views.Motion.ViewModel
         private void OnSectionOperationErrorOccurred(object sender, SectionOperationErrorEventArgs e)
         {
             SectionOperationError = e.ErrorType.ToString();
+        }
+
+        /// <summary>
+        /// A speed unit refused by the unit manager is told with its alert.
+        /// </summary>
+        private void OnMotionUnitErrorOccurred(object sender, MotionUnitErrorEventArgs e)
+        {
+            AlertMessenger.Show(e.Error == MotionUnitConvertError.CanNotChangeToHz ? AlertNo.CanNotChangeToHz : AlertNo.NotSetDistancePerRev, _ => { });
+        }
+
+        /// <summary>
+        /// Asks for the time and speed points of a file, only when a file section can be added;
+        /// the points come back to OnImportedPointData.
+        /// </summary>
+        private void RequestPointData(SectionType type)
+        {
+            if (!MotionPattern.SectionManager.CanAdd(type))
+            {
+                return;
+            }
+            _importSectionType = type;
+            var speedUnitType = _loadMechanism.GetSpecificationUnitType(SpecificationType.SpeedCommand);
+            _pointDataRequestMessenger.Request(
+                new[]
+                {
+                    new LoadUnitType(SpecificationType.Time.GetEnumName(), SpecificationType.Time, new UnitTypeProvider(UnitUtility.UnitType.Time), false, MotionPattern.MechanismType),
+                    new LoadUnitType(_loadMechanism.GetSpecificationName(SpecificationType.SpeedCommand), SpecificationType.SpeedCommand, new UnitTypeProvider(speedUnitType), false, MotionPattern.MechanismType)
+                },
+                type == SectionType.CsvFile
+                    ? MotionPointLoaderUtility.GetCsvImportUserSettings(speedUnitType)
+                    : MotionPointLoaderUtility.GetLogViewerImportUserSettings(speedUnitType));
+        }
+
+        private void OnImportedPointData(ImportedResult pointData)
+        {
+            MotionPattern.SectionManager.AddRight(_importSectionType, pointData);
         }
 
         #endregion

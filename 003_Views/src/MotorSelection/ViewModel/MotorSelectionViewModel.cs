@@ -243,14 +243,14 @@ namespace Views.MotorSelection.ViewModel
 
         void StartCalculation(string caller)
         {
-            // Voltage changes rebuild the power table, vendor changes reselect the braking
-            // resistor, and any other caller runs the energy check.
+            // Voltage changes, partner gear box vendor changes and any other condition change
+            // each ask the axis to calculate again.
             if (caller == ConditionGroup.PowerSupplyVoltage)
-            { this.Send(CalculationEvent.CalculatePowerTable); }
+            { this.Send(CalculationEvent.PowerSupplyVoltageChanged); }
             else if (caller == ConditionGroup.Vendor)
-            { this.Send(CalculationEvent.SelectBrakingResistor); }
+            { this.Send(CalculationEvent.PartnerGearBoxChanged); }
             else
-            { this.Send(CalculationEvent.CalculateEnergyCheck); }
+            { this.Send(CalculationEvent.MotorDriveChanged); }
         }
 
         #endregion

@@ -121,7 +121,7 @@ namespace Views.Result.ViewModel
                     // requested once the reset finishes.
                     ResultList.ResetThresholdSetting();
                     //閾値が変わるので再計算。
-                    Send(CalculationEvent.FixedModeChanged);
+                    Send(CalculationEvent.ResultSettingsChanged);
                 }))
 ;
             }
@@ -149,7 +149,7 @@ namespace Views.Result.ViewModel
                                 } });
                         }
                         //イナーシャ比の判定無効が操作されたので再計算。
-                        Send(CalculationEvent.FixedModeChanged);
+                        Send(CalculationEvent.ResultSettingsChanged);
                     })
                 );
             }
@@ -239,7 +239,7 @@ namespace Views.Result.ViewModel
             // changes are ignored.
             if (e.PropertyName == "OkThreshold" || e.PropertyName == "NgThreshold")
             {
-                Send(CalculationEvent.FixedModeChanged);
+                Send(CalculationEvent.ResultSettingsChanged);
             }
         }
 

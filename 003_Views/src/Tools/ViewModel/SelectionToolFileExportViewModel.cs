@@ -136,7 +136,7 @@ namespace Views.Tools.ViewModel
             }
             // Set after the list is filled, because the setter resets the enabled and checked
             // state of every group.
-            SelectedOutputTarget = OutputTarget.All;
+            SelectedOutputTarget = OutputTarget.Servo;
 
             // Update
             RaisePropertyChanged(nameof(IsVisible));
@@ -206,10 +206,10 @@ namespace Views.Tools.ViewModel
             {
                 switch (grp.Source.SystemType)
                 {
-                    // Independent and non-interlocking groups: each checked axis gets its own
-                    // converter and drive, with one motor.
-                    case MultiAxisType.Independent:
-                    case MultiAxisType.NonInterlockingMulti:
+                    // Groups without a common bus: each checked axis gets its own converter and
+                    // drive, with one motor.
+                    case MultiAxisType.None:
+                    case MultiAxisType.NotCommonBus:
                         foreach (var child in grp.Children.Where(src => src.IsChecked))
                         {
 
@@ -221,9 +221,10 @@ namespace Views.Tools.ViewModel
                             root.SelectionInfo.Add(converterTag);
                         }
                         break;
-                    // XY: one converter and one drive built from the group result, with a motor
-                    // for every child, checked or not.
-                    case MultiAxisType.XY:
+                    // Multi-axis drives: one converter and one drive built from the group result,
+                    // with a motor for every child, checked or not.
+                    case MultiAxisType.MultiAxisServoAmp:
+                    case MultiAxisType.MultiAxisDriveUnit:
                         var xyRes = GetResultItem(grp.Source);
                         var xyConverter = SelectionToolHelper.CreateCommonConverterTag(xyRes);
                         var xyDrive = SelectionToolHelper.CreateDriveTag(xyRes);
@@ -235,14 +236,14 @@ namespace Views.Tools.ViewModel
                         xyConverter.CommonBusInfo.Add(xyDrive);
                         root.SelectionInfo.Add(xyConverter);
                         break;
-                    // These types share one converter built from the group result and add a drive
-                    // for each checked child. An axis child gives one motor; a subgroup child
-                    // gives one motor per member. Other system types add nothing.
-                    case MultiAxisType.Gantry:
-                    case MultiAxisType.Tandem:
-                    case MultiAxisType.Group2_1:
-                    case MultiAxisType.Group2_2:
-                    case MultiAxisType.Group2_3:
+                    // Converter groups share one converter built from the group result and add a
+                    // drive for each checked child. An axis child gives one motor; a subgroup
+                    // child gives one motor per member. Other system types add nothing.
+                    case MultiAxisType.PowerRegenerationConverterJ5:
+                    case MultiAxisType.PowerRegenerationCommonConverter:
+                    case MultiAxisType.SimpleConverter:
+                    case MultiAxisType.MultifunctionConverter:
+                    case MultiAxisType.BoostTypeSimpleConverter:
                         var res2 = GetResultItem(grp.Source);
                         var converterTag2 = SelectionToolHelper.CreateCommonConverterTag(res2);
                         foreach (var child in grp.Children.Where(src => src.IsChecked))

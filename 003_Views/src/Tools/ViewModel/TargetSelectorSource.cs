@@ -29,8 +29,8 @@ namespace Views.Tools.ViewModel
 
       public TargetSelectorSource(MAxisAbs source, ResultItemAbs resultItem)
       {
-         // Nodes of type NoUse start checked. All other nodes start unchecked.
-         _isCheked = source.SystemType == MultiAxisType.NoUse;
+         // Nodes of type None start checked. All other nodes start unchecked.
+         _isCheked = source.SystemType == MultiAxisType.None;
          _isEnabled = source.IsComplete;
          IsExpanded = source.HasChildren;
          Source = source;
@@ -59,9 +59,9 @@ namespace Views.Tools.ViewModel
          {
             if (IsEnabled)
             {
-               // The top NoUse node ignores its stored value and is checked only while every child
+               // The top None node ignores its stored value and is checked only while every child
                // is checked. This keeps it from being unchecked on its own.
-               if (Parent == null && Source.SystemType == MultiAxisType.NoUse)
+               if (Parent == null && Source.SystemType == MultiAxisType.None)
                {
                   // Treeビューの一番上のアイテムはチェックを外せないようにする
                   return Children.All(child => child.IsChecked);
@@ -104,7 +104,7 @@ namespace Views.Tools.ViewModel
       }
       public ObservableCollection<TargetSelectorSource> Children { get; }
       public MotorKind MotorKind { get; }
-      public bool IsValidMotorKind => MotorKind != MotorKind.Unusable;
+      public bool IsValidMotorKind => MotorKind != MotorKind.None;
       public bool IsSelectedPartnerGearBox => Source.IsSelectedPartnerGearBox;
 
       private bool IsCompleted { get; }
@@ -140,7 +140,7 @@ namespace Views.Tools.ViewModel
 
          if (Source is MAxis)
          {
-            if (Source.SystemType == MultiAxisType.NoUse)
+            if (Source.SystemType == MultiAxisType.None)
             {
                IsEnabled = IsCompleted;
             }
@@ -154,7 +154,7 @@ namespace Views.Tools.ViewModel
          else
          {
             // マルチアンプとサーボアンプが1個のみのサーボアンプ軸であれば、配下に軸があるか否かで有効を判定
-            if (Source.SystemType == MultiAxisType.NoUse || Source.SystemType == MultiAxisType.MultiAxisServoAmp)
+            if (Source.SystemType == MultiAxisType.None || Source.SystemType == MultiAxisType.MultiAxisServoAmp)
             {
                IsEnabled = Children.Any(child => child.IsEnabled);
             }
@@ -167,13 +167,13 @@ namespace Views.Tools.ViewModel
 
       private bool CanOutputAxis(OutputTarget outputTarget)
       {
-         if (outputTarget == OutputTarget.Motor)
+         if (outputTarget == OutputTarget.Servo)
          {
-            return MotorKind == MotorKind.Rotary;
+            return MotorKind == MotorKind.Servo;
          }
          else
          {
-            return MotorKind == MotorKind.Linear || MotorKind == MotorKind.DDRotary;
+            return MotorKind == MotorKind.Inverter || MotorKind == MotorKind.SensorLessServo;
          }
       }
 
@@ -200,11 +200,11 @@ namespace Views.Tools.ViewModel
       }
 
       /// <summary>
-      /// A NoUse node stops the cascade, so neither it nor anything below it changes.
+      /// A None node stops the cascade, so neither it nor anything below it changes.
       /// </summary>
       public void UpdateIsChecked(bool isChecked)
       {
-         if (Source.SystemType != MultiAxisType.NoUse)
+         if (Source.SystemType != MultiAxisType.None)
          {
             IsChecked = isChecked;
             foreach (var child in Children)

@@ -102,41 +102,5 @@ namespace ModelService.Component.Project
         /// サーボパック
         /// </summary>
         [Compatibilty("1.000A")]ServoPack,
-        /// <summary>
-        /// 使用しない
-        /// </summary>
-        [Compatibilty("1.000A")]NoUse,
-        /// <summary>
-        /// 独立
-        /// </summary>
-        [Compatibilty("1.000A")]Independent,
-        /// <summary>
-        /// 非連動の多軸
-        /// </summary>
-        [Compatibilty("1.000A")]NonInterlockingMulti,
-        /// <summary>
-        /// XY
-        /// </summary>
-        [Compatibilty("1.000A")]XY,
-        /// <summary>
-        /// ガントリ
-        /// </summary>
-        [Compatibilty("1.000A")]Gantry,
-        /// <summary>
-        /// タンデム
-        /// </summary>
-        [Compatibilty("1.000A")]Tandem,
-        /// <summary>
-        /// グループ2-1
-        /// </summary>
-        [Compatibilty("1.000A")]Group2_1,
-        /// <summary>
-        /// グループ2-2
-        /// </summary>
-        [Compatibilty("1.000A")]Group2_2,
-        /// <summary>
-        /// グループ2-3
-        /// </summary>
-        [Compatibilty("1.000A")]Group2_3,
     }
 }

@@ -184,8 +184,9 @@ namespace ModelService.Component.Result
                     var spaceByWidthOfExpression = new string(' ', expression.Symbol.ToString().LengthB());
                     builder.AppendLine(("    " + expression.Symbol + " = " + expression.Expression).ToString());
                     builder.AppendLine(("    " + spaceByWidthOfExpression + " = " + expression.AssignedExpression).ToString());
-                    // A result that is not OK gets its translated name added after the unit.
-                    if (expression.Result != Result.Ok)
+                    // A judged result gets its translated name added after the unit; plain values
+                    // end at the unit.
+                    if (expression.Result != Result.None)
                     {
                         builder.AppendLine("    " + spaceByWidthOfExpression + " = " + expression.Value + " [" + expression.Unit + "]  ..... <" + Translater.Translate(expression.Result.ToString(), false) + ">");
                     }

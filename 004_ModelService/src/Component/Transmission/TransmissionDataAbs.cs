@@ -101,11 +101,18 @@ namespace ModelService.Component.Transmission
             return new ElementLight(element.HasError ? new StandardValue(defaultValue) : element.StandardValue);
         }
 
+        /// <summary>
+        /// Reports a change of HasError, and a new standard value of an input under its own name.
+        /// </summary>
         private void OnElementValueChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == nameof(ValueProvider.HasError))
             {
                 RaisePropertyChanged(nameof(HasError));
+            }
+            else if (e.PropertyName == nameof(ValueProvider.StandardValue))
+            {
+                RaisePropertyChanged(nameof(ValueProvider.StandardValue));
             }
         }
     }

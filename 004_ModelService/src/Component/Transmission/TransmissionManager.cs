@@ -18,6 +18,12 @@ namespace ModelService.Component.Transmission
     [DataContract(Namespace = "")]
     public class TransmissionManager : SerializableObservableObject, ISerializeDataEquatable
     {
+        /// <summary>
+        /// The name under which a change of the chain or of a stage's value is told; the view model
+        /// starts the results again on it.
+        /// </summary>
+        private const string CalculationStatusChanged = "CalculationStatus";
+
         [DataMember(Order = 1, Name = "TransmissionList")]
         private ObservableCollection<TransmissionDataAbs> _transmissionList;
 
@@ -56,16 +62,19 @@ namespace ModelService.Component.Transmission
 
         /// <summary>
         /// 計算用データ（モーター側から負荷側の順）
+        /// The stages only: the motor entry holds the gear options, not a stage, so with no stage
+        /// added the data is empty.
         /// </summary>
         public CData.Transmissions CalculationData
         {
             get
             {
+                var stages = TransmissionList.Where(t => !(t is MotorData)).ToArray();
                 return new CData.Transmissions(
-                    TransmissionList.Select(t => t.Ratio.StandardValue.Value).ToArray(),
-                    TransmissionList.Select(t => t.Inertia.StandardValue.Value).ToArray(),
-                    TransmissionList.Select(t => t.Efficiency.StandardValue.Value).ToArray(),
-                    TransmissionList.Select(t => t.LossTorque.StandardValue.Value).ToArray());
+                    stages.Select(t => t.Ratio.StandardValue.Value).ToArray(),
+                    stages.Select(t => t.Inertia.StandardValue.Value).ToArray(),
+                    stages.Select(t => t.Efficiency.StandardValue.Value).ToArray(),
+                    stages.Select(t => t.LossTorque.StandardValue.Value).ToArray());
             }
         }
 
@@ -103,6 +112,7 @@ namespace ModelService.Component.Transmission
             TransmissionList.Add(transmission);
             SelectedTransmission = transmission;
             RaisePropertyChanged(nameof(HasError));
+            RaisePropertyChanged(CalculationStatusChanged);
         }
 
         /// <summary>
@@ -119,6 +129,7 @@ namespace ModelService.Component.Transmission
             TransmissionList.RemoveAt(index);
             SelectedTransmission = TransmissionList[index - 1];
             RaisePropertyChanged(nameof(HasError));
+            RaisePropertyChanged(CalculationStatusChanged);
         }
 
         /// <summary>
@@ -175,11 +186,19 @@ namespace ModelService.Component.Transmission
             transmission.PropertyChanged -= OnTransmissionPropertyChanged;
         }
 
+        /// <summary>
+        /// A new value of a stage changes what the calculation reads, as adding or removing a stage
+        /// does: each is told as "CalculationStatus".
+        /// </summary>
         private void OnTransmissionPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == nameof(HasError))
             {
                 RaisePropertyChanged(nameof(HasError));
+            }
+            else if (e.PropertyName == nameof(ValueProvider.StandardValue))
+            {
+                RaisePropertyChanged(CalculationStatusChanged);
             }
         }
 

@@ -10,10 +10,10 @@ namespace ModelService.Component.Unit
         public override string DefaultSIUnit { get { return "s"; } }
         public override string DefaultUSUnit { get { return "s"; } }
         /// <summary>
-        /// All units are common units, so both systems offer s, ms and min, and both default to
-        /// seconds.
+        /// All units are common units, so both systems offer s, ms, min and us (the interval unit
+        /// of log-viewer files), and both default to seconds.
         /// </summary>
-        private IUnit[] _units = new IUnit[] { new TimeS(), new TimeMS(), new TimeMIN() };
+        private IUnit[] _units = new IUnit[] { new TimeS(), new TimeMS(), new TimeMIN(), new TimeUS() };
 
         /// <summary>sを基準にしています.</summary>
         private class TimeS : CommonUnitBaseAbs
@@ -35,6 +35,12 @@ namespace ModelService.Component.Unit
             /// 1 min is 60 s. Unlike most factors here, this one is greater than 1.
             /// </summary>
             public override decimal StandardFactor { get; } = 60m;
+        }
+        /// <summary>sを基準にしています.</summary>
+        private class TimeUS : CommonUnitBaseAbs
+        {
+            public override string Text { get { return "us"; } }
+            public override decimal StandardFactor { get; } = 1m/1000000m;
         }
     }
 }

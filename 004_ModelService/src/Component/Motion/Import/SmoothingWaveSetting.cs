@@ -13,6 +13,8 @@ namespace ModelService.Component.Motion.Import
     {
         private const double MarginRatio = 0.1;
 
+        private ProgressIndicator _progressIndicator;
+
         public SmoothingWaveSetting(LoadUnitType xItem, IEnumerable<LoadUnitType> yItems)
         {
             YAxisItems = yItems.Select(item => item.Name).ToList();
@@ -21,10 +23,9 @@ namespace ModelService.Component.Motion.Import
             WaveCaptions = new WaveCaptions(
                 WaveCaptionHelper.CreateWaveCaption(xItem.Name, xItem.Provider.SelectedUnit.Text),
                 yItems.ToDictionary(item => item.Name, item => WaveCaptionHelper.CreateWaveCaption(item.Name, LogViewerPulseUnitHelper.GetUnitText(item.Provider.SelectedUnit))));
-            WaveDisplaySettings = ApplicationInfo.InitialWaveDisplaySettings.Part(YAxisItems, ApplicationInfo.InitialWaveDisplaySettings);
-            SmoothedDisplaySettings = ApplicationInfo.InitialWaveDisplaySettings.Part(YAxisItems, ApplicationInfo.InitialWaveDisplaySettings);
+            WaveDisplaySettings = DisplaySettings(yItems, DisplaySettings(yItems, null));
+            SmoothedDisplaySettings = DisplaySettings(yItems, DisplaySettings(yItems, null));
             ChartYRanges = new ChartRanges(YAxisItems, WavePlots, MarginRatio);
-            ProgressIndicator = new ProgressIndicator();
 
             WavePlots.WavePlotsChanged += (sender, e) => UpdateChartYRanges();
             SmoothedPlots.WavePlotsChanged += (sender, e) => UpdateChartYRanges();
@@ -52,8 +53,19 @@ namespace ModelService.Component.Motion.Import
 
         /// <summary>
         /// グラフ更新中の表示
+        /// Made when the graph first asks for it, so the settings are made without a window.
         /// </summary>
-        public ProgressIndicator ProgressIndicator { get; }
+        public ProgressIndicator ProgressIndicator => _progressIndicator ?? (_progressIndicator = new ProgressIndicator());
+
+        /// <summary>
+        /// The initial display setting of each item's type, kept under the item's name as the
+        /// plots and captions are.
+        /// </summary>
+        private static WaveDisplaySettings DisplaySettings(IEnumerable<LoadUnitType> yItems, WaveDisplaySettings defaultSettings)
+        {
+            var initial = ApplicationInfo.InitialWaveDisplaySettings;
+            return new WaveDisplaySettings(yItems.ToDictionary(item => item.Name, item => initial[item.Type.ToString()]), defaultSettings);
+        }
 
         private void UpdateChartYRanges()
         {

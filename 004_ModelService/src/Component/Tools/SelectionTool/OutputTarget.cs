@@ -11,13 +11,5 @@ namespace ModelService.Component.Tools.SelectionTool
         /// </summary>
         Servo,
         InverterSensorlessServo,
-        /// <summary>
-        /// すべて
-        /// </summary>
-        All,
-        /// <summary>
-        /// モータ
-        /// </summary>
-        Motor,
     }        
 }

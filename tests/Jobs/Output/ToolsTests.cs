@@ -1,0 +1,159 @@
+namespace Tests.Jobs.Output
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using System.Runtime.Serialization;
+    using System.Security.Cryptography;
+
+    using global::BrareTra.Resource;
+    using global::ModelService;
+    using global::ModelService.Component;
+    using global::ModelService.Component.MModel;
+    using global::ModelService.Component.Motion;
+    using global::ModelService.Component.Tools.SelectionTool;
+    using global::SyneRia.Extensions;
+    using global::SyneRia.IO;
+    using global::Tests.Jobs.Project;
+    using global::Tests.Jobs.Selection;
+    using global::Views.Tools.ViewModel;
+
+    using Xunit;
+
+    /// <summary>
+    /// The tools page (J31, J32): the selection-tool file and the partner gear box add-ons.
+    /// </summary>
+    [Collection("ModelService")]
+    public class ToolsTests
+    {
+        public ToolsTests()
+        {
+            ProgramStart.Run();
+            Languages.Initialize();
+        }
+
+        [Fact]
+        public void SelectionToolFileOfACalculatedAxisIsWrittenAndReadBack()
+        {
+            // A ball screw axis calculated on the sample catalogues (as in the selection jobs),
+            // its passing result chosen in the result list.
+            var axis = new SelectionAxis();
+            axis.Set("PB", 0.01m);
+            axis.Set("JB", 0.0001m);
+            axis.Set("WT", 10m);
+            axis.Set("WL", 10m);
+            axis.Set("μ", 0.1m);
+            axis.Set("ηL", 0.9m);
+            axis.Set("θ", 0m);
+            var sections = axis.Motion.MotionPattern.SectionManager;
+            Assert.True(sections.AddRight(SectionType.Trapezoid));
+            var trapezoid = (TrapezoidSection)sections.Sections.Last();
+            trapezoid.Base.Feed.StandardValue = new StandardValue(0.1m);
+            trapezoid.Base.Time.StandardValue = new StandardValue(0.3m);
+            trapezoid.Base.Dwell.StandardValue = new StandardValue(0.1m);
+            trapezoid.AccelDecel.AccelTime.StandardValue = new StandardValue(0.05m);
+            trapezoid.AccelDecel.DecelTime.StandardValue = new StandardValue(0.05m);
+            axis.Calculate();
+            axis.Item("XM-K2").Select.Value = true;
+            var result = axis.Detail.SelectedItem;
+
+            // SelectionToolFileExportViewModel.ExecuteInner for a group without a common bus: the
+            // checked axis gets its converter and drive with its motor; a servo drive makes the
+            // file the data contract of the root.
+            var root = SelectionToolHelper.CreateRoot("Line1", "First draft", new[] { new GroupComposition("Group1", new[] { new GroupComposition("Axis1", new GroupComposition[0]) }) });
+            var converter = SelectionToolHelper.CreateCommonConverterTag(result);
+            var drive = SelectionToolHelper.CreateDriveTag(result);
+            drive.AddMotor(SelectionToolHelper.CreateMotorItem(result));
+            converter.CommonBusInfo.Add(drive);
+            root.SelectionInfo.Add(converter);
+            var file = Path.Combine(Path.GetTempPath(), "Line1.mzs");
+            try
+            {
+                Assert.Equal("SV", root.SelectionInfo.First().CommonBusInfo.First().Item.DriveType);
+                root.Serialize(file);
+
+                var read = file.Deserialize<SaveDataRoot>();
+                Assert.Equal("Line1", read.CommonInfo.PrjName);
+                Assert.Equal("First draft", read.CommonInfo.Notes);
+                Assert.Equal("Axis1", read.AxisInfo.Single().Children.Single().Name);
+                // XD-20_ with its model symbol A in place of the "_"; the series is the part of
+                // the series name XD-A that the drive name holds (XD-) with the symbol; the base
+                // name is the part before the "_"; the XD drives are 200 V ones.
+                var readDrive = read.SelectionInfo.Single().CommonBusInfo.Single();
+                Assert.Equal(new[] { "XD-20A", "XD-A", "XD-20", "200" }, new[] { readDrive.Item.DriveFormNm, readDrive.Item.DriveSeriesNm, readDrive.Item.DriveBaseNm, readDrive.Item.PowerSupply });
+                var motor = readDrive.MotorInfo.Single();
+                Assert.Equal(new[] { "XM-K2", "XM-K" }, new[] { motor.MotorFormNm, motor.MotorSeriesNm });
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void ImportedGearBoxAddOnIsListedAndSeenByTheProgram()
+        {
+            // An add-on as a partner ships it: the series encrypted like the catalogues.
+            var vendor = new VendorInfo(901, "TestGearVendor", "Test Gear Co.", "テストギア", "测试齿轮");
+            var addOn = Path.Combine(Path.GetTempPath(), "TestGear.mdt");
+            WriteEncrypted(new PartnerGearBoxSeries(new PartnerProductInfo(vendor, "TG", "1.0"), ReducerType.PartnerGearBox, new PartnerGearBox[0]), addOn);
+
+            // The import folder is made by the installer; the test makes it where it is missing.
+            var folder = ApplicationInfo.PartnerGearBoxImportPath;
+            var made = Path.GetFullPath(folder.Replace('\\', Path.DirectorySeparatorChar));
+            while (!Directory.Exists(Path.GetDirectoryName(made.TrimEnd(Path.DirectorySeparatorChar))))
+            {
+                made = Path.GetDirectoryName(made.TrimEnd(Path.DirectorySeparatorChar));
+            }
+            made = Directory.Exists(made) ? null : made;
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var contents = new ImportGearBoxContents();
+
+                // GearBoxImportToolViewModel.ImportFileMain once the file is chosen: a product not
+                // installed yet, within the limit of five, gets its vendor name and is copied.
+                var importData = addOn.DeserializeWithDecrypt<PartnerGearBoxSeries>();
+                Assert.DoesNotContain(ApplicationInfo.PartnerGearBoxSeries.Values, s => s.PartnerProductInfo.IsSameProduct(importData.PartnerProductInfo));
+                Assert.True(ApplicationInfo.PartnerGearBoxSeries.Count < 5);
+                MultiLanguageManager.AddResource(importData.PartnerProductInfo.Vendor.CreateLanguageResource());
+                File.Copy(addOn, ApplicationInfo.PartnerGearBoxImportPath + "TestGear.mdt", true);
+                contents.AddContent("TestGear.mdt");
+
+                Assert.Equal("TestGear.mdt", contents.Last().FileName);
+                Assert.Contains(ApplicationInfo.PartnerGearBoxSeries.Values, s => s.PartnerProductInfo.IsSameProduct(importData.PartnerProductInfo));
+                Assert.True(ApplicationInfo.HasPartnerGearBoxSeries);
+                Assert.Equal("Test Gear Co.", MultiLanguageManager.GetString("TestGearVendor"));
+            }
+            finally
+            {
+                File.Delete(ApplicationInfo.PartnerGearBoxImportPath + "TestGear.mdt");
+                if (made != null)
+                {
+                    Directory.Delete(made, true);
+                }
+                ApplicationInfo.RefreshPartnerGearBoxSeries();
+                File.Delete(addOn);
+            }
+        }
+
+        /// <summary>
+        /// Writes data as DeserializeWithDecrypt reads it: its DataContract XML, encrypted with the
+        /// key library's key in the reader's mode.
+        /// </summary>
+        private static void WriteEncrypted<T>(T data, string path)
+        {
+            using (var aes = Aes.Create())
+            {
+                aes.Mode = CipherMode.CFB;
+                aes.Key = CryptHelper.AesKey;
+                aes.IV = CryptHelper.AesIV;
+                using (var file = File.Create(path))
+                using (var crypto = new CryptoStream(file, aes.CreateEncryptor(), CryptoStreamMode.Write))
+                {
+                    new DataContractSerializer(typeof(T)).WriteObject(crypto, data);
+                }
+            }
+        }
+    }
+}
