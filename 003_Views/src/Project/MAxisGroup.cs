@@ -361,6 +361,7 @@ namespace Views.Project
         {
             if (this.IsRoot) return;
             this.GroupSizingModel.RegisterEvent(this.OnResultUpdated);
+            this.msgInstance.Register<CalculationEvent>(this, e => { var calculation = this.CalculateMultiAxisAsync(); });
         }
 
         /// <summary>
@@ -373,6 +374,7 @@ namespace Views.Project
                 axis.UnregisterEvent();
             }
             if (this.IsRoot) return;
+            this.msgInstance.Unregister(this);
             this.GroupSizingModel.UnregisterEvent();
         }
 

@@ -14,6 +14,7 @@ namespace Tests.Jobs.Selection
     using global::ModelService;
     using global::ModelService.Calculation;
     using global::ModelService.Component;
+    using global::ModelService.Component.Motion;
     using global::ModelService.Component.MotorDriveSelection;
     using global::ModelService.Component.Project;
     using global::ModelService.Component.Result;
@@ -50,14 +51,7 @@ namespace Tests.Jobs.Selection
         /// </summary>
         internal SelectionAxis(ProjectSetting project, MAxisGroupSetting group, int number, string mechanism = "BallScrew")
         {
-            ProgramStart.Run();
-            if (!languageRead)
-            {
-                MultiLanguageManager.Init(System.IO.Directory.GetFiles(System.IO.Path.Combine(ProgramStart.BaseDirectory, "System", "Language"), "*.csv"), (m, e) => { });
-                languageRead = true;
-            }
-            // The part of UserSettingInfo.InitTranslate that needs no WPF.
-            Translater.TranslateFunc = (key, useShortCaption) => TranslateKeyFormter.TranslateArgumentFormat(key, useShortCaption, (k, u) => MultiLanguageManager.GetString(k, u));
+            Start();
             project = project ?? ProjectSettingUtilty.CreteInitProjectSetting();
             group = group ?? ProjectSettingUtilty.CreateInitGroupSetting(project, new Messenger(), 1, "Group1", MultiAxisType.None);
             this.Setting = ProjectSettingUtilty.CreateInitAxisSetting(project, group.ProjectMessenger, number, "Axis" + number, group, mechanism);
@@ -95,6 +89,21 @@ namespace Tests.Jobs.Selection
 
         private static bool languageRead;
 
+        /// <summary>
+        /// The program's start (ProgramStart), with the language table and the part of
+        /// UserSettingInfo.InitTranslate that needs no WPF.
+        /// </summary>
+        internal static void Start()
+        {
+            ProgramStart.Run();
+            if (!languageRead)
+            {
+                MultiLanguageManager.Init(System.IO.Directory.GetFiles(System.IO.Path.Combine(ProgramStart.BaseDirectory, "System", "Language"), "*.csv"), (m, e) => { });
+                languageRead = true;
+            }
+            Translater.TranslateFunc = (key, useShortCaption) => TranslateKeyFormter.TranslateArgumentFormat(key, useShortCaption, (k, u) => MultiLanguageManager.GetString(k, u));
+        }
+
         internal Messenger Messenger { get; } = new Messenger();
 
         internal MAxisSetting Setting { get; }
@@ -123,6 +132,31 @@ namespace Tests.Jobs.Selection
 
         internal void Set(string symbol, decimal standardValue)
             => this.Mechanism.SelectedLoadMechanism.Single(e => e.Symbol.ToString() == symbol).StandardValue = new StandardValue(standardValue);
+
+        /// <summary>
+        /// The ball screw of the shipped profile with these values: lead PB 10 mm, screw JB
+        /// 1e-4 kg·m², table WT 10 kg and load WL 10 kg, μ 0.1, ηL 0.9, horizontal; one trapezoid
+        /// of 100 mm in 0.3 s with 0.05 s ramps and a 0.1 s dwell.
+        /// </summary>
+        internal SelectionAxis WithBallScrewMotion()
+        {
+            this.Set("PB", 0.01m);
+            this.Set("JB", 0.0001m);
+            this.Set("WT", 10m);
+            this.Set("WL", 10m);
+            this.Set("μ", 0.1m);
+            this.Set("ηL", 0.9m);
+            this.Set("θ", 0m);
+            var sections = this.Motion.MotionPattern.SectionManager;
+            sections.AddRight(SectionType.Trapezoid);
+            var trapezoid = (TrapezoidSection)sections.Sections.Last();
+            trapezoid.Base.Feed.StandardValue = new StandardValue(0.1m);
+            trapezoid.Base.Time.StandardValue = new StandardValue(0.3m);
+            trapezoid.Base.Dwell.StandardValue = new StandardValue(0.1m);
+            trapezoid.AccelDecel.AccelTime.StandardValue = new StandardValue(0.05m);
+            trapezoid.AccelDecel.DecelTime.StandardValue = new StandardValue(0.05m);
+            return this;
+        }
 
         private DistancePerRev DistancePerRev()
             => SingleAxisCalculation.CalcDistancePerRev(this.Mechanism.SelectedLoadMechanism, this.Transmission.TransmissionManager);

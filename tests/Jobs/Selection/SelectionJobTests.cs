@@ -21,33 +21,8 @@ namespace Tests.Jobs.Selection
     [Collection("ModelService")]
     public class SelectionJobTests
     {
-        /// <summary>
-        /// The ball screw of the shipped profile with these values: lead PB 10 mm, screw JB
-        /// 1e-4 kg·m², table WT 10 kg and load WL 10 kg, μ 0.1, ηL 0.9, horizontal; one trapezoid
-        /// of 100 mm in 0.3 s with 0.05 s ramps and a 0.1 s dwell.
-        /// </summary>
         private static SelectionAxis BallScrewAxis()
-            => Setup(new SelectionAxis());
-
-        private static SelectionAxis Setup(SelectionAxis axis)
-        {
-            axis.Set("PB", 0.01m);
-            axis.Set("JB", 0.0001m);
-            axis.Set("WT", 10m);
-            axis.Set("WL", 10m);
-            axis.Set("μ", 0.1m);
-            axis.Set("ηL", 0.9m);
-            axis.Set("θ", 0m);
-            var sections = axis.Motion.MotionPattern.SectionManager;
-            Assert.True(sections.AddRight(SectionType.Trapezoid));
-            var trapezoid = (TrapezoidSection)sections.Sections.Last();
-            trapezoid.Base.Feed.StandardValue = new StandardValue(0.1m);
-            trapezoid.Base.Time.StandardValue = new StandardValue(0.3m);
-            trapezoid.Base.Dwell.StandardValue = new StandardValue(0.1m);
-            trapezoid.AccelDecel.AccelTime.StandardValue = new StandardValue(0.05m);
-            trapezoid.AccelDecel.DecelTime.StandardValue = new StandardValue(0.05m);
-            return axis;
-        }
+            => new SelectionAxis().WithBallScrewMotion();
 
         private static decimal Value(ResultItem item, string column)
             => ((NumericValue)item.ColumnValues[column]).Value.Value;
@@ -262,6 +237,13 @@ namespace Tests.Jobs.Selection
             // Values that are not judged end at their unit.
             Assert.Contains("= 0.941 [N・m]", lines);
             Assert.DoesNotContain("<None>", process);
+
+            // The hierarchical process files the same steps under the headlines of the ball
+            // screw: the torque check holds the effective load rate with its judgement.
+            var torqueCheck = axis.Item("XM-K2").HierarchicalCalculationProcess.Expressions.Single(headline => headline.Caption == "TorqueCheck").Children.Single();
+            var effective = torqueCheck.Children.Single(step => step.Caption == "EffectiveLoadRate").Expressions.Single();
+            Assert.Equal("69.21", effective.Value);
+            Assert.Equal(Result.Ok, effective.Result);
         }
 
         [Fact]

@@ -328,7 +328,7 @@ namespace Views.Motion.ViewModel
 
         /// <summary>
         /// A change of the sections is calculated again; a change of units only changes the
-        /// numbers shown.
+        /// numbers shown, and the result detail is told the speed unit for its chart.
         /// </summary>
         private void OnMotionPatternChanged(bool isUnitChanged)
         {
@@ -336,6 +336,10 @@ namespace Views.Motion.ViewModel
             if (!isUnitChanged)
             {
                 Send(CalculationEvent.CalculationRestarted);
+            }
+            else
+            {
+                Send(MotionPattern.MotionUnitManager.SelectedSpeedUnit);
             }
         }
 
