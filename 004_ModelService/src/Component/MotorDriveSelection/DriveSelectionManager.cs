@@ -307,14 +307,7 @@ namespace ModelService.Component.MotorDriveSelection
         /// <returns></returns>
         private IEnumerable<FilteringDriveResult> FilterRotaryServoDrive(RotaryDriveFilter filter)
         {
-            if (AxisSetting.TargetDriveType.EnableServo)
-            {
-                return FilteringDriveResult.FilterRotaryServoDrive(ServoDriveSelectors, filter);
-            }
-            else
-            {
-                return FilteringDriveResult.CreateEmptyResult(ServoDriveSelectors);
-            }
+            return DriveFilteringManagerHelper.FilterRotaryServoDrive(this, filter);
         }
 
         /// <summary>
@@ -323,14 +316,7 @@ namespace ModelService.Component.MotorDriveSelection
         /// <returns></returns>
         private IEnumerable<FilteringDriveResult> FilterInverterDrive(RotaryDriveFilter filter)
         {
-            if (AxisSetting.TargetDriveType.EnableInverter)
-            {
-                return FilteringDriveResult.FilterInverterDrive(InverterDriveSelectors, filter);
-            }
-            else
-            {
-                return FilteringDriveResult.CreateEmptyResult(InverterDriveSelectors);
-            }
+            return DriveFilteringManagerHelper.FilterInverterDrive(this, filter);
         }
 
         /// <summary>
@@ -339,14 +325,7 @@ namespace ModelService.Component.MotorDriveSelection
         /// <returns></returns>
         private IEnumerable<FilteringDriveResult> FilterSensorlessServoDrive(RotaryDriveFilter filter)
         {
-            if (AxisSetting.TargetDriveType.EnableSensorless)
-            {
-                return FilteringDriveResult.FilterSensorlessServoDrive(SensorlessServoDriveSelectors, filter);
-            }
-            else
-            {
-                return FilteringDriveResult.CreateEmptyResult(SensorlessServoDriveSelectors);
-            }
+            return DriveFilteringManagerHelper.FilterSensorlessServoDrive(this, filter);
         }
 
         /// <summary>
@@ -356,7 +335,7 @@ namespace ModelService.Component.MotorDriveSelection
         /// <returns></returns>
         private IEnumerable<FilteringDriveResult> FilterLinearServoDrive(LinearDriveFilter filter)
         {
-            return FilteringDriveResult.FilterLinearServoDrive(ServoDriveSelectors, filter);
+            return DriveFilteringManagerHelper.FilterLinearServoDrive(this, filter);
         }
 
         public override void UpdateServoSelectors(IEnumerable<ModelSelectorAbs> selectors)
