@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -17,18 +18,28 @@ namespace ModelService.Component.Catalog
         /// </summary>
         public static DataTable CreateInvSsvMotorDataTable(IList<InvSsvMotorCatalogTemplate> catalogTemplateList, IList<InvMotorInfo> motorList)
         {
+            return CreateCatalogDataTable(catalogTemplateList, template => template.Headers, motorList, (template, motor) => template.GetDisplayData(motor));
+        }
+
+        /// <summary>
+        /// The layout shared with the reducer tables: one row per template with the headers in the
+        /// leading columns (as many as the first template has), then one column per item in list
+        /// order, each cell from getDisplayData.
+        /// </summary>
+        internal static DataTable CreateCatalogDataTable<TTemplate, TItem>(IList<TTemplate> catalogTemplateList, Func<TTemplate, IList<string>> getHeaders, IList<TItem> itemList, Func<TTemplate, TItem, string> getDisplayData)
+        {
             var dataTable = new DataTable();
 
             var rowCount = catalogTemplateList.Count();
-            var columnCountMotor = motorList.Count();
-            var columnCountHeader = catalogTemplateList.First().Headers.Count();
+            var columnCountItem = itemList.Count();
+            var columnCountHeader = getHeaders(catalogTemplateList.First()).Count();
 
             for (var i = 0; i < rowCount; ++i)
             {
                 dataTable.Rows.Add(dataTable.NewRow());
             }
 
-            for (var i = 0; i < columnCountHeader + columnCountMotor; ++i)
+            for (var i = 0; i < columnCountHeader + columnCountItem; ++i)
             {
                 dataTable.Columns.Add(new DataColumn());
             }
@@ -36,15 +47,15 @@ namespace ModelService.Component.Catalog
             for (var row = 0; row < rowCount; ++row)
             {
                 var catalogTemplate = catalogTemplateList[row];
-                for (var column = 0; column < (columnCountHeader + columnCountMotor); ++column)
+                for (var column = 0; column < (columnCountHeader + columnCountItem); ++column)
                 {
                     if (column < columnCountHeader)
                     {
-                        dataTable.Rows[row][column] = catalogTemplate.Headers[column];
+                        dataTable.Rows[row][column] = getHeaders(catalogTemplate)[column];
                     }
                     else
                     {
-                        dataTable.Rows[row][column] = catalogTemplate.GetDisplayData(motorList[column - columnCountHeader]);
+                        dataTable.Rows[row][column] = getDisplayData(catalogTemplate, itemList[column - columnCountHeader]);
                     }
                 }
             }

@@ -27,40 +27,7 @@ namespace ModelService.Component.Catalog
 
             if (!reducerList.Any()) return MotorCatalog.EmptyCatalogTable;
 
-            var dataTable = new DataTable();
-
-            var rowCount = catalogTemplateList.Count();
-            var columnCountReducer = reducerList.Count();
-            var columnCountHeader = catalogTemplateList.First().Headers.Count();
-
-            for (var i = 0; i < rowCount; ++i)
-            {
-                dataTable.Rows.Add(dataTable.NewRow());
-            }
-
-            for (var i = 0; i < columnCountHeader + columnCountReducer; ++i)
-            {
-                dataTable.Columns.Add(new DataColumn());
-            }
-
-            for (var row = 0; row < rowCount; ++row)
-            {
-                var catalogTemplate = catalogTemplateList[row];
-                for (var column = 0; column < (columnCountHeader + columnCountReducer); ++column)
-                {
-                    if (column < columnCountHeader)
-                    {
-                        dataTable.Rows[row][column] = catalogTemplate.Headers[column];
-                    }
-                    else
-                    {
-                        var item = reducerList[column - columnCountHeader];
-                        dataTable.Rows[row][column] = catalogTemplate.GetDisplayData(item.Motor, item.Reducer);
-                    }
-                }
-            }
-
-            return dataTable;
+            return InvSsvMotorCatalogHelper.CreateCatalogDataTable(catalogTemplateList, template => template.Headers, reducerList, (template, item) => template.GetDisplayData(item.Motor, item.Reducer));
         }
 
         public static string GetDisplayName(InvMotorInfo motor, string seriesName)
