@@ -108,7 +108,7 @@ namespace ModelService.Component
     public string PowerSupplyVoltageDisplayName => $"AC{this.PowerSupplyVoltage}V";
 
     /// <summary>
-    /// Motor type name with "B" for a brake, e.g. "HG-KR43B".
+    /// Motor type name with "B" for a brake, e.g. "XM-K4B".
     /// </summary>
     public override string MotorDisplayName => this.MotorTypeName + ( this.UseBrake ? "B" : string.Empty );
 
