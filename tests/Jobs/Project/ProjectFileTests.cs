@@ -4,6 +4,7 @@ namespace Tests.Jobs.Project
     using System.IO;
     using System.IO.Compression;
     using System.Linq;
+    using System.Resources;
 
     using global::C1.C1Zip;
     using global::GalaSoft.MvvmLight.Messaging;
@@ -12,6 +13,7 @@ namespace Tests.Jobs.Project
     using global::ModelService.Component.Result;
     using global::ModelService.Exceptions;
     using global::Views.Common;
+    using global::Views.MainFrame.ViewModel;
     using global::Views.Project;
     using global::Views.Result.ViewModel;
 
@@ -58,6 +60,15 @@ namespace Tests.Jobs.Project
 
             // The mechanism conditions the start joins to ApplicationInfo come from the loader.
             Assert.Equal("BallScrew", ApplicationInfo.GetInitialMotorConditionGroupList("BallScrew").LoadMechanismName);
+
+            // The main window: its splash image (new SplashScreen("../resources/splashscreen.bmp"))
+            // and the edit menu, asked before the first project exists.
+            var resources = new ResourceManager("Motorizer.g", typeof(MainFrameViewModel).Assembly);
+            Assert.NotNull(resources.GetStream("../resources/splashscreen.bmp"));
+            var mainFrame = new MainFrameViewModel();
+            Assert.False(mainFrame.CutCommand.CanExecute(null));
+            Assert.False(mainFrame.CopyCommand.CanExecute(null));
+            Assert.False(mainFrame.PasteCommand.CanExecute(null));
         }
 
         [Fact]

@@ -860,13 +860,13 @@ namespace Views.MainFrame.ViewModel
         private RelayCommand _cutCommand;
         public RelayCommand CutCommand
         {
-            get { return _cutCommand ?? (_cutCommand = new RelayCommand(() => Project.CopyPasteController.Cut(), () => Project.CopyPasteController.CanCut && !IsShowedSubWindow)); }
+            get { return _cutCommand ?? (_cutCommand = new RelayCommand(() => Project.CopyPasteController.Cut(), () => Project?.CopyPasteController.CanCut == true && !IsShowedSubWindow)); }
         }
 
         private RelayCommand _copyCommand;
         public RelayCommand CopyCommand
         {
-            get { return _copyCommand ?? (_copyCommand = new RelayCommand(() => Project.CopyPasteController.Copy(), () => Project.CopyPasteController.CanCopy && !IsShowedSubWindow)); }
+            get { return _copyCommand ?? (_copyCommand = new RelayCommand(() => Project.CopyPasteController.Copy(), () => Project?.CopyPasteController.CanCopy == true && !IsShowedSubWindow)); }
         }
 
         private RelayCommand _pasetCommand;
@@ -879,7 +879,7 @@ namespace Views.MainFrame.ViewModel
                     _pasetCommand = new RelayCommand(() =>
                     {
                         Project.Paste().Fold(l => FailedMessage(l), r => Project.CurrentItem = r);
-                    }, () => Project.CopyPasteController.CanPaste && !IsShowedSubWindow);
+                    }, () => Project?.CopyPasteController.CanPaste == true && !IsShowedSubWindow);
                 }
 
                 return _pasetCommand;
