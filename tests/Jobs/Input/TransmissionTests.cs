@@ -67,6 +67,13 @@ namespace Tests.Jobs.Input
             Assert.Equal(0.01m, PerRev(screw.SelectedLoadMechanism, manager));
             Assert.Equal(0, manager.CalculationData.Count);
             Assert.Equal(3, axis.Events.Count(e => e == CalculationEvent.ResultInitailized));
+
+            // The motor's own gear chosen "with" at 1/10 divides the distance per revolution by ten.
+            var motor = manager.MotorData;
+            motor.Gear().Conditions.ToList().ForEach(c => c.Value = c.Spec.SpecName == "true");
+            motor.GearRatioConditionGroup.Conditions.ToList().ForEach(c => c.Value = c.Spec.SpecName == "1/10");
+            Assert.Equal(0.1m, motor.SelectedGearRatio);
+            Assert.Equal(0.001m, PerRev(screw.SelectedLoadMechanism, manager));
         }
 
         [Fact]

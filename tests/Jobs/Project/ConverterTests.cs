@@ -6,12 +6,16 @@ namespace Tests.Jobs.Project
     using System.Text;
 
     using global::ModelService;
+    using global::ModelService.Component.Motion;
     using global::ModelService.Exceptions;
     using global::Sprache;
     using global::SyneRia.Core;
+    using global::Tests.Jobs.Input;
+    using global::Views.Mechanism.ViewModel;
     using global::Views.Project;
     using global::Views.Project.Converter;
     using global::Views.Project.Converter.Motsz;
+    using global::Views.Transmission.ViewModel;
 
     using Xunit;
 
@@ -35,16 +39,16 @@ namespace Tests.Jobs.Project
         /// lines of four records, state), the speed profile (ten lines of two records, state), 11
         /// records and the torque-up setting.
         /// </summary>
-        private static string Motsz(string motor, string amplifier)
+        private static string Motsz(string motor, string amplifier, MechanismKind mechanism = MechanismKind.BallScrewHrz, string[] elements = null, params string[] positioning)
         {
             var lines = new StringBuilder();
             Action<string> add = line => lines.Append(line).Append("\r\n");
             Action<int> skip = count => Enumerable.Range(0, count).ToList().ForEach(_ => add(string.Empty));
 
-            add("0,0,0,0,Sample");
+            add((int)mechanism + ",0,0,0,Sample");
             add("0,0");
-            add("12.5,0");
-            Enumerable.Range(0, 21).ToList().ForEach(_ => add("0,0"));
+            elements = elements ?? new[] { "12.5" };
+            Enumerable.Range(0, 22).ToList().ForEach(i => add((i < elements.Length ? elements[i] : "0") + ",0"));
             add("0,");
             skip(49);
             add(motor + "," + amplifier);
@@ -54,11 +58,9 @@ namespace Tests.Jobs.Project
             add("0,0,0,0,0");
             add("0,0");
             // Line 1: 100 mm in 1 s at 500 mm/s, 0.2 s up, 0.1 s down, 0.5 s dwell.
-            add("0,100,1.0,16777215");
-            add("500,16777215,0.2,16777215");
-            add("0.1,16777215,0.5");
-            add("0,0");
-            for (var i = 0; i < 9; i++)
+            positioning = positioning.Length != 0 ? positioning : new[] { "0,100,1.0,16777215", "500,16777215,0.2,16777215", "0.1,16777215,0.5", "0,0" };
+            positioning.ToList().ForEach(add);
+            for (var i = positioning.Length / 4; i < 10; i++)
             {
                 add("0,,,16777215");
                 add(",16777215,,16777215");
@@ -108,6 +110,34 @@ namespace Tests.Jobs.Project
             Assert.Equal((0.9m, 500m), (line.CreateConstantPoint(0m).X, line.CreateConstantPoint(0m).Y));
             Assert.Equal((1.0m, 0m), (line.CreateDecelerationPoint(0m).X, line.CreateDecelerationPoint(0m).Y));
             Assert.Equal(1.5m, line.CreateOperationTime());
+        }
+
+        [Fact]
+        public void MotszVerticalScrewGivesItsSectionsInOrderAndItsGearWithNoElementInError()
+        {
+            // WT 10 kg, WL 5 kg, gear 1/3, lead 16 mm, screw 16 mm × 500 mm, ηL 0.9, μ 0.1; a
+            // trapezoid of 300 mm at 600 mm/s, then a 0.4 s constant-speed section.
+            var content = MotszProject.Parser.Parse(Motsz("HG-KR43", "MR-J4-40A", MechanismKind.BallScrewVert,
+                new[] { "10", "5", "0", "0", "0", "1/3", "0", "0", "0", "16", "16", "500", "0.9", "0.1" },
+                "0,300,,16777215", "600,16777215,0.1,16777215", "0.1,16777215,0.2", "1,1",
+                "0,0,,16777215", ",16777215,,16777215", ",16777215,0.4", "1,1"));
+            var axis = new InputAxis("BallScrew");
+            var screw = new MechanismViewModel("BallScrew");
+            screw.Initialize(axis.Setting);
+            var transmission = new TransmissionViewModel("BallScrew");
+            transmission.Initialize(axis.Setting);
+            var motion = MotionTests.Step(axis, "BallScrew");
+
+            MZMechanism.EditParameter(screw, content, "BallScrew");
+            MZTransmission.EditParameter(transmission, content);
+            MZMotion.EditParameter(motion, content);
+
+            var sections = motion.MotionPattern.SectionManager.Sections.Skip(1).ToList();
+            Assert.Equal(new[] { SectionType.Trapezoid, SectionType.ConstantSpeed }, sections.Select(s => s.SectionType).ToArray());
+            Assert.Equal(0.3m, ((TrapezoidSection)sections[0]).Base.Feed.StandardValue.Value);
+            Assert.Equal(0.4m, ((ConstantSpeedSection)sections[1]).Base.Time.StandardValue.Value);
+            Assert.DoesNotContain(screw.SelectedLoadMechanism.TargetElements, e => e.HasError);
+            Assert.Equal(0.016m / 3, MechanismTests.PerRev(screw.SelectedLoadMechanism, transmission.TransmissionManager).Value, 10);
         }
 
         [Fact]

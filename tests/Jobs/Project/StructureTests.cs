@@ -85,6 +85,9 @@ namespace Tests.Jobs.Project
 
             // A converter takes no converter below it.
             Assert.False(converter.CanAddGroup(new GroupCategory(MultiAxisType.BoostTypeSimpleConverter, ParentType.SimpleConverter, 0)));
+
+            // A boost-type simple converter group is fixed to the 200 V supply.
+            Assert.Equal(200, this.Group(10, MultiAxisType.BoostTypeSimpleConverter).GroupSetting.PowerSupply.VoltageValue);
         }
 
         [Fact]

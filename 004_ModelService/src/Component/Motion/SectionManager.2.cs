@@ -366,8 +366,9 @@ namespace ModelService.Component.Motion
             result.Fold(err => { },
                         r => sectionUpdateResults.Add(r.CalcSectionValue));
             // The section is inserted only after the checks pass and the side lists are extended,
-            // because the insert raises count and collection callbacks.
+            // because the insert raises count and collection callbacks. It becomes the selected one.
             _sections.Insert(index, newSection);
+            SelectedSectionIndex = index;
             UpdateAllSections(this);
             return true;
         }
