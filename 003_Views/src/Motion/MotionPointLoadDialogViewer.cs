@@ -121,12 +121,12 @@ namespace Views.Motion
         }
 
 
-        static Either<Wrong, ImportedFileData> FileExtraction(string path, ImportedFileType importType)
+        internal static Either<Wrong, ImportedFileData> FileExtraction(string path, ImportedFileType importType)
         {
             return ImportFileExtraction.Extraction(path, importType);
         }
 
-        static Either<Wrong, MotionPointLoaderViewModel> CreateSetting(
+        internal static Either<Wrong, MotionPointLoaderViewModel> CreateSetting(
             string filePath,
             ImportedFileData fileData,
             PointDataRequestMessage msg,
@@ -158,12 +158,12 @@ namespace Views.Motion
                 () => CreatePointData(viewModel));
         }
 
-        static ImportedResult CreatePointData(MotionPointLoaderViewModel viewModel)
+        internal static ImportedResult CreatePointData(MotionPointLoaderViewModel viewModel)
         {
             return viewModel.CreateMotionPointData();
         }
 
-        static Either<Wrong, object> SetUserSetting(
+        internal static Either<Wrong, object> SetUserSetting(
             MotionPointLoaderViewModel viewModel,
             IImportUserSetting userSetting)
         {

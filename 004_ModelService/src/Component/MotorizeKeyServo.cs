@@ -131,11 +131,6 @@ namespace ModelService.Component
 
     public decimal MotorRatedSpeed => ( (MotorInfoAbs)this.MotorInfo ).RatedSpeed;
 
-    /// <summary>
-    /// 表示用の最大回転速度
-    /// </summary>
-    public decimal MotorSpeedForDisplay => ( (MotorInfoAbs)this.MotorInfo ).MaxSpeed;
-
     public decimal DriveRatedOutput => this.DriveInfo.Output;
 
     /// <summary>

@@ -10,14 +10,15 @@ namespace Tests.Jobs.Input
     using global::ModelService.Component.Motion;
     using global::ModelService.Component.Motion.Import;
     using global::ModelService.Component.Motion.Log;
+    using global::Views.Motion;
     using global::Views.Motion.ViewModel;
 
     using Xunit;
 
     /// <summary>
     /// Points read from a file (J19) and looked at or cleared (J20). A request sent by the motion
-    /// step or by a load (PointDataRequestMessage) is answered as MotionPointLoader.Execute does
-    /// once the file is chosen and the dialog applied: ImportFileExtraction, the dialog's
+    /// step or by a load (PointDataRequestMessage) is answered by MotionPointLoader's steps once
+    /// the file is chosen and the dialog (WPF) applied: the file read, the dialog's
     /// MotionPointLoaderViewModel (import page, then smoothing), the user setting saved, and the
     /// points sent back to the request's token.
     /// </summary>
@@ -39,24 +40,25 @@ namespace Tests.Jobs.Input
             return request;
         }
 
+        /// <summary>The steps of MotionPointLoader.Execute before its dialog, once the file is chosen.</summary>
         MotionPointLoaderViewModel Dialog(PointDataRequestMessage request, params string[] lines)
         {
             File.WriteAllLines(this.file, lines);
-            var data = ImportFileExtraction.Extraction(this.file, request.UserSetting.CurrentType()).Fold(w => null, d => d);
-            return new MotionPointLoaderViewModel(this.file, data, request.UnitTypes, 0, request.SectionTime, request.UserSetting, MechanismType.BallScrew);
+            var data = MotionPointLoader.FileExtraction(this.file, request.UserSetting.CurrentType()).Fold(w => null, d => d);
+            return MotionPointLoader.CreateSetting(this.file, data, request, 0, MechanismType.BallScrew).Fold(w => null, d => d);
         }
 
+        /// <summary>The steps after the dialog is applied, and the points sent as MotionPointLoadDialogViewer.Show sends them.</summary>
         static void Apply(PointDataRequestMessage request, MotionPointLoaderViewModel dialog)
         {
             dialog.NextCommand.Execute(null);
-            var points = dialog.CreateMotionPointData();
-            var setting = dialog.GetCurrentSetting();
-            request.UserSetting.Save(setting.Setting, setting.SelectedTabItem);
+            var points = MotionPointLoader.CreatePointData(dialog);
+            MotionPointLoader.SetUserSetting(dialog, request.UserSetting);
             Messenger.Default.Send(points, request.ReceiverToken);
         }
 
         [Fact]
-        public void MotionAndThenLoadPointsImportIntoTheMotionPatternAndAreCleared()
+        public void MotionAndThenLoadPointsImportIntoTheMotionPatternAndAreCleared_DialogNeedsWpf()
         {
             var axis = new InputAxis("BallScrew");
             var step = MotionTests.Step(axis, "BallScrew");

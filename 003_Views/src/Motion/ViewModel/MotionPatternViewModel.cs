@@ -34,7 +34,6 @@ namespace Views.Motion.ViewModel
         private string _sectionOperationError;
         private RelayCommand<SectionType> _addSectionCommand;
         private RelayCommand<ToolBarItem> _toolBarCommand;
-        private RelayCommand<SectionSelectItem> _selectSectionCommand;
         private PointDataRequestMessenger _pointDataRequestMessenger;
         private SectionType _importSectionType;
 
@@ -211,39 +210,6 @@ namespace Views.Motion.ViewModel
                             return CopyPasteManager.CanPaste;
                         default:
                             return true;
-                    }
-                }));
-            }
-        }
-
-        /// <summary>
-        /// セクション選択コマンド
-        /// Begin is the first section after the start condition, Start the start condition.
-        /// </summary>
-        public RelayCommand<SectionSelectItem> SelectSectionCommand
-        {
-            get
-            {
-                return _selectSectionCommand ?? (_selectSectionCommand = new RelayCommand<SectionSelectItem>(item =>
-                {
-                    var manager = MotionPattern.SectionManager;
-                    switch (item)
-                    {
-                        case SectionSelectItem.Next:
-                            manager.SelectedSectionIndex = manager.SelectedSectionIndex + 1;
-                            break;
-                        case SectionSelectItem.Previous:
-                            manager.SelectedSectionIndex = manager.SelectedSectionIndex - 1;
-                            break;
-                        case SectionSelectItem.End:
-                            manager.SelectedSectionIndex = manager.SectionCount;
-                            break;
-                        case SectionSelectItem.Begin:
-                            manager.SelectedSectionIndex = 1;
-                            break;
-                        case SectionSelectItem.Start:
-                            manager.SelectedSectionIndex = 0;
-                            break;
                     }
                 }));
             }
