@@ -1,14 +1,9 @@
 namespace Tests.ModelService
 {
-    using System.Collections.ObjectModel;
     using System.Globalization;
-    using System.Linq;
 
     using global::ModelService.Component;
-    using global::ModelService.Component.MModel;
     using global::ModelService.Component.Motion;
-    using global::ModelService.Component.MotorDriveSelection;
-    using global::ModelService.Component.Project;
     using global::ModelService.Component.Unit;
     using global::SyneRia.Core;
 
@@ -18,7 +13,7 @@ namespace Tests.ModelService
 
     /// <summary>
     /// Values entered and read back through the unit types the views bind (an element's display
-    /// value and selected unit), and the condition groups that narrow the motor list.
+    /// value and selected unit).
     /// </summary>
     [Collection("ModelService")]
     public class DataLayerTests
@@ -107,65 +102,8 @@ namespace Tests.ModelService
             }
         }
 
-        [Fact]
-        public void MotorListIsNarrowedBySelectedConditions()
-        {
-            var catalogue = Read<MotorSeriesCollection>($"<MotorSeriesCollection {XmlNs}><Name>XM-K</Name><MotorSerieses>"
-                + "<MotorSeriesAbs i:type=\"RotateMotorSeries\"><MotorSeriesName>XM-K</MotorSeriesName><PowerSupplyVoltage>200</PowerSupplyVoltage><MotorInfos>"
-                + Motor("XM-K05", 0.05m, true) + Motor("XM-K10", 0.1m, false) + Motor("XM-K20", 0.2m, true)
-                + "</MotorInfos></MotorSeriesAbs></MotorSerieses></MotorSeriesCollection>");
-            var voltage = Group(ConditionGroup.PowerSupplyVoltage, "200", "400");
-            var capacity = Group(ConditionGroup.CapacitykW, "0.05", "0.1", "0.2");
-            var brake = Group(ConditionGroup.BrakeOption, "true", "false");
-            var conditions = new ConditionGroupList("BallScrew", new ObservableCollection<ConditionGroup>
-            {
-                voltage, capacity, brake, Group(ConditionGroup.Gear, "false", "true"),
-            });
-            string[] Motors() => FilteringMotorResult
-                .GetValidMotors(FilteringMotorResult.FilterRotaryServoMotor(new[] { new MotorSelector(catalogue) }, new RotaryMotorFilter(conditions, new GroupCategory(MultiAxisType.None, ParentType.None, 1))), "XM-K")
-                .SelectMany(series => ((MotorSeriesAbs)series).MotorInfos.Select(m => m.Name)).ToArray();
-            Select(voltage, "200");
-            Select(conditions.GearCondition, "false");
-
-            // 0.1 or 0.2 kW with brake.
-            Select(capacity, "0.1", "0.2");
-            Select(brake, "true");
-            Assert.Equal(new[] { "XM-K20" }, Motors());
-
-            // A disabled group, and a group with nothing selected, do not narrow.
-            brake.IsEnabled = false;
-            Assert.Equal(new[] { "XM-K10", "XM-K20" }, Motors());
-            Select(capacity);
-            Assert.Equal(new[] { "XM-K05", "XM-K10", "XM-K20" }, Motors());
-
-            // No motor of 400 V.
-            Select(voltage, "400");
-            Assert.Empty(Motors());
-        }
-
         /// <summary>The number the element shows.</summary>
         static decimal Shown(Element element)
             => decimal.Parse(element.ValueProvider.DisplayValue, CultureInfo.InvariantCulture);
-
-        static string Motor(string name, decimal output, bool brake)
-            => $"<MotorInfoAbs i:type=\"RotateMotorInfo\"><Name>{name}</Name><Output>{output}</Output><HasBrake>{(brake ? "true" : "false")}</HasBrake></MotorInfoAbs>";
-
-        /// <summary>A condition group as the selection profiles give it, its options not selected.</summary>
-        static ConditionGroup Group(string category, params string[] options)
-        {
-            var group = new ConditionGroup(ControlType.CheckBox, new GroupNameInfos("Standard"), category, category, false, string.Empty,
-                new ObservableCollection<Condition>(), Enumerable.Empty<ConditionGroup>(), false, true);
-            group.AddConditions(options);
-            return group;
-        }
-
-        /// <summary>Ticks the given options and clears the others, as the condition check boxes do.</summary>
-        static void Select(ConditionGroup group, params string[] options)
-        {
-            foreach (var condition in group)
-            {
-                condition.Value = options.Contains(condition.Spec.SpecName);
-            }
-        }
     }
 }

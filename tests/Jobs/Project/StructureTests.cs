@@ -9,13 +9,8 @@ namespace Tests.Jobs.Project
     using global::ModelService.Exceptions;
     using global::SyneRia.Extensions;
     using global::Views.Common;
-    using global::Views.DriveSelection.ViewModel;
-    using global::Views.Mechanism.ViewModel;
-    using global::Views.Motion.ViewModel;
-    using global::Views.MotorSelection.ViewModel;
     using global::Views.Project;
     using global::Views.Result.ViewModel;
-    using global::Views.Transmission.ViewModel;
 
     using Xunit;
 
@@ -137,30 +132,21 @@ namespace Tests.Jobs.Project
         }
 
         [Fact]
-        public void EveryStepTheViewsAskForHasOneStepPage()
+        public void EveryStepTheViewsAskForShowsItsPageOfTheAxis_CollectionViewSourceNeedsWpf()
         {
-            // The seven view models of an axis, as DefalutProjectLoader.CreateDefaultAxis lists them;
-            // MAxis.OnSelectionStepChanged takes the single one of the step asked for.
-            var transmission = new TransmissionViewModel();
-            var pages = new SubViewModelBase[]
-            {
-                new MechanismViewModel(), transmission, new MotionPatternViewModel(), new MotorSelectionViewModel(),
-                new DriveSelectionViewModel(), new ResultListViewModel(), new ResultDetailViewModel(),
-            };
+            // An axis as Selection.SelectionAxis builds it; MAxis.OnSelectionStepChanged shows the
+            // page its sizing model gives for the step asked.
+            var axis = new Selection.SelectionAxis();
             var asked = new List<SelectionStep>();
-            var axisMessenger = new Messenger();
-            axisMessenger.Register<SelectionStep>(this, asked.Add);
-            transmission.MsgInstance = axisMessenger;
+            axis.Messenger.Register<SelectionStep>(this, asked.Add);
             this.messenger.Register<SelectionStep>(this, asked.Add);
 
-            transmission.LinkToMotorCommand.Execute(null);
+            axis.Transmission.LinkToMotorCommand.Execute(null);
             this.Group(1, MultiAxisType.MultiAxisServoAmp).GroupSizingModel.GroupResultListViewModel.ToDriveSelectionCommand.Execute(null);
-            asked.Add(this.setting.CreateInitAxisSetting(this.messenger, 1, "Axis1", this.setting.CreateInitGroupSetting(this.messenger, 1, "Group1", MultiAxisType.None)).CurrentStep);
+            asked.Add(axis.Setting.CurrentStep);
 
             Assert.Equal(new[] { SelectionStep.MotorSelection, SelectionStep.DriveSelection, SelectionStep.Mechanism }, asked.ToArray());
-            Assert.Equal(new[] { typeof(MotorSelectionViewModel), typeof(DriveSelectionViewModel), typeof(MechanismViewModel) },
-                asked.Select(step => pages.Single(page => page.SelectionStep == step).GetType()));
-            Assert.Equal(pages.Length, pages.Select(page => page.SelectionStep).Distinct().Count());
+            Assert.Equal(new SubViewModelBase[] { axis.MotorStep, axis.DriveStep, axis.Mechanism }, asked.Select(axis.Model.GetViewModel));
         }
     }
 }

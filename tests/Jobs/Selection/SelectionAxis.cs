@@ -4,6 +4,7 @@ namespace Tests.Jobs.Selection
     using System.Collections.Generic;
     using System.Linq;
     using System.Reflection;
+    using System.Runtime.Serialization;
 
     using global::Calculation;
     using global::Calculation.History;
@@ -14,29 +15,38 @@ namespace Tests.Jobs.Selection
     using global::ModelService;
     using global::ModelService.Calculation;
     using global::ModelService.Component;
+    using global::ModelService.Component.MModel;
     using global::ModelService.Component.Motion;
     using global::ModelService.Component.MotorDriveSelection;
     using global::ModelService.Component.Project;
     using global::ModelService.Component.Result;
+    using global::ModelService.Component.SecretFunction;
     using global::SyneRia.Core;
     using global::SyneRia.Extensions;
     using global::SyneRia.Localization;
     using global::Tests.Jobs.Project;
+    using global::Views.Common;
     using global::Views.DriveSelection.ViewModel;
     using global::Views.Mechanism.ViewModel;
     using global::Views.Motion.ViewModel;
     using global::Views.MotorSelection.ViewModel;
+    using global::Views.Project;
     using global::Views.Result.ViewModel;
     using global::Views.Transmission.ViewModel;
 
     /// <summary>
-    /// The single axis of a new project (ProjectManager.NewProject, DefalutProjectLoader,
-    /// SizingModel) with its step view models on one axis messenger, as far as Mono runs them:
-    /// MotorSelectionViewModel.Initialize and DriveSelectionViewModel.Initialize cannot run (their
-    /// managers filter the condition lists through CollectionViewSource, PresentationFramework),
-    /// so the managers are built as CreateSelectionManager builds them, without that view filter;
-    /// SizeCalculator cannot run (its Dispatcher property names System.Windows.Application), so
-    /// Calculate takes its steps. The events the steps send are recorded for the test to check.
+    /// The single axis of a new project (ProjectManager.NewProject,
+    /// DefalutProjectLoader.CreateDefaultAxis) with its step view models on one axis messenger, as
+    /// far as Mono runs them. Where a method needs WPF, the axis takes its steps, each through the
+    /// program's own methods. MAxis and SizingModel are made without their constructors, as the
+    /// data contract reader makes them, and take the constructors' steps: these run
+    /// Motor/DriveSelectionViewModel.Initialize, whose CreateSelectionManager filters the condition
+    /// lists through CollectionViewSource (PresentationFramework), so the managers are the
+    /// program's classes but for that view filter (FilteringConditions). Calculate takes the steps
+    /// of SizeCalculator.InvokeAsync, which sends each message through the WPF Dispatcher.
+    /// MAxis.RegisterEvent (Application.Current) is left out: the sizing model's events are
+    /// registered, and the events and statuses sent on the axis messenger are recorded for the
+    /// test to check.
     /// </summary>
     internal sealed class SelectionAxis
     {
@@ -58,31 +68,16 @@ namespace Tests.Jobs.Selection
             // The drive types the user chose in the welcome wizard.
             this.Setting.TargetDriveType.EnableServo = true;
 
-            this.Mechanism = new MechanismViewModel(mechanism);
-            this.Transmission = new TransmissionViewModel(mechanism);
-            this.Motion = new MotionPatternViewModel();
-            this.MotorStep = new MotorSelectionViewModel(mechanism);
-            this.DriveStep = new DriveSelectionViewModel(mechanism);
-            this.Results = new ResultListViewModel();
-            this.Detail = new ResultDetailViewModel();
-
-            this.Mechanism.Initialize(this.Setting);
-            this.Transmission.Initialize(this.Setting);
-            this.Motion.Initialize(this.Setting, this.Mechanism.SelectedLoadMechanism, this.DistancePerRev());
-            this.Setting.SpeedUnitGetter = () => this.Motion.MotionPattern.MotionUnitManager.SelectedSpeedUnit;
-            this.MotorStep.SelectionManager = MotorManager.Create(this.Setting, this.MotorStep);
-            this.DriveStep.SelectionManager = DriveManager.Create(this.Setting, this.DriveStep);
-            this.Results.Initialize(this.Setting, this.Detail, null);
-            this.Detail.Initialize(this.Setting, this.Mechanism.SelectedLoadMechanism);
-
-            foreach (var step in new global::Views.Common.SubViewModelBase[] { this.Mechanism, this.Transmission, this.Motion, this.MotorStep, this.DriveStep, this.Results, this.Detail })
+            this.Model = NewSizingModel(new SubViewModelBase[]
             {
-                step.MsgInstance = this.Messenger;
-            }
-            this.MotorStep.SelectionManager.RegisterEvent();
-            this.DriveStep.SelectionManager.RegisterEvent();
-            this.Results.RegisterEvent();
-            this.Detail.RegisterEvent((key, changed) => { });
+                new MechanismViewModel(mechanism), new TransmissionViewModel(mechanism), new MotionPatternViewModel(),
+                new MotorSelectionViewModel(mechanism), new DriveSelectionViewModel(mechanism), new ResultListViewModel(), new ResultDetailViewModel(),
+            }, this.Messenger, this.Setting);
+            this.Axis = (MAxis)FormatterServices.GetUninitializedObject(typeof(MAxis));
+            SetProperty(this.Axis, nameof(MAxis.AxisSetting), this.Setting);
+            SetProperty(this.Axis, nameof(MAxis.SizingModel), this.Model);
+
+            this.Model.RegisterEvent((key, changed) => { });
             this.Messenger.Register<CalculationEvent>(this, this.Events.Add);
             this.Messenger.Register<CalculationStatus>(this, this.Statuses.Add);
         }
@@ -108,19 +103,24 @@ namespace Tests.Jobs.Selection
 
         internal MAxisSetting Setting { get; }
 
-        internal MechanismViewModel Mechanism { get; }
+        /// <summary>The axis as its group holds it.</summary>
+        internal MAxis Axis { get; }
 
-        internal TransmissionViewModel Transmission { get; }
+        internal SizingModel Model { get; }
 
-        internal MotionPatternViewModel Motion { get; }
+        internal MechanismViewModel Mechanism => this.Model.MechanismViewModel;
 
-        internal MotorSelectionViewModel MotorStep { get; }
+        internal TransmissionViewModel Transmission => this.Model.TransmissionViewModel;
 
-        internal DriveSelectionViewModel DriveStep { get; }
+        internal MotionPatternViewModel Motion => this.Model.MotionPatternViewModel;
 
-        internal ResultListViewModel Results { get; }
+        internal MotorSelectionViewModel MotorStep => this.Model.MotorSelectionViewModel;
 
-        internal ResultDetailViewModel Detail { get; }
+        internal DriveSelectionViewModel DriveStep => this.Model.DriveSelectionViewModel;
+
+        internal ResultListViewModel Results => this.Model.ResultListViewModel;
+
+        internal ResultDetailViewModel Detail => this.Model.ResultDetailViewModel;
 
         internal List<CalculationEvent> Events { get; } = new List<CalculationEvent>();
 
@@ -158,34 +158,50 @@ namespace Tests.Jobs.Selection
             return this;
         }
 
-        private DistancePerRev DistancePerRev()
-            => SingleAxisCalculation.CalcDistancePerRev(this.Mechanism.SelectedLoadMechanism, this.Transmission.TransmissionManager);
-
-        /// <summary>SizingModel.ToCalculationSource.</summary>
-        internal Either<CalculationStatus, CalculationSource> ToCalculationSource()
+        /// <summary>
+        /// The steps of the SizingModel constructor: the seven step view models set, each one
+        /// initialised on the axis setting in its order, and the messenger handed to them.
+        /// </summary>
+        private static SizingModel NewSizingModel(SubViewModelBase[] steps, IMessenger messenger, MAxisSetting setting)
         {
-            if (!(this.Mechanism.IsSettingComplete && this.Transmission.IsSettingComplete && this.Motion.IsSettingComplete))
+            var model = (SizingModel)FormatterServices.GetUninitializedObject(typeof(SizingModel));
+            typeof(SizingModel).GetField("<AxisSetting>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(model, setting);
+            foreach (var step in steps)
             {
-                return Either.Left<CalculationStatus, CalculationSource>(CalculationStatus.IncompleteSetting);
+                SetProperty(model, step.GetType().Name, step);
             }
-            if (!this.Motion.MotionPattern.CanCalculation)
-            {
-                return Either.Left<CalculationStatus, CalculationSource>(CalculationStatus.TooManyMotionPattern);
-            }
-            return Either.Right<CalculationStatus, CalculationSource>(new CalculationSource(
-                this.Mechanism.SelectedLoadMechanism, this.Transmission.TransmissionManager, this.Motion.MotionPattern,
-                this.DriveStep.SelectionManager.SelectedResult, this.MotorStep.SelectionManager.SelectedResult,
-                this.Results.ResultList, this.Setting.NeedsSelectRegenerativeOption));
+            var codes = UserSettingInfo.ValidFuncList.ValidFuncName.Select(vf => vf.SecretFunctionCode).ToArray();
+            model.MechanismViewModel.Initialize(setting);
+            model.TransmissionViewModel.Initialize(setting);
+            model.MotionPatternViewModel.Initialize(setting, model.MechanismViewModel.SelectedLoadMechanism, DistancePerRev(model));
+            setting.SpeedUnitGetter = () => model.MotionPatternViewModel.MotionPattern.MotionUnitManager.SelectedSpeedUnit;
+            MotorManager.Initialize(model.MotorSelectionViewModel, setting, codes);
+            DriveManager.Initialize(model.DriveSelectionViewModel, setting, codes);
+            model.ResultListViewModel.Initialize(setting, model.ResultDetailViewModel, null);
+            model.ResultDetailViewModel.Initialize(setting, model.MechanismViewModel.SelectedLoadMechanism);
+            typeof(SizingModelAbs).GetMethod("SetMessengerInstance", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(model, new object[] { messenger });
+            return model;
         }
+
+        private static void SetProperty(object target, string name, object value)
+            => target.GetType().GetProperty(name).SetValue(target, value);
+
+        private static DistancePerRev DistancePerRev(SizingModel model)
+            => SingleAxisCalculation.CalcDistancePerRev(model.MechanismViewModel.SelectedLoadMechanism, model.TransmissionViewModel.TransmissionManager);
+
+        /// <summary>SizingModel.ToCalculationSource, as MAxis calls it.</summary>
+        internal Either<CalculationStatus, CalculationSource> ToCalculationSource()
+            => this.Model.ToCalculationSource(this.Setting.NeedsSelectRegenerativeOption);
 
         /// <summary>
         /// What MAxis does on an event that rebuilds the source (the distance per revolution, then
         /// SizingModel.ToCalculationSource), followed by the steps of SizeCalculator.InvokeAsync,
-        /// each message sent on the axis messenger.
+        /// each message sent on the axis messenger where the calculator sends it through the WPF
+        /// Dispatcher.
         /// </summary>
         internal void Calculate()
         {
-            this.Motion.SetDs(this.DistancePerRev());
+            this.Motion.SetDs(DistancePerRev(this.Model));
             this.ToCalculationSource().Fold(
                 status =>
                 {
@@ -257,26 +273,47 @@ namespace Tests.Jobs.Selection
         private static Action<string> StartCalculation(object step)
             => (Action<string>)Delegate.CreateDelegate(typeof(Action<string>), step, "StartCalculation");
 
+        /// <summary>A private static method of the program's type, with these arguments.</summary>
+        private static T Call<T>(Type type, string name, params object[] arguments)
+            => (T)type.GetMethod(name, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, arguments);
+
+        /// <summary>The rest of a step view model's Initialize: its selector caches and valid codes.</summary>
+        private static void SetCaches(object step, object servo, object inverter, object sensorless, object validCodes)
+        {
+            foreach (var field in new[] { Tuple.Create("servoCache", servo), Tuple.Create("invCache", inverter), Tuple.Create("ssvCache", sensorless), Tuple.Create("validSecretKeys", validCodes) })
+            {
+                step.GetType().GetField(field.Item1, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(step, field.Item2);
+            }
+        }
+
         /// <summary>
-        /// MotorSelectionManager as CreateSelectionManager makes it, without the view filter of
-        /// the condition lists.
+        /// MotorSelectionManager but for FilteringConditions, the view filter of the condition
+        /// lists (CollectionViewSource); Initialize takes the steps of
+        /// MotorSelectionViewModel.Initialize and MotorSelectionManager.CreateSelectionManager.
         /// </summary>
         private sealed class MotorManager : MotorSelectionManager
         {
-            private MotorManager(MAxisSetting axis, IEnumerable<MotorSelector> servo, Action<string> start, MotorSelectionManager previous)
-                : base(axis, servo, Enumerable.Empty<MotorSelector>(), Enumerable.Empty<MotorSelector>(), start, previous)
+            private MotorManager(MAxisSetting axis, IEnumerable<MotorSelector> servo, IEnumerable<MotorSelector> inverter, IEnumerable<MotorSelector> sensorless, Action<string> start, MotorSelectionManager previous)
+                : base(axis, servo, inverter, sensorless, start, previous)
             {
             }
 
-            internal static MotorSelectionManager Create(MAxisSetting axis, MotorSelectionViewModel step)
+            internal static void Initialize(MotorSelectionViewModel step, MAxisSetting axis, Code[] codes)
             {
+                var previous = step.SelectionManager;
+                var secrets = GetSecretModelNames(codes);
                 var conditions = ApplicationInfo.GetInitialMotorConditionGroupList(axis.SelectedMechanismName);
-                conditions.UpdateValue(step.SelectionManager.ConditionList);
-                var servo = ApplicationInfo.GetServoMotorCollection(axis.SelectedMechanismName, axis.GroupCategory, Enumerable.Empty<string>())
-                    .Select(product => new MotorSelector(product)).ToArray();
-                var manager = new MotorManager(axis, servo, StartCalculation(step), step.SelectionManager);
+                conditions.UpdateValue(previous.ConditionList);
+                IEnumerable<MotorSelector> Selectors(bool enabled, Func<IEnumerable<IMotorProductInfo>> products, Func<IEnumerable<MotorSelector>> selectors)
+                    => Call<IEnumerable<MotorSelector>>(typeof(MotorSelectionManager), "CreateMotorSelector", enabled, products, selectors);
+                var manager = new MotorManager(axis,
+                    Selectors(axis.TargetDriveType.EnableServo, () => ApplicationInfo.GetServoMotorCollection(axis.SelectedMechanismName, axis.GroupCategory, secrets), () => previous.ServoMotorSelectors),
+                    Selectors(axis.TargetDriveType.EnableInverter, () => ApplicationInfo.GetInverterMotorCollection(axis.SelectedMechanismName, axis.GroupCategory, secrets), () => previous.InverterMotorSelectors),
+                    Selectors(axis.TargetDriveType.EnableSensorless, () => ApplicationInfo.GetSensorlessServoMotorCollection(axis.SelectedMechanismName, axis.GroupCategory, secrets), () => previous.SensorlessServoMotorSelectors),
+                    StartCalculation(step), previous);
                 manager.Initialize(conditions);
-                return manager;
+                step.SelectionManager = manager;
+                SetCaches(step, manager.ServoMotorSelectors, manager.InverterMotorSelectors, manager.SensorlessServoMotorSelectors, codes.Where(ExistsCode).ToList());
             }
 
             protected override void FilteringConditions()
@@ -284,23 +321,34 @@ namespace Tests.Jobs.Selection
             }
         }
 
-        /// <summary>DriveSelectionManager as CreateSelectionManager makes it, likewise.</summary>
+        /// <summary>DriveSelectionManager likewise, with DriveSelectionViewModel.Initialize.</summary>
         private sealed class DriveManager : DriveSelectionManager
         {
-            private DriveManager(MAxisSetting axis, IEnumerable<DriveSelector> servo, Action<string> start, DriveSelectionManager previous)
-                : base(axis, servo, Enumerable.Empty<DriveSelector>(), Enumerable.Empty<DriveSelector>(), start, previous)
+            private DriveManager(MAxisSetting axis, IEnumerable<DriveSelector> servo, IEnumerable<DriveSelector> inverter, IEnumerable<DriveSelector> sensorless, Action<string> start, DriveSelectionManager previous)
+                : base(axis, servo, inverter, sensorless, start, previous)
             {
             }
 
-            internal static DriveSelectionManager Create(MAxisSetting axis, DriveSelectionViewModel step)
+            internal static void Initialize(DriveSelectionViewModel step, MAxisSetting axis, Code[] codes)
             {
+                var previous = step.SelectionManager;
+                var secrets = GetSecretModelNames(codes);
                 var conditions = ApplicationInfo.GetInitialDriveConditionGroupList(axis.SelectedMechanismName);
-                conditions.UpdateValue(step.SelectionManager.ConditionList);
-                var servo = ApplicationInfo.GetServoDriveCollection(axis.SelectedMechanismName, axis.GroupCategory, Enumerable.Empty<string>())
-                    .Select(product => new DriveSelector(product)).ToArray();
-                var manager = new DriveManager(axis, servo, StartCalculation(step), step.SelectionManager);
+                conditions.UpdateValue(previous.ConditionList);
+                IEnumerable<DriveSelector> Selectors(bool enabled, Func<IEnumerable<IDriveProductInfo>> products, Func<IEnumerable<DriveSelector>> selectors)
+                    => Call<IEnumerable<DriveSelector>>(typeof(DriveSelectionManager), "CreateDriveSelector", enabled, products, selectors);
+                var servo = Selectors(axis.TargetDriveType.EnableServo, () => ApplicationInfo.GetServoDriveCollection(axis.SelectedMechanismName, axis.GroupCategory, secrets), () => previous.ServoDriveSelectors);
+                var inverter = Selectors(axis.TargetDriveType.EnableInverter, () => ApplicationInfo.GetInverterDriveCollection(axis.SelectedMechanismName, axis.GroupCategory, secrets), () => previous.InverterDriveSelectors);
+                var sensorless = Selectors(axis.TargetDriveType.EnableSensorless, () => ApplicationInfo.GetSensorlessServoDriveCollection(axis.SelectedMechanismName, axis.GroupCategory, secrets), () => previous.SensorlessServoDriveSelectors);
+                if (axis.IsLinearServo
+                    && !previous.ConditionList.Any(cg => cg.Category.Contains(ConditionGroup.CapacitykW) || cg.Category.Contains(ConditionGroup.CapacityA)))
+                {
+                    previous.IsCapManualSetting = false;
+                }
+                var manager = new DriveManager(axis, servo, inverter, sensorless, StartCalculation(step), previous);
                 manager.Initialize(conditions);
-                return manager;
+                step.SelectionManager = manager;
+                SetCaches(step, manager.ServoDriveSelectors, manager.InverterDriveSelectors, manager.SensorlessServoDriveSelectors, codes.Where(ExistsCode).ToList());
             }
 
             protected override void FilteringConditions()

@@ -1,21 +1,25 @@
 namespace Tests.Jobs.Selection
 {
+    using System.Collections.Generic;
+    using System.Collections.ObjectModel;
     using System.Linq;
+    using System.Reflection;
 
     using global::GalaSoft.MvvmLight.Messaging;
-    using global::ModelService;
     using global::ModelService.Calculation;
     using global::ModelService.Component;
     using global::ModelService.Component.Project;
+    using global::SyneRia.Core;
     using global::Views.Common;
     using global::Views.Project;
     using global::Views.Result.ViewModel;
 
     /// <summary>
     /// A converter group of a project (ProjectManager, DefalutProjectLoader.CreateDefaultGroup):
-    /// the group node with its result list and detail on the group messenger, and its axes. The
-    /// axes are SelectionAxis, as MAxis cannot be built under Mono, so Calculate takes the steps
-    /// of MAxisGroup.CalculateMultiAxisAsync for a converter group.
+    /// the group node with its result list and detail on the group messenger, and its axes
+    /// (SelectionAxis), held as MAxisGroup.Add holds them but for the axis's RegisterEvent
+    /// (Application.Current). Calculate takes the steps of MAxisGroup.CalculateMultiAxisAsync,
+    /// which raises its errors through Application.Current, with the group's own SearchOptimum.
     /// </summary>
     internal sealed class SelectionGroup
     {
@@ -28,6 +32,13 @@ namespace Tests.Jobs.Selection
             // Added to the root of a project, which registers its events.
             MAxisGroup.Root.Add(this.Node, false);
             this.Axes = Enumerable.Range(1, axisCount).Select(number => new SelectionAxis(project, this.Setting, number)).ToArray();
+            var children = (ObservableCollection<MAxisAbs>)typeof(MAxisGroup).GetField("_children", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this.Node);
+            foreach (var axis in this.Axes)
+            {
+                axis.Axis.SortOrder = children.Count;
+                axis.Axis.Parent = this.Node;
+                children.Add(axis.Axis);
+            }
         }
 
         internal MAxisGroupSetting Setting { get; }
@@ -41,31 +52,26 @@ namespace Tests.Jobs.Selection
         internal GroupResultDetailViewModel Detail => this.Node.GroupSizingModel.GroupResultDetailViewModel;
 
         /// <summary>
-        /// MAxisGroup.CalculateMultiAxisAsync and the converter branch of its SearchOptimum: the
-        /// axes' selected results, the converters of the group's regenerative option smallest
-        /// first, and the results and statuses sent on the group messenger.
+        /// MAxisGroup.CalculateMultiAxisAsync: the group's SearchOptimum on the axes' selected
+        /// results, and its results and status sent on the group messenger.
         /// </summary>
         internal void Calculate()
         {
             var messenger = this.Results.MsgInstance;
             messenger.Send(CalculationStatus.Calculating);
-            var items = this.Axes.Select(axis => axis.Detail.SelectedItem).ToArray();
-            var source = new MultiAxisCalculationSources(
-                items.Select(item => item.MultiCalcSource), this.Results.ResultList, 40, 1000, null, null,
-                this.Axes.Select(axis => axis.MotorStep.SelectionManager.ConditionList));
-            var names = this.Setting.RegenerativeOptionSetting.PowerRegenerativeConverter.CandidateOptions.ToArray();
-            var candidates = source.GetFixedCandidates<MotorizeKeyCommonConverter>()
-                .Concat(ApplicationInfo.CommonConverterCollection
-                    .Where(series => series.Volt == this.Setting.PowerSupply.VoltageValue)
-                    .SelectMany(series => series)
-                    .Where(info => names.Contains(info.Name))
-                    .OrderBy(info => info.RatedOutput)
-                    .Select(info => new MotorizeKeyCommonConverter(info)));
-            foreach (var result in candidates.SearchOptimumConverter(source, items.Select(item => item.MotorizeAxisKey.DriveInfo)).ToArray())
-            {
-                messenger.Send(result);
-            }
-            messenger.Send(CalculationStatus.Finish);
+            var results = (Either<CalculationStatus, IEnumerable<GroupCalculationResult>>)typeof(MAxisGroup)
+                .GetMethod("SearchOptimum", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(this.Node, null);
+            var status = results.Fold(
+                l => l,
+                r =>
+                {
+                    foreach (var result in r)
+                    {
+                        messenger.Send(result);
+                    }
+                    return CalculationStatus.Finish;
+                });
+            messenger.Send(status);
             this.Detail.IsCalculating = false;
         }
     }
