@@ -10,7 +10,9 @@ namespace Tests.Jobs.Selection
 
     /// <summary>
     /// The group jobs: a converter group of two ball-screw axes on the sample catalogues, with the
-    /// converters XC-03 and XC-10 of the converter series XC.
+    /// converters XC-03 and XC-10 of the converter series XC. The group (SelectionGroup) takes the
+    /// steps of its calculation, which raises errors through Application.Current, on axes that
+    /// take the steps of theirs (SelectionAxis).
     /// </summary>
     [Collection("ModelService")]
     public class GroupJobTests
@@ -35,7 +37,7 @@ namespace Tests.Jobs.Selection
             => ((NumericValue)item.ColumnValues[column]).Value.Value;
 
         [Fact]
-        public void TwoAxisGroupSumsThePowerAndTakesTheSmallestConverterThatPasses()
+        public void TwoAxisGroupSumsThePowerAndTakesTheSmallestConverterThatPasses_ApplicationCurrentDispatcherAndCollectionViewSourceNeedWpf()
         {
             var group = CalculatedGroup();
 
@@ -58,13 +60,17 @@ namespace Tests.Jobs.Selection
         }
 
         [Fact]
-        public void GroupResultShowsItsDetailEnergySavingAndCalculationProcess()
+        public void GroupResultShowsItsDetailEnergySavingAndCalculationProcess_ApplicationCurrentDispatcherAndCollectionViewSourceNeedWpf()
         {
             var group = CalculatedGroup();
             var converter = group.Results.ResultList.Items.Cast<GroupResultItem>().Single(item => Name(item) == "XC-10");
 
             converter.Select.Value = true;
             Assert.Same(converter, group.Detail.SelectedItem);
+            // The list shows Select and Fix, and the detail the converter's values.
+            var columns = group.Results.ResultList.Columns;
+            Assert.True(columns[GroupResultList.Select].IsVisible && columns[GroupResultList.Fix].IsVisible);
+            Assert.Equal("XC-10", group.Detail.ResultDetails.Single(value => value.Column.Name == GroupResultList.ModelName).DisplayValue);
 
             // The two axes run in step, so the shared bus saves nothing at the peaks: 0.2365 kW
             // running and 0.2072 kW regenerating, shared or not.

@@ -16,7 +16,9 @@ namespace Tests.Jobs.Selection
     /// <summary>
     /// The selection and calculation jobs of one axis on the sample catalogues (motors XM-K,
     /// XM-S, drive XD, resistors XR), through the step view models and the calculation as the axis
-    /// joins them.
+    /// joins them. The axis (SelectionAxis) takes the steps of the calculator, which sends through
+    /// the WPF Dispatcher, and of the selection managers' creation, which filters the condition
+    /// views through CollectionViewSource.
     /// </summary>
     [Collection("ModelService")]
     public class SelectionJobTests
@@ -34,7 +36,7 @@ namespace Tests.Jobs.Selection
             => axis.Items.Select(item => item.MotorizeAxisKey.MotorInfo.Name).ToArray();
 
         [Fact]
-        public void BallScrewAxisGivesTheSmallestMotorThatPasses()
+        public void BallScrewAxisGivesTheSmallestMotorThatPasses_DispatcherAndCollectionViewSourceNeedWpf()
         {
             var axis = BallScrewAxis();
 
@@ -72,7 +74,7 @@ namespace Tests.Jobs.Selection
         }
 
         [Fact]
-        public void MotorConditionsNarrowTheCandidatesAndClearingRestoresThem()
+        public void MotorConditionsNarrowTheCandidatesAndClearingRestoresThem_DispatcherAndCollectionViewSourceNeedWpf()
         {
             var axis = BallScrewAxis();
             var conditions = axis.MotorStep.SelectionManager.ConditionList;
@@ -83,9 +85,15 @@ namespace Tests.Jobs.Selection
             axis.Calculate();
             Assert.Equal(new[] { "XM-K2" }, Motors(axis));
 
-            // Clearing, once the alert is answered with OK, restores the initial conditions and
-            // the drive types of the user's setting (servo, as chosen in the welcome wizard), and
-            // asks for the calculation again.
+            // A manual capacity of 0.4 kW, then Clearing, once the alert is answered with OK:
+            // the initial conditions come back with the capacity group off, as do the drive types
+            // of the user's setting (servo, as chosen in the welcome wizard), and the calculation
+            // is asked for again.
+            var capacity = (RangeSelectionComboBoxGroup)conditions.CapacitykWCondition;
+            capacity.IsEnabled = true;
+            capacity.RangeSelectionOptions.LowerSelectedValue = "0.4";
+            capacity.RangeSelectionOptions.UpperSelectedValue = "0.4";
+            capacity.UpdateRangeValue();
             var userDriveTypes = ProjectSettingUtilty.InitProjectSetting.GetTargetDriveType();
             var userServo = userDriveTypes.EnableServo;
             userDriveTypes.EnableServo = true;
@@ -100,9 +108,12 @@ namespace Tests.Jobs.Selection
                 userDriveTypes.EnableServo = userServo;
             }
             Assert.False(conditions.GetConditionGroup(ConditionGroup.RatedSpeed).GetCondition("3000").Value);
+            Assert.False(capacity.IsEnabled);
             Assert.Equal(CalculationEvent.MotorDriveChanged, axis.Events.Last());
             axis.Calculate();
+            // The automatic search again: it stops at XM-K2, the first of XM-K that passes.
             Assert.Contains("XM-S5", Motors(axis));
+            Assert.DoesNotContain("XM-K4", Motors(axis));
 
             // Choosing a series by hand leaves only that series.
             axis.MotorStep.SelectionManager.ServoSelectors.Single(s => s.SeriesName == "XM-S").IsChecked = true;
@@ -112,7 +123,7 @@ namespace Tests.Jobs.Selection
         }
 
         [Fact]
-        public void ManualCapacityCalculatesEachCandidateOfThatCapacity()
+        public void ManualCapacityCalculatesEachCandidateOfThatCapacity_DispatcherAndCollectionViewSourceNeedWpf()
         {
             var axis = BallScrewAxis();
             var capacity = (RangeSelectionComboBoxGroup)axis.MotorStep.SelectionManager.ConditionList.CapacitykWCondition;
@@ -135,7 +146,7 @@ namespace Tests.Jobs.Selection
         }
 
         [Fact]
-        public void ResistorSeriesBringsInTheSmallDriveAndTooSmallMotorsFail()
+        public void ResistorSeriesBringsInTheSmallDriveAndTooSmallMotorsFail_DispatcherAndCollectionViewSourceNeedWpf()
         {
             var axis = BallScrewAxis();
 
@@ -162,12 +173,22 @@ namespace Tests.Jobs.Selection
         }
 
         [Fact]
-        public void InertiaRatioJudgementAndThresholdsAskForTheCalculationAgain()
+        public void InertiaRatioJudgementAndThresholdsAskForTheCalculationAgain_DispatcherAndCollectionViewSourceNeedWpf()
         {
             var axis = BallScrewAxis();
             axis.Setting.RegenerativeOptionSetting.RegenerativeResistor.SeriesSelectedValue = "XR";
             axis.Calculate();
             Assert.Equal(Result.Ng, Judged(axis.Item("XM-K1"), ResultList.InertiaRatio));
+
+            // The list shows the columns its file marks, Select and Fix with them; the display
+            // settings list the columns after the frozen ones, and Copy copies the shown values.
+            var columns = axis.Results.ResultList.Columns;
+            Assert.All(new[] { ResultList.Select, ResultList.Fix, ResultList.Motor, ResultList.InertiaRatio }, name => Assert.True(columns[name].IsVisible, name));
+            Assert.Contains(columns[ResultList.InertiaRatio], axis.Results.DisplaySettingList);
+            Assert.DoesNotContain(columns[ResultList.Select], axis.Results.DisplaySettingList);
+            var copied = axis.Results.GetCopyString(new object[] { axis.Item("XM-K1") }).Replace("\r", "").Split('\n');
+            Assert.Contains("XM-K1", copied[1].Split('\t'));
+            Assert.Equal(copied[0].Split('\t').Length, copied[1].Split('\t').Length);
 
             // Turning the inertia-ratio judgement off (the alert only informs) shows it in the
             // status bar and asks for the calculation again, which then does not judge it.
@@ -191,7 +212,7 @@ namespace Tests.Jobs.Selection
         }
 
         [Fact]
-        public void SelectedCandidateShowsItsDetailAndAFixedOneStaysInTheList()
+        public void SelectedCandidateShowsItsDetailAndAFixedOneStaysInTheList_DispatcherAndCollectionViewSourceNeedWpf()
         {
             var axis = BallScrewAxis();
             axis.Calculate();
@@ -202,6 +223,10 @@ namespace Tests.Jobs.Selection
             best.Select.Value = true;
             Assert.Same(best, axis.Detail.SelectedItem);
             Assert.Same(best.MotorizeKey, axis.Results.ResultList.SelectedCandidate);
+            // The detail lists the candidate's values of the columns its file marks.
+            Assert.Equal("XM-K2", axis.Detail.ResultDetails.Single(value => value.Column.Name == ResultList.Motor).DisplayValue);
+            Assert.Same(best.ColumnValues[ResultList.PeakTorque], axis.Detail.ResultDetails.Single(value => value.Column.Name == ResultList.PeakTorque));
+            Assert.DoesNotContain(axis.Detail.ResultDetails, value => value.Column.Name == ResultList.Select);
             var torque = axis.Detail.ChartSetting.WavePlots[global::ModelService.Component.Mechanism.SpecificationType.Torque.ToString()].Points.ToArray();
             Assert.Equal(new[] { 0d, 0d, 0.05, 0.05, 0.25, 0.25, 0.3, 0.3, 0.4, 0.4 }, torque.Select(p => Math.Round(p.X, 3)));
             Assert.Equal(new[] { 0d, 0.941, 0.941, 0.035, 0.035, -0.824, -0.824, 0, 0, 0 }, torque.Select(p => Math.Round(p.Y, 3)));
@@ -217,7 +242,7 @@ namespace Tests.Jobs.Selection
         }
 
         [Fact]
-        public void CalculationProcessShowsTheFormulasWithTheValuesPutIn()
+        public void CalculationProcessShowsTheFormulasWithTheValuesPutIn_DispatcherAndCollectionViewSourceNeedWpf()
         {
             var axis = BallScrewAxis();
             axis.Calculate();
@@ -247,7 +272,7 @@ namespace Tests.Jobs.Selection
         }
 
         [Fact]
-        public void MissingMotionAndNoCandidateGiveTheirStatus()
+        public void MissingMotionAndNoCandidateGiveTheirStatus_DispatcherAndCollectionViewSourceNeedWpf()
         {
             // No motion pattern yet: the setting is incomplete.
             var axis = new SelectionAxis();

@@ -374,10 +374,12 @@ namespace ModelService.Component.MotorDriveSelection
         #endregion
 
         /// <summary>
-        /// Takes the selection of each option with the same spec name from the other group.
+        /// Takes the group's state (on or off) and the selection of each option with the same spec
+        /// name from the other group.
         /// </summary>
         public virtual void UpdateValue(ConditionGroup other)
         {
+            IsEnabled = other.IsEnabled;
             foreach (var condition in Conditions)
             {
                 var otherCondition = other.GetCondition(condition.Spec.SpecName);
