@@ -1,10 +1,15 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using BrareTra;
 using BrareTra.Extensions;
+using ModelService.Component.MotorDriveSelection;
+using SyneRia.Extensions;
+using Views.DriveSelection.ViewModel;
+using Views.MotorSelection.ViewModel;
 
 namespace Views.Assets
 {
@@ -53,6 +58,38 @@ namespace Views.Assets
             {
                 e.Handled = true;
                 input.Focus();
+            }
+        }
+
+        /// <summary>
+        /// A capacity group ticked on is the manual capacity. The other capacity groups go off, as
+        /// the selection reads a single capacity unit; the manager's manual capacity follows, and
+        /// the selection runs again.
+        /// </summary>
+        private void CapacityGroup_Click(object sender, RoutedEventArgs e)
+        {
+            var box = (CheckBox)sender;
+            var group = (ConditionGroup)box.DataContext;
+            var step = box.GetParent<UserControl>().DataContext;
+            var manager = (step as MotorSelectionViewModel)?.SelectionManager ?? (SelectionManagerAbs)((DriveSelectionViewModel)step).SelectionManager;
+            if (group.IsEnabled)
+            {
+                manager.ConditionList.CapacityCondition.Where(other => other != group).ForEach(other => other.IsEnabled = false);
+            }
+            manager.IsCapManualSetting = manager.IsCapacityManualSetting;
+            manager.Execute(group.Category);
+        }
+
+        /// <summary>
+        /// A bound of the capacity range chosen by the user ticks the capacities within the range,
+        /// which runs the selection again.
+        /// </summary>
+        private void CapacityRange_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var box = (ComboBox)sender;
+            if (box.IsDropDownOpen || box.IsKeyboardFocusWithin)
+            {
+                ((RangeSelectionComboBoxGroup)box.DataContext).UpdateRangeValue();
             }
         }
     }
