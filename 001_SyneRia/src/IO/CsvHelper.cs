@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
 using SyneRia.Extensions;
 using CsvHelper;
+using CsvHelper.Configuration;
 
 namespace SyneRia.IO
 {
@@ -34,7 +36,8 @@ namespace SyneRia.IO
 
     /// <summary>
     /// CSV readers; files are opened with sharing so a file held open by another process can still
-    /// be read.
+    /// be read. Fields are separated by commas whatever the machine's culture (CsvHelper would
+    /// otherwise take the culture's list separator, ";" under de-DE).
     /// </summary>
     public static class CsvHelperEx
     {
@@ -65,7 +68,7 @@ namespace SyneRia.IO
             // closes it.
             using (var fs = path.ReadOnlyStream())
             using (var sr = new StreamReader(fs, Encoding.Default))
-            using (var pr = new CsvParser(sr))
+            using (var pr = new CsvParser(sr, new Configuration(CultureInfo.InvariantCulture)))
             {
                 while (true)
                 {
@@ -97,7 +100,7 @@ namespace SyneRia.IO
         {
             using (var fs = path.ReadOnlyStream())
             using (var sr = new StreamReader(fs, encoding))
-            using (var pr = new CsvParser(sr))
+            using (var pr = new CsvParser(sr, new Configuration(CultureInfo.InvariantCulture)))
             {
                 while (true)
                 {
@@ -133,7 +136,7 @@ namespace SyneRia.IO
         {
             using (var fs = path.ReadOnlyStream())
             using (var sr = new StreamReader(fs, Encoding.Default))
-            using (var pr = new CsvParser(sr))
+            using (var pr = new CsvParser(sr, new Configuration(CultureInfo.InvariantCulture)))
             {
                 while (true)
                 {

@@ -2,7 +2,6 @@ namespace Tests.Jobs.Output
 {
     using System;
     using System.IO;
-    using System.Linq;
 
     using global::BrareTra.Resource;
 
@@ -12,13 +11,12 @@ namespace Tests.Jobs.Output
     internal static class Languages
     {
         /// <summary>
-        /// Reads the tables of the program's folder and any more given; a fault in a table fails
-        /// the test.
+        /// Reads the tables of the program's folder; a fault in a table fails the test.
         /// </summary>
-        internal static void Initialize(params string[] moreTables)
+        internal static void Initialize()
         {
             var tables = Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "System", "Language"), "*.csv");
-            MultiLanguageManager.Init(tables.Concat(moreTables), (message, ex) => throw new InvalidOperationException(message, ex));
+            MultiLanguageManager.Init(tables, (message, ex) => throw new InvalidOperationException(message, ex));
         }
     }
 }

@@ -5,12 +5,13 @@ namespace Tests.Jobs.Output
     using System.Globalization;
     using System.IO;
     using System.Linq;
-    using System.Text;
+    using System.Reflection;
 
     using GalaSoft.MvvmLight.Messaging;
 
     using global::BrareTra.Localization;
     using global::BrareTra.Resource;
+    using global::BrareTraService.Localization;
     using global::ModelService;
     using global::ModelService.Component;
     using global::ModelService.Component.LanguageSetting;
@@ -76,15 +77,23 @@ namespace Tests.Jobs.Output
         [Fact]
         public void DisplayLanguageSwitchedInTheMenuAnswersKeysInIt()
         {
-            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
-            var japanese = Path.Combine(folder.FullName, "Japanese_ja-JP.csv");
-            File.WriteAllText(japanese, "Print,印刷\r\n", new UTF8Encoding(false));
             var switches = 0;
             var help = new TranslationSwitcher(() => switches++);
             var cultures = new[] { CultureInfo.DefaultThreadCurrentUICulture, CultureInfo.DefaultThreadCurrentCulture, CultureInfo.CurrentUICulture, CultureInfo.CurrentCulture };
             try
             {
-                Languages.Initialize(japanese);
+                // The shipped tables read on a machine whose list separator is ";": they are
+                // comma-separated whatever the culture, and a culture without a table is answered
+                // in English.
+                SwitchDisplayLanguage.ChangeCurrentCulture(new CultureInfo("de-DE"));
+                Languages.Initialize();
+                Assert.Equal("Print", MultiLanguageManager.GetString("Print"));
+                // The Japanese table has a text for every key of the English one.
+                Func<string, string, IEnumerable<string>> keys = (name, culture) => CultureResource.CreateCultureResource(name, culture,
+                    new FileInfo(Path.Combine(ProgramStart.BaseDirectory, "System", "Language", name + "_" + culture + ".csv")),
+                    (m, e) => throw new InvalidOperationException(m, e)).Resource.Keys.OrderBy(k => k);
+                Assert.Equal(keys("English", "en-US"), keys("Japanese", "ja-JP"));
+
                 var language = new SettingMenuViewModel().SwitchDisplayLanguage;
                 Assert.Equal(new[] { "en-US", "ja-JP" }, SwitchDisplayLanguage.CultureList.Select(c => c.CultureInfo.Name));
                 switches = 0;
@@ -92,8 +101,8 @@ namespace Tests.Jobs.Output
                 language.SelectedCultureData = SwitchDisplayLanguage.CultureList.Last();
                 Assert.Equal("ja-JP", CultureInfo.CurrentUICulture.Name);
                 Assert.Equal("印刷", MultiLanguageManager.GetString("Print"));
-                // A key the Japanese table lacks is answered in English.
-                Assert.Equal("Tools", MultiLanguageManager.GetString("Tools"));
+                // A text with arguments, as the catalogue tree names a series.
+                Assert.Equal("XM-K シリーズ", TranslateKeyFormter.TranslateArgumentFormat("XM-K {0}`@Series", false, MultiLanguageManager.GetString));
                 Assert.Equal(1, switches);
 
                 // Choosing the language shown does not switch again.
@@ -107,7 +116,6 @@ namespace Tests.Jobs.Output
                 CultureInfo.CurrentUICulture = cultures[2];
                 CultureInfo.CurrentCulture = cultures[3];
                 Languages.Initialize();
-                folder.Delete(true);
                 GC.KeepAlive(help);
             }
         }
@@ -138,25 +146,39 @@ namespace Tests.Jobs.Output
         }
 
         [Fact]
-        public void UnlockedFunctionsAreReadBackButRetiredOnesAreNot()
+        public void UnlockedFunctionIsKeptForTheNextStartButRetiredOnesAreNot()
         {
-            // The list as the check leaves it and SaveUserSetting writes it: one function in use,
-            // one since retired.
-            var saved = Path.GetTempFileName();
+            // SaveUserSetting writes every file of the user's folder; they are put back after.
+            var folder = UserSettingInfo.UserSettingPath;
+            var kept = Directory.GetFiles(folder).ToDictionary(f => f, File.ReadAllBytes);
+            var before = UserSettingInfo.ValidFuncList.ValidFuncName.ToArray();
             try
             {
-                var list = new ValidFuncList
-                {
-                    ValidFuncName = new[] { new SecretFunctionInfo(Code.ProjectConverter, false), new SecretFunctionInfo(Code.CatalogView, false) },
-                };
-                list.Serialize(saved);
+                // A function unlocked in the menu, beside one that an older version saved before
+                // it was retired.
+                new SecretFunctionManagerViewModel().SecretFunctionSetting.Execute(((int)Code.ProjectConverter).ToString());
+                UserSettingInfo.ValidFuncList.ValidFuncName = UserSettingInfo.ValidFuncList.ValidFuncName
+                    .Concat(new[] { new SecretFunctionInfo(Code.CatalogView, false) }).ToArray();
+                UserSettingInfo.SaveUserSetting();
 
-                var read = saved.DeserializeOrDefault<ValidFuncList>();
-                Assert.Equal(Code.ProjectConverter, Assert.Single(read.ValidFuncName).SecretFunctionCode);
+                // The next start reads the saved list.
+                typeof(UserSettingInfo).GetField("_validFuncList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                var read = UserSettingInfo.ValidFuncList.ValidFuncName.Select(f => f.SecretFunctionCode);
+                Assert.Contains(Code.ProjectConverter, read);
+                Assert.DoesNotContain(Code.CatalogView, read);
+                Assert.True(UserSettingInfo.EnableProjectConverter);
             }
             finally
             {
-                File.Delete(saved);
+                UserSettingInfo.ValidFuncList.ValidFuncName = before;
+                foreach (var file in Directory.GetFiles(folder).Where(f => !kept.ContainsKey(f)))
+                {
+                    File.Delete(file);
+                }
+                foreach (var file in kept)
+                {
+                    File.WriteAllBytes(file.Key, file.Value);
+                }
             }
         }
     }
