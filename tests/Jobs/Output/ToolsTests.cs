@@ -33,7 +33,7 @@ namespace Tests.Jobs.Output
         }
 
         [Fact]
-        public void SelectionToolFileOfACalculatedAxisIsWrittenAndReadBack()
+        public void SelectionToolFileOfACalculatedAxisIsWrittenAndReadBack_AxesNeedWpf()
         {
             // A ball screw axis calculated on the sample catalogues (as in the selection jobs),
             // its passing result chosen in the result list.
@@ -57,9 +57,10 @@ namespace Tests.Jobs.Output
             axis.Item("XM-K2").Select.Value = true;
             var result = axis.Detail.SelectedItem;
 
-            // SelectionToolFileExportViewModel.ExecuteInner for a group without a common bus: the
-            // checked axis gets its converter and drive with its motor; a servo drive makes the
-            // file the data contract of the root.
+            // SelectionToolFileExportViewModel.ExecuteInner for a group without a common bus, in
+            // its steps: its tree holds the project's axes (MAxis), whose step view models need
+            // WPF. The checked axis gets its converter and drive with its motor; a servo drive
+            // makes the file the data contract of the root.
             var root = SelectionToolHelper.CreateRoot("Line1", "First draft", new[] { new GroupComposition("Group1", new[] { new GroupComposition("Axis1", new GroupComposition[0]) }) });
             var converter = SelectionToolHelper.CreateCommonConverterTag(result);
             var drive = SelectionToolHelper.CreateDriveTag(result);
@@ -91,44 +92,41 @@ namespace Tests.Jobs.Output
         }
 
         [Fact]
-        public void ImportedGearBoxAddOnIsListedAndSeenByTheProgram()
+        public void FirstGearBoxImportMakesTheFolderAndTheAddOnIsSeenByTheProgram()
         {
-            // An add-on as a partner ships it: the series encrypted like the catalogues.
+            // An add-on as a partner ships it: the series encrypted like the catalogues, chosen
+            // by a Windows path (the import takes the name after the last backslash).
             var vendor = new VendorInfo(901, "TestGearVendor", "Test Gear Co.", "テストギア", "测试齿轮");
             var addOn = Path.Combine(Path.GetTempPath(), "TestGear.mdt");
             WriteEncrypted(new PartnerGearBoxSeries(new PartnerProductInfo(vendor, "TG", "1.0"), ReducerType.PartnerGearBox, new PartnerGearBox[0]), addOn);
 
-            // The import folder is made by the installer; the test makes it where it is missing.
-            var folder = ApplicationInfo.PartnerGearBoxImportPath;
-            var made = Path.GetFullPath(folder.Replace('\\', Path.DirectorySeparatorChar));
-            while (!Directory.Exists(Path.GetDirectoryName(made.TrimEnd(Path.DirectorySeparatorChar))))
+            // A machine without the import folder: the part of its path that is missing goes
+            // again after the test.
+            var folder = Path.GetFullPath(ApplicationInfo.PartnerGearBoxImportPath.Replace('\\', Path.DirectorySeparatorChar)).TrimEnd(Path.DirectorySeparatorChar);
+            if (Directory.Exists(folder))
             {
-                made = Path.GetDirectoryName(made.TrimEnd(Path.DirectorySeparatorChar));
+                Directory.Delete(folder);
             }
-            made = Directory.Exists(made) ? null : made;
-            Directory.CreateDirectory(folder);
+            var made = folder;
+            while (!Directory.Exists(Path.GetDirectoryName(made)))
+            {
+                made = Path.GetDirectoryName(made);
+            }
             try
             {
-                var contents = new ImportGearBoxContents();
+                var tool = new GearBoxImportToolViewModel();
+                Assert.Empty(tool.ImportContents);
 
-                // GearBoxImportToolViewModel.ImportFileMain once the file is chosen: a product not
-                // installed yet, within the limit of five, gets its vendor name and is copied.
-                var importData = addOn.DeserializeWithDecrypt<PartnerGearBoxSeries>();
-                Assert.DoesNotContain(ApplicationInfo.PartnerGearBoxSeries.Values, s => s.PartnerProductInfo.IsSameProduct(importData.PartnerProductInfo));
-                Assert.True(ApplicationInfo.PartnerGearBoxSeries.Count < 5);
-                MultiLanguageManager.AddResource(importData.PartnerProductInfo.Vendor.CreateLanguageResource());
-                File.Copy(addOn, ApplicationInfo.PartnerGearBoxImportPath + "TestGear.mdt", true);
-                contents.AddContent("TestGear.mdt");
+                tool.ImportFileMain(addOn.Replace(Path.DirectorySeparatorChar, '\\'));
 
-                Assert.Equal("TestGear.mdt", contents.Last().FileName);
-                Assert.Contains(ApplicationInfo.PartnerGearBoxSeries.Values, s => s.PartnerProductInfo.IsSameProduct(importData.PartnerProductInfo));
-                Assert.True(ApplicationInfo.HasPartnerGearBoxSeries);
+                Assert.Equal("TestGear.mdt", Assert.Single(tool.ImportContents).FileName);
+                Assert.True(File.Exists(Path.Combine(folder, "TestGear.mdt")));
+                Assert.Equal("TG", Assert.Single(ApplicationInfo.PartnerGearBoxSeries.Values).PartnerProductInfo.SeriesName);
                 Assert.Equal("Test Gear Co.", MultiLanguageManager.GetString("TestGearVendor"));
             }
             finally
             {
-                File.Delete(ApplicationInfo.PartnerGearBoxImportPath + "TestGear.mdt");
-                if (made != null)
+                if (Directory.Exists(made))
                 {
                     Directory.Delete(made, true);
                 }

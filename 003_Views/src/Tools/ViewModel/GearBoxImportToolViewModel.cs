@@ -20,6 +20,7 @@ using SyneRia.Extensions;
 using BrareTra.UIKit;
 using BrareTra.Win32;
 using SyneRia.Core;
+using SyneRia.IO;
 using Views.Project;
 
 namespace Views.Tools.ViewModel
@@ -63,57 +64,64 @@ namespace Views.Tools.ViewModel
             // A cancelled or failed file selection does nothing.
             importPathRes.Fold(
                 fail => { },
-                path =>
+                ImportFileMain);
+        }
+
+        /// <summary>
+        /// Imports the add-on file the user chose into the import folder, which the first import
+        /// on a machine creates.
+        /// </summary>
+        internal void ImportFileMain(string path)
+        {
+            // The text after the last backslash is used as the file name. The file keeps
+            // that name in the import folder, and Copy overwrites a file with the same
+            // name.
+            var fileName = path.Split('\\').Last();
+            var importData = path.DeserializeWithDecrypt<PartnerGearBoxSeries>();
+            DirectoryHelper.CreateDirectory(ApplicationInfo.PartnerGearBoxImportPath);
+            // An installed add-on counts as the same product when IsSameProduct matches.
+            // With no match the pair is default, so Value is null. SingleOrDefault throws
+            // if more than one matches.
+            var oldfile = ApplicationInfo.PartnerGearBoxSeries.SingleOrDefault(d => d.Value.PartnerProductInfo.IsSameProduct(importData.PartnerProductInfo));
+            if (oldfile.Value != null)
+            {
+                var shouldOverWrite = false;
+                // The alert text carries vendor, series and data version of the new file,
+                // then of the installed one, each led by a backtick. shouldOverWrite
+                // becomes true only through the confirm callback.
+                AlertMessenger.Show(AlertNo.GearBoxFileOverWrite, string.Empty,
+                    $"`{importData.PartnerProductInfo.Vendor.Name}`{importData.PartnerProductInfo.SeriesName}`{importData.PartnerProductInfo.DataVersion}`{oldfile.Value.PartnerProductInfo.Vendor.Name}`{oldfile.Value.PartnerProductInfo.SeriesName}`{oldfile.Value.PartnerProductInfo.DataVersion}",
+                    _ => { shouldOverWrite = true; }, NoneAction);
+
+                if (shouldOverWrite)
                 {
-                    // The text after the last backslash is used as the file name. The file keeps
-                    // that name in the import folder, and Copy overwrites a file with the same
-                    // name.
-                    var fileName = path.Split('\\').Last();
-                    var importData = path.DeserializeWithDecrypt<PartnerGearBoxSeries>();
-                    // An installed add-on counts as the same product when IsSameProduct matches.
-                    // With no match the pair is default, so Value is null. SingleOrDefault throws
-                    // if more than one matches.
-                    var oldfile = ApplicationInfo.PartnerGearBoxSeries.SingleOrDefault(d => d.Value.PartnerProductInfo.IsSameProduct(importData.PartnerProductInfo));
-                    if (oldfile.Value != null)
-                    {
-                        var shouldOverWrite = false;
-                        // The alert text carries vendor, series and data version of the new file,
-                        // then of the installed one, each led by a backtick. shouldOverWrite
-                        // becomes true only through the confirm callback.
-                        AlertMessenger.Show(AlertNo.GearBoxFileOverWrite, string.Empty,
-                            $"`{importData.PartnerProductInfo.Vendor.Name}`{importData.PartnerProductInfo.SeriesName}`{importData.PartnerProductInfo.DataVersion}`{oldfile.Value.PartnerProductInfo.Vendor.Name}`{oldfile.Value.PartnerProductInfo.SeriesName}`{oldfile.Value.PartnerProductInfo.DataVersion}",
-                            _ => { shouldOverWrite = true; }, NoneAction);
+                    // The old file is deleted under its own key first, because the new
+                    // file name can differ from it.
+                    File.Delete(ApplicationInfo.PartnerGearBoxImportPath + oldfile.Key);
+                    ImportContents.DeleteContent(oldfile.Key);
 
-                        if (shouldOverWrite)
-                        {
-                            // The old file is deleted under its own key first, because the new
-                            // file name can differ from it.
-                            File.Delete(ApplicationInfo.PartnerGearBoxImportPath + oldfile.Key);
-                            ImportContents.DeleteContent(oldfile.Key);
+                    File.Copy(path, ApplicationInfo.PartnerGearBoxImportPath + fileName, true);
+                    ImportContents.AddContent(fileName);
+                }
+            }
+            else
+            {
+                // The limit of five add-ons applies only to new products. Overwriting an
+                // installed product does not count against it.
+                if (ApplicationInfo.PartnerGearBoxSeries.Count >= 5)
+                {
+                    AlertMessenger.Show(AlertNo.GearBoxAddonLimit, NoneAction);
+                }
+                else
+                {
+                    // The vendor's language resource is added only on a first import, not
+                    // on an overwrite.
+                    MultiLanguageManager.AddResource(importData.PartnerProductInfo.Vendor.CreateLanguageResource());
 
-                            File.Copy(path, ApplicationInfo.PartnerGearBoxImportPath + fileName, true);
-                            ImportContents.AddContent(fileName);
-                        }
-                    }
-                    else
-                    {
-                        // The limit of five add-ons applies only to new products. Overwriting an
-                        // installed product does not count against it.
-                        if (ApplicationInfo.PartnerGearBoxSeries.Count >= 5)
-                        {
-                            AlertMessenger.Show(AlertNo.GearBoxAddonLimit, NoneAction);
-                        }
-                        else
-                        {
-                            // The vendor's language resource is added only on a first import, not
-                            // on an overwrite.
-                            MultiLanguageManager.AddResource(importData.PartnerProductInfo.Vendor.CreateLanguageResource());
-
-                            File.Copy(path, ApplicationInfo.PartnerGearBoxImportPath + fileName, true);
-                            ImportContents.AddContent(fileName);
-                        }
-                    }
-                });
+                    File.Copy(path, ApplicationInfo.PartnerGearBoxImportPath + fileName, true);
+                    ImportContents.AddContent(fileName);
+                }
+            }
         }
 
         private static Either<Wrong, string> SelectFilePath()
