@@ -19,7 +19,7 @@ namespace ModelService.Component
     /// changes and after loading.
     /// </summary>
     [DataContract(Namespace = "")]
-    public class Element : SerializableObservableObject, IElementType, ISerializeDataEquatable
+    public class Element : SerializableObservableObject, IElementType, ISerializeDataEquatable, IElementHelp
     {
         [DataMember(Order = 2, Name = "Symbol")]
         private MStringBase _symbol;
@@ -61,6 +61,14 @@ namespace ModelService.Component
         /// </summary>
         [DataMember(Order = 1)]
         public string Caption { get; set; }
+
+        /// <summary>
+        /// The help page of the item, Help\&lt;culture&gt;\HELP_&lt;Caption&gt;.xaml: for example
+        /// "HELP_MotorSideTeeth".
+        /// </summary>
+        public string HelpId => "HELP_" + Caption;
+
+        public string HelpCaption => Caption;
 
         /// <summary>
         /// 記号

@@ -120,20 +120,7 @@ namespace Views.HelpViewer.View
 
                 try
                 {
-                    //指定した文化フォルダからhelpファイル読み込む
-                    string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Help\", cultureName, fileName);
-                    // Fallback order is the culture folder, then en-US, then HelpNotFound.xaml in
-                    // the culture folder.
-                    if (!File.Exists(path))
-                    {
-                        //それが見つからなければ英語で
-                        path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Help\", @"en-US\", fileName);
-                        if (!File.Exists(path))
-                        {
-                            //それでもなかったら文化フォルダのみで「HelpNotFound」と出力
-                            path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Help\", cultureName, @"HelpNotFound.xaml");
-                        }
-                    }
+                    string path = HelpFile.GetPath(cultureName, fileName);
 
                     // If even the last path is missing, ReadAllText throws and the catch supplies
                     // an empty paragraph.

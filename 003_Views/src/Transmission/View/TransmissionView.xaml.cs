@@ -1,5 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
+using ModelService.Component;
 using Views.Common;
 using BrareTraService.MMvvmLight;
 
@@ -19,5 +21,13 @@ namespace Views.Transmission.View
             this.InitializeComponent();
         }
 
+        /// <summary>
+        /// The input item being entered is the data context of the box that takes the focus; any
+        /// other box leaves the pane to its help navigation.
+        /// </summary>
+        private void OnDataGotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
+        {
+            this.vHelp.HelpContent = (e.NewFocus as FrameworkElement)?.DataContext as IElementHelp;
+        }
     }
 }
