@@ -115,7 +115,8 @@ namespace BrareTra.Localization
             // uses this converter.
             var b = ((this.binding as MultiBinding).Bindings[1] as Binding);
             var data = b.Source as TranslationData;
-            var value = values[0] as string;
+            // An enum member is translated by its name, as the combo boxes of enum items show it.
+            var value = values[0] is Enum ? values[0].ToString() : values[0] as string;
 
             // A null value shows TargetNullValue untranslated. Without TargetNullValue, a null
             // value shows an empty string.

@@ -1,5 +1,6 @@
 namespace Tests.Jobs.Output
 {
+    using System;
     using System.Collections.Generic;
     using System.Data;
     using System.Linq;
@@ -7,6 +8,8 @@ namespace Tests.Jobs.Output
 
     using GalaSoft.MvvmLight.Messaging;
 
+    using global::BrareTra.Resource;
+    using global::BrareTraService.Localization;
     using global::ModelService;
     using global::ModelService.Component.Catalog;
     using global::ModelService.Component.MModel;
@@ -50,6 +53,15 @@ namespace Tests.Jobs.Output
             // The series' motors side by side, one column each.
             var output = leaf.Catalog.MotorCatalogTable.Rows.Cast<DataRow>().Single(r => (string)r[0] == "RatedOutput");
             Assert.Equal(new object[] { "RatedOutput", "RatedOutput", "[kW]", "0.05", "0.1", "0.2", "0.4", "0.75" }, output.ItemArray);
+
+            // The view shows every cell through the language table (loc:Translate): label keys
+            // and texts with arguments are translated, the values stay as they are.
+            Languages.Initialize();
+            Func<object, string> shown = cell => TranslateKeyFormter.TranslateArgumentFormat((string)cell, false, MultiLanguageManager.GetString);
+            Assert.Equal(new[] { "Rated output", "Rated output", "[kW]", "0.05" }, output.ItemArray.Take(4).Select(shown));
+            var temperature = leaf.Catalog.MotorCatalogTable.Rows.Cast<DataRow>().Single(r => (string)r[0] == "CATALOG_AmbientTemperature");
+            Assert.Equal("Ambient temperature", shown(temperature[0]));
+            Assert.Equal("0℃ ~ 40℃", shown(temperature[3]));
         }
     }
 }
