@@ -8,8 +8,10 @@ namespace ModelService.Component
     /// <summary>
     /// 種類ごとの波形（点列）の集まりです。
     /// Adding points under a key that is already present appends them to that curve, so the maps
-    /// of consecutive sections join into one curve per key. Keys keep the order they were first
-    /// added in.
+    /// of consecutive sections join into one curve per key. Where the added points begin with the
+    /// curve's last point, that point is not added again, so the boundary two sections share
+    /// stands once; a jump there (same X, other Y) keeps both points. Keys keep the order they
+    /// were first added in.
     /// </summary>
     public class StandardValuePointsMap<T> : IEnumerable<KeyValuePair<T, StandardValuePoints>>
     {
@@ -29,7 +31,13 @@ namespace ModelService.Component
 
         public void Add(T key, IEnumerable<StandardValuePoint> points)
         {
-            GetOrAddPoints(key).AddRange(points);
+            var curve = GetOrAddPoints(key);
+            var added = points.ToList();
+            if (added.Any() && curve.Points.Any() && added.First() == curve.Points.Last())
+            {
+                added.RemoveAt(0);
+            }
+            curve.AddRange(added);
         }
 
         public void Add(T key, StandardValuePoint point)

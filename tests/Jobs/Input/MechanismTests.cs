@@ -1,10 +1,13 @@
 namespace Tests.Jobs.Input
 {
+    using System;
     using System.Linq;
 
     using global::ModelService;
     using global::ModelService.Calculation;
+    using global::ModelService.Component;
     using global::ModelService.Component.Mechanism;
+    using global::ModelService.Component.Motion;
     using global::ModelService.Component.Transmission;
     using global::SyneRia.Extensions.Object;
     using global::SyneRia.Math;
@@ -145,6 +148,29 @@ namespace Tests.Jobs.Input
             Assert.NotSame(winder, reopened);
             Assert.Equal(WinderType.Unwinder, reopened.WinderType);
             Assert.Equal(20m, reopened["FT"].StandardValue.Value);
+        }
+
+        [Fact]
+        public void WinderRollIsTakenAtTheLengthWoundAtTheStartOfEachSegment()
+        {
+            var step = MotionTests.Step(new InputAxis("WinderUnwinder"), "WinderUnwinder");
+            step.AddSectionCommand.Execute(SectionType.WinderUnwinder);
+            var section = (WinderSection)step.MotionPattern.SectionManager.Sections.Last();
+            section.Base.LineSpeed.StandardValue = new StandardValue(1m);
+            section.Base.Dwell.StandardValue = new StandardValue(1m);
+            section.AccelDecel.AccelTime.StandardValue = new StandardValue(0.5m);
+            section.AccelDecel.DecelTime.StandardValue = new StandardValue(0.5m);
+
+            // The calculation reads the wound length at the start of each speed segment, by index.
+            var data = step.MotionPattern.MotionPatternPointData;
+            var speeds = data.SpeedCommandSegments.ToArray();
+            var lengths = data.PositionSegments.ToArray();
+            Assert.Equal(speeds.Select(s => s.StartPoint.X), lengths.Select(l => l.StartPoint.X));
+            // The ramp to 1 m/s in 0.5 s winds 1 · 0.5 / 2 = 0.25 m before the steady run; the
+            // profile's whole roll, π·(0.3² − 0.08²) / (4 · 0.0001) = 656.5929 m, is wound when the
+            // hold begins.
+            Assert.Equal(0.25m, lengths[Array.FindIndex(speeds, s => s.StartPoint.X.Value == 0.5m)].StartPoint.Y.Value);
+            Assert.Equal(656.5929m, lengths[Array.FindLastIndex(speeds, s => s.StartPoint.Y.Value == 0m)].StartPoint.Y.Value, 4);
         }
     }
 }

@@ -5,6 +5,7 @@ namespace Tests.Jobs.Input
     using System.Linq;
 
     using global::ModelService.Calculation;
+    using global::ModelService.Component.Mechanism;
     using global::ModelService.Component.Motion;
     using global::SyneRia.Extensions;
     using global::Views.Mechanism.ViewModel;
@@ -62,6 +63,17 @@ namespace Tests.Jobs.Input
             Assert.True(step.IsSettingComplete);
             Assert.Contains(CalculationEvent.CalculationRestarted, axis.Events);
 
+            // The curves join the ramps, runs and dwells with each boundary once; the ramps
+            // accelerate at 0.4 / 0.05 = 8 m/s² and the two feeds end at 200 mm.
+            var curves = step.MotionPattern.MotionPatternPointsMap;
+            Assert.Equal(new[] { (0m, 0m), (0.05m, 0.4m), (0.25m, 0.4m), (0.3m, 0m), (0.4m, 0m), (0.45m, 0.4m), (0.65m, 0.4m), (0.7m, 0m), (0.8m, 0m) },
+                curves[SpecificationType.SpeedCommand].Points.Select(p => (p.X.Value, p.Y.Value)));
+            var positionTimes = curves[SpecificationType.Position].Points.Select(p => p.X.Value).ToArray();
+            Assert.Equal(positionTimes.Distinct(), positionTimes);
+            Assert.Equal(8m, curves[SpecificationType.Acceleration].Points.Max(p => p.Y.Value));
+            Assert.Equal(0.2m, curves.EndPosition.Value);
+            Assert.Empty(step.MotionPattern.SectionErrors);
+
             // Shown at the motor: 0.4 m/s over 10 mm per turn is 2400 r/min; only the numbers shown
             // change, nothing is calculated again.
             axis.Events.Clear();
@@ -80,11 +92,38 @@ namespace Tests.Jobs.Input
             var step = Step(axis, "BallScrew");
             step.AddSectionCommand.Execute(SectionType.Trapezoid);
             var trapezoid = step.MotionPattern.SectionManager.Sections.OfType<TrapezoidSection>().Single();
+            step.MotionPattern.SectionManager.SelectedSectionIndex = 1;
 
             trapezoid.Base.Time.ValueProvider.DisplayValue = "0.08";
 
             Assert.True(step.HasErrors);
             Assert.False(step.IsSettingComplete);
+            var error = Assert.Single(step.MotionPattern.SectionErrors);
+            Assert.Equal(SectionErrorType.ErrorTsaTsd, error.ErrorType);
+            Assert.Equal(new[] { 1, 1 }, new[] { error.BeginIndex, error.EndIndex });
+            Assert.True(step.MotionPattern.SectionManager.SectionStatuses.ElementAt(1).IsError);
+        }
+
+        [Fact]
+        public void CrankTrapezoidIsSampledEveryFiveMillisecondsForTheSlider()
+        {
+            var step = Step(new InputAxis("Crank"), "Crank");
+
+            step.AddSectionCommand.Execute(SectionType.Trapezoid);
+
+            // The template turns the crank π/2 rad in 0.3 s with 0.05 s ramps and a 0.1 s dwell.
+            // Sampled every 0.005 s, the 0.4 s cycle gives 80 segments, each boundary once, and the
+            // crank angle and slider speed the calculation reads on each.
+            var data = step.MotionPattern.MotionPatternPointData;
+            Assert.Equal(80, data.SpeedCommandSegments.Count());
+            Assert.All(data.SpeedCommandSegments, s => Assert.Equal(0.005m, s.EndPoint.X.Value - s.StartPoint.X.Value));
+            Assert.Equal(80, data.CrankPositionSegments.Count());
+            Assert.Equal(80, data.CrankLoadSpeedSegments.Count());
+            // Crank 50 mm, rod 200 mm: the slider starts at a + b = 0.25 m and stands at
+            // b·√(1 − (a/b)²) = 0.193649 m once the crank has turned π/2.
+            var slider = step.MotionPattern.MotionPatternPointsMap[SpecificationType.CrankLoadPosition].Points;
+            Assert.Equal(0.25m, slider.First().Y.Value, 6);
+            Assert.Equal(0.193649m, slider.Last().Y.Value, 3);
         }
 
         [Fact]
