@@ -293,7 +293,7 @@ namespace ModelService.Calculation
 			}
 			bool needsRegenerative = (source.NeedsSelectRegenerativeOption && servo.AmpCapacitorCharging > 0) && hasSpecifiedRegenerativeBrake;
 
-			var regene = needsRegenerative.AsOption(() => new RegenerativeResultsSv<V, VA, A, AA>(candidate, servo, scriptResult.Times, scriptResult.TotalTime, motorSideResults, power.DrivingEnergies, thresholdSettings.RegenerativeLoadRate, calcHistory, reduceRating));
+			var regene = needsRegenerative.AsOption(() => new RegenerativeResultsSv<V, VA, A, AA>(candidate, servo, scriptResult.Times, scriptResult.TotalTime, motorSideResults, ElectromagnetismCalc.AmpOutputEnergies<V, VA, A, AA>(servo.MotorReverseEfficiency, power.DrivingEnergies), thresholdSettings.RegenerativeLoadRate, calcHistory, reduceRating));
 			var invalidRegenerativeOption = regene.Match(() => true, ro => ro.SelectedOption.Result != Result.Ok);
 
 			Option<ConverterResultsForSingleAxis> converter = Option<ConverterResultsForSingleAxis>.None;
@@ -507,7 +507,7 @@ namespace ModelService.Calculation
                     else
                     {
 						trq = new TorqueResults<V, VA, A, AA>(candidate, inverter, op.AsOption(), scriptResult.Times, scriptResult.TotalTime, motorSide, thresholdSettings.EffectiveLoadRateAtStop, thresholdSettings.PeakLoadRate, thresholdSettings.EffectiveLoadRate, scriptResult.MotorSideBeginingTrq, speed.EntireResult, trqHistory, Option<ReduceRatingValues>.None, source.MechanismType);
-                        regenerative = new RegenerativeResultsInv<V, VA, A, AA>(inverter, scriptResult.Times, scriptResult.TotalTime, power.DrivingEnergies, thresholdSettings.RegenerativeLoadRate, op, regenerativeHistory).AsOption();
+                        regenerative = new RegenerativeResultsInv<V, VA, A, AA>(inverter, scriptResult.Times, scriptResult.TotalTime, ElectromagnetismCalc.AmpOutputEnergies<V, VA, A, AA>(inverter.MotorReverseEfficiency, power.DrivingEnergies), thresholdSettings.RegenerativeLoadRate, op, regenerativeHistory).AsOption();
 
 						// A resistor-type option is accepted, and the search stops, once both the
 						// regenerative torque and the total regenerative load rate pass. Otherwise
@@ -768,7 +768,7 @@ namespace ModelService.Calculation
                     }
                     else
 					{
-						regenerative = new RegenerativeResultsInv<V,VA,A,AA>( sensorless, scriptResult.Times, scriptResult.TotalTime, power.DrivingEnergies, thresholdSettings.RegenerativeLoadRate, op, regenerativeHistory).AsOption();
+						regenerative = new RegenerativeResultsInv<V,VA,A,AA>( sensorless, scriptResult.Times, scriptResult.TotalTime, ElectromagnetismCalc.AmpOutputEnergies<V, VA, A, AA>(sensorless.MotorReverseEfficiency, power.DrivingEnergies), thresholdSettings.RegenerativeLoadRate, op, regenerativeHistory).AsOption();
 						// The sensorless path accepts an option on its total load rate alone; no
 						// regenerative torque check is made.
 						if (ResultHelper.JudgeResult(regenerative.Return(r => r.TotalLoadRateResult, Result.None)) == Result.Ok)

@@ -65,7 +65,9 @@ namespace ModelService.Component
 
         /// <summary>
         /// Inserts a point at every given x that lies strictly between two neighbouring points;
-        /// its Y is given by calculateY(left point, right point, x).
+        /// its Y is given by calculateY(left point, right point, x). An x before the first point
+        /// is inserted too, with calculateY(first point, first point, x), so a series whose first
+        /// point lies later than the first x still gets every x.
         /// </summary>
         public static IEnumerable<StandardValuePoint> SplitAtXValues(this IEnumerable<StandardValuePoint> points, IEnumerable<StandardValue> xValues, Func<StandardValuePoint, StandardValuePoint, StandardValue, StandardValue> calculateY)
         {
@@ -74,12 +76,10 @@ namespace ModelService.Component
             var previous = default(StandardValuePoint);
             foreach (var point in points)
             {
-                if (!isFirst)
+                var left = isFirst ? point : previous;
+                foreach (var x in orderedX.Where(x => (isFirst || left.X < x) && x < point.X))
                 {
-                    foreach (var x in orderedX.Where(x => previous.X < x && x < point.X))
-                    {
-                        yield return new StandardValuePoint(x, calculateY(previous, point, x));
-                    }
+                    yield return new StandardValuePoint(x, calculateY(left, point, x));
                 }
                 yield return point;
                 previous = point;

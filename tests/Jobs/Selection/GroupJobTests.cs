@@ -108,5 +108,48 @@ namespace Tests.Jobs.Selection
             Assert.True(first.IsVisible);
             Assert.Equal(firstColor, first.Color);
         }
+
+        [Fact]
+        public void AxesOfOtherTimingAreSummedOnOneTimeGrid()
+        {
+            // Axis 1: the sloped ball screw of SelectionJobTests on XM-K2 (steps at 0.1, 0.4, 0.5,
+            // 0.55, 0.65, 0.95, 1.05 and 1.1 s). Axis 2 on XM-K4: a level ball screw, lead 20 mm,
+            // screw 0.3 kg·cm², 40 kg, μ 0.1, ηL 0.9, 600 mm in 0.8 s with 0.2 s ramps and a 0.3 s
+            // dwell (steps at 0.2, 0.6, 0.8 and 1.1 s). r = 3.1831e-3 m, v = 1 m/s.
+            var group = new SelectionGroup(2);
+            var sloped = SelectionJobTests.SlopedBallScrewAxis(group.Axes[0]);
+            var level = group.Axes[1];
+            level.Set("PB", 0.02m);
+            level.Set("JB", 0.00003m);
+            level.Set("WT", 40m);
+            level.Set("WL", 0m);
+            level.Set("μ", 0.1m);
+            level.Set("ηL", 0.9m);
+            level.Set("θ", 0m);
+            SelectionJobTests.Trapezoid(level, 0.6m, 0.8m, 0.2m, 0.3m);
+            sloped.Calculate();
+            level.Calculate();
+            sloped.Item("XM-K2").Select.Value = true;
+            level.Item("XM-K4").Select.Value = true;
+
+            group.Calculate();
+
+            // Axis 2 ramps up to ω = v/r = 314.16 rad/s with (JB + JM)·α + (40·5 + 39.227)·r/ηL
+            // = 0.1131 + 0.8461 = 0.9592 N·m, 150.67 W at 157.08 rad/s on average, over both grid
+            // intervals from 0 to 0.2 s; it runs with 43.6 W and brakes with −90.1 W. On the grid
+            // of both axes' steps the bus takes 60.68 + 150.67 = 211.34 W at peak, 117.2 W rms.
+            var converter = group.Results.ResultList.Items.Cast<GroupResultItem>().Single(item => Name(item) == "XC-10");
+            Assert.Equal(0.21134m, Value(converter, GroupResultList.PeakPower), 5);
+            Assert.Equal(0.1172m, Value(converter, GroupResultList.EffectivePower), 4);
+            var lines = converter.CalculationProcess.CalculationProcessForUITest.Replace("\r", "").Split('\n').Select(line => line.Trim()).ToArray();
+            Assert.Equal("= 60.7 + 150.7", lines[System.Array.IndexOf(lines, "PT2 = P1,2 + P2,2") + 1]);
+
+            // Both axes regenerate together from 0.65 to 0.8 s, −44.5 − 90.1 = −134.6 W, shared or
+            // not: the shared bus saves nothing there.
+            converter.Select.Value = true;
+            var regenerating = group.Detail.EnergySavingInfos.Single(info => info.Caption == "PeakRegenerativePower");
+            Assert.Equal(0.1346m, regenerating.PowerAtCommon, 4);
+            Assert.Equal(0m, regenerating.ReducedRate);
+        }
     }
 }

@@ -62,13 +62,14 @@ namespace Tests.Jobs.Selection
             Assert.Equal(6.278m, Value(best, ResultList.InertiaRatio), 3);
             Assert.DoesNotContain("XM-K4", Motors(axis));
 
-            // XM-S (2000 r/min, heavy rotors): none passes; the 0.5 kW one accelerates its own
-            // 6.6e-4 kg·m² as well, T1 = 0.8203 + 3.3175 = 4.1378 N·m, and brakes with more than
-            // the 800 W its drive's built-in resistor takes.
-            var medium = axis.Item("XM-S5");
-            Assert.Equal(4.1378m, Value(medium, ResultList.PeakTorque), 4);
-            Assert.Equal(Result.Ng, Judged(medium, ResultList.RegenerativeLoadRate));
-            Assert.Equal(Result.Ng, medium.Result.Value);
+            // XM-S (2000 r/min, heavy rotors): none passes outright (the 1.5 kW one only with a
+            // warning), so the search runs through the series and lists the last that fails: the
+            // 2 kW one accelerates its own 4.25e-3 kg·m² as well, T1 = 0.8203 + 21.3628 = 22.1831
+            // N·m, and with T3 = −22.0666 its Trms = 11.062 N·m is 115.8 % of 9.55.
+            var heavy = axis.Item("XM-S20");
+            Assert.Equal(22.1831m, Value(heavy, ResultList.PeakTorque), 4);
+            Assert.Equal(115.84m, Value(heavy, ResultList.EffectiveLoadRate), 2);
+            Assert.Equal(Result.Ng, heavy.Result.Value);
         }
 
         [Fact]
@@ -102,7 +103,7 @@ namespace Tests.Jobs.Selection
             Assert.False(conditions.GetConditionGroup(ConditionGroup.RatedSpeed).GetCondition("3000").Value);
             Assert.Equal(CalculationEvent.MotorDriveChanged, axis.Events.Last());
             axis.Calculate();
-            Assert.Contains("XM-S5", Motors(axis));
+            Assert.Contains("XM-S20", Motors(axis));
 
             // Choosing a series by hand leaves only that series.
             axis.MotorStep.SelectionManager.ServoSelectors.Single(s => s.SeriesName == "XM-S").IsChecked = true;
@@ -206,13 +207,13 @@ namespace Tests.Jobs.Selection
             Assert.Equal(new[] { 0d, 0d, 0.05, 0.05, 0.25, 0.25, 0.3, 0.3, 0.4, 0.4 }, torque.Select(p => Math.Round(p.X, 3)));
             Assert.Equal(new[] { 0d, 0.941, 0.941, 0.035, 0.035, -0.824, -0.824, 0, 0, 0 }, torque.Select(p => Math.Round(p.Y, 3)));
 
-            // Fixed, XM-S5 is calculated again as a candidate of its own, and the selection is kept
+            // Fixed, XM-S20 is calculated again as a candidate of its own, and the selection is kept
             // on a candidate of its own, apart from the rows of the series search.
-            axis.Item("XM-S5").Fix.Value = true;
+            axis.Item("XM-S20").Fix.Value = true;
             Assert.Single(axis.Results.ResultList.FixedCandidates);
             axis.Calculate();
             Assert.Single(axis.Items, item => item.MotorizeAxisKey.MotorInfo.Name == "XM-K2" && item.Select.Value && item.HiddenSelect);
-            Assert.Single(axis.Items, item => item.MotorizeAxisKey.MotorInfo.Name == "XM-S5" && item.Fix.Value && item.HiddenFix);
+            Assert.Single(axis.Items, item => item.MotorizeAxisKey.MotorInfo.Name == "XM-S20" && item.Fix.Value && item.HiddenFix);
             Assert.Equal(2, axis.Items.Count(item => item.MotorizeAxisKey.MotorInfo.Name == "XM-K2"));
         }
 
@@ -264,6 +265,83 @@ namespace Tests.Jobs.Selection
             Assert.Equal(new[] { CalculationStatus.CalculationStart, CalculationStatus.NoMotorDrive }, axis.Statuses.ToArray());
             Assert.Equal("MSG_NoMotorDrive", axis.Results.ErrorMessage);
             Assert.Empty(axis.Items);
+        }
+
+        /// <summary>
+        /// A ball screw up a 45° slope: lead 20 mm, screw 0.5 kg·cm², table 6 kg and load 9 kg,
+        /// μ 0.05, ηL 0.9; +200 mm, then −200 mm, each in 0.5 s with 0.1 s ramps and a 0.05 s
+        /// dwell (a 1.1 s cycle).
+        /// </summary>
+        internal static SelectionAxis SlopedBallScrewAxis(SelectionAxis axis)
+        {
+            axis.Set("PB", 0.02m);
+            axis.Set("JB", 0.00005m);
+            axis.Set("WT", 6m);
+            axis.Set("WL", 9m);
+            axis.Set("μ", 0.05m);
+            axis.Set("ηL", 0.9m);
+            axis.Mechanism.SelectedLoadMechanism["θ"].ValueProvider.DisplayValue = "45";
+            Trapezoid(axis, 0.2m, 0.5m, 0.1m, 0.05m);
+            Trapezoid(axis, -0.2m, 0.5m, 0.1m, 0.05m);
+            return axis;
+        }
+
+        /// <summary>A trapezoid added after the last section, with its feed, time, ramps and dwell.</summary>
+        internal static void Trapezoid(SelectionAxis axis, decimal feed, decimal time, decimal ramp, decimal dwell)
+        {
+            var sections = axis.Motion.MotionPattern.SectionManager;
+            sections.SelectedSectionIndex = sections.Sections.Count() - 1;
+            axis.Motion.AddSectionCommand.Execute(SectionType.Trapezoid);
+            var trapezoid = (TrapezoidSection)sections.Sections.Last();
+            trapezoid.Base.Feed.StandardValue = new StandardValue(feed);
+            trapezoid.Base.Time.StandardValue = new StandardValue(time);
+            trapezoid.Base.Dwell.StandardValue = new StandardValue(dwell);
+            trapezoid.AccelDecel.AccelTime.StandardValue = new StandardValue(ramp);
+            trapezoid.AccelDecel.DecelTime.StandardValue = new StandardValue(ramp);
+        }
+
+        [Fact]
+        public void RegenerationReachesTheResistorThroughTheMotorsReverseEfficiency()
+        {
+            var axis = SlopedBallScrewAxis(new SelectionAxis());
+
+            axis.Calculate();
+
+            // XM-K4 (on XD-40A): r = PB/2π = 3.1831e-3 m, ω = 0.5 m/s / r = 157.08 rad/s. Down the
+            // slope the load drives: running F = 15·g·(sin 45° − 0.05·cos 45°) = 98.81 N, the motor
+            // gives −ω·F·r·ηL = −44.47 W for 0.3 s, ED6 = −13.34 J; braking, with (JB + JM)·α =
+            // 0.1445 N·m, ED7 = −5.05 J. Through ηRev 0.85 the drive takes back 11.34 J and 4.29 J;
+            // its 9 J capacitor takes 9 J of the first, so the built-in 10 W resistor burns
+            // (2.34 + 4.29) / 1.1 = 6.03 W, 60.3 %: XM-K4 is the smallest motor that passes, as
+            // XM-K2 leaves 10.40 W, 104 %, to its 10 W resistor.
+            var chosen = axis.Item("XM-K4");
+            Assert.Equal(Result.Ok, chosen.Result.Value);
+            Assert.Equal(0.00603m, Value(chosen, ResultList.RegenerativePower), 5);
+            Assert.Equal(60.25m, Value(chosen, ResultList.RegenerativeLoadRate), 2);
+            Assert.Equal(Result.Ng, Judged(axis.Item("XM-K2"), ResultList.RegenerativeLoadRate));
+            Assert.DoesNotContain("XM-K7", Motors(axis));
+
+            // The calculation process takes the regenerative energy through ηRev.
+            var lines = chosen.CalculationProcess.CalculationProcessForUITest.Replace("\r", "").Split('\n').Select(line => line.Trim()).ToArray();
+            var energy = Array.IndexOf(lines, "EA6 = ED6 * ηRev");
+            Assert.Equal(new[] { "= -13.34 * 0.850", "= -11.34 [J]" }, lines.Skip(energy + 1).Take(2));
+            Assert.Contains("ER6 = -EA6", lines);
+        }
+
+        [Fact]
+        public void CrankAxisIsCalculated()
+        {
+            var axis = new SelectionAxis("Crank");
+            axis.Motion.AddSectionCommand.Execute(SectionType.Trapezoid);
+
+            axis.Calculate();
+
+            // The template turns the crank π/2 rad in 0.3 s with 0.05 s ramps: (π/2) / 0.25 = 2π
+            // rad/s, 360 °/s at most.
+            Assert.Equal(new[] { CalculationStatus.CalculationStart, CalculationStatus.SeriesCalculationEnd, CalculationStatus.SeriesCalculationEnd, CalculationStatus.CalculationEnd }, axis.Statuses.ToArray());
+            Assert.Null(axis.Results.ErrorMessage);
+            Assert.Contains(axis.Items, item => item.Result.Value == Result.Ok);
+            Assert.All(axis.Items, item => Assert.Equal(360m, Value(item, ResultList.MaxSpeed), 6));
         }
     }
 }
