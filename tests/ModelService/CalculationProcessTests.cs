@@ -1,8 +1,10 @@
 namespace Tests.ModelService
 {
+    using System;
     using System.Linq;
 
     using global::Calculation.History;
+    using global::Calculation.Scripting;
     using global::ModelService.Component;
     using global::ModelService.Component.Mechanism;
     using global::ModelService.Component.Result;
@@ -21,7 +23,11 @@ namespace Tests.ModelService
         [Fact]
         public void HistoryGivesTheSameNumbersAndReadsAsTheProcessScreen()
         {
-            // The ball screw of MechanismCalculationTests with a 0.001 kg·m² screw. Braking:
+            // Lead 10 mm, table 20 kg, horizontal, μ 0.1, ηL 0.9, screw 0.001 kg·m²; 100 mm in 0.5 s
+            // with 0.1 s ramps: v = 0.25 m/s, r = PB/2π = 1.59155e-3 m/rad, ω = v/r = 157.080 rad/s,
+            // α = 2.5/r = 1570.796 rad/s², J = m·r² + JB = 1.05066e-3 kg·m². Friction μ·m·g = 19.6133 N.
+            // Accelerating: JB·α + (m·a + 19.6133)·r/ηL = 1.693900; constant: 19.6133·r/ηL = 0.034684;
+            // braking, the load drives back through ηL:
             // TL3 = JB·αL3 + FL3·r·ηL = 0.001·(−1570.796) + (−30.3867·1.59155e-3·0.9) = −1.614322 N·m.
             var screw = new LoadMechanism("BallScrew", new[] { new ElementGroup(new IElementType[]
             {
@@ -34,9 +40,12 @@ namespace Tests.ModelService
             var numbers = screw.CalculateForMotorSizing(Values(screw), motion);
             var explained = screw.CalculateForCalcHistory(Values(screw), motion, history);
 
+            Assert.Equal(new[] { 0m, 157.080m, 157.080m }, numbers.BeginningRotationVelocities.Select(v => Math.Round(v.ToDecimal(), 3)));
+            Assert.Equal(new[] { 1570.796m, 0m, -1570.796m }, numbers.Accelerations.Select(a => Math.Round(a.ToDecimal(), 3)));
+            Assert.Equal(new[] { 0.00105066m, 0.00105066m, 0.00105066m }, numbers.TotalInertias.Select(j => Math.Round(j.ToDecimal(), 8)));
+            Assert.Equal(new[] { 1.693900m, 0.034684m, -1.614322m }, numbers.Torques.Select(t => Math.Round(t.ToDecimal(), 6)));
             Assert.Equal(numbers.Torques.Select(t => t.ToDecimal()), explained.Torques.Select(t => t.ToDecimal()));
             Assert.Equal(numbers.TotalInertias.Select(t => t.ToDecimal()), explained.TotalInertias.Select(t => t.ToDecimal()));
-            Assert.Equal(-1.614322m, explained.Torques[2].ToDecimal(), 6);
 
             var steps = CalculationItem.CreateCalculationItems(history.Calc).ToList();
             var braking = steps.Single(s => s.Caption == "LoadSideTorque").Expressions.Last();
@@ -48,6 +57,8 @@ namespace Tests.ModelService
             // The lead is an input: shown by its symbol, in its standard unit.
             var lead = UsedSymbol.CreateSymbols(history.Symbols).First();
             Assert.Equal(new[] { "PB", "0.010", "m" }, new[] { lead.Symbol.ToString(), lead.Value, lead.Unit });
+            // Through a 1:5 stage the motor turns 5 times per lead: 2 mm per motor revolution.
+            Assert.Equal(0.002m, screw.CalculateDistancePerRev(new ScriptGlobalsForDistancePerRev(Values(screw), Stages(1m, 0.2m), 1m)), 10);
         }
     }
 }

@@ -15,7 +15,8 @@ namespace Tests.ModelService
     /// <summary>
     /// The load side of each mechanism group, entered as SingleAxisCalculation and SizeCalculator
     /// enter it: LoadMechanism.CalculateDistancePerRev and CalculateForMotorSizing over the element
-    /// values and the motion segments. g = 9.80665 m/s².
+    /// values and the motion segments (the ball screw's in CalculationProcessTests).
+    /// g = 9.80665 m/s².
     /// </summary>
     [Collection("ModelService")]
     public class MechanismCalculationTests
@@ -30,26 +31,6 @@ namespace Tests.ModelService
             {
                 Assert.Equal(expected[i], actual[i], digits);
             }
-        }
-
-        [Fact]
-        public void BallScrewDrivesAndRegeneratesThroughItsEfficiency()
-        {
-            // Lead 10 mm, table 20 kg, horizontal, μ 0.1, η 0.9, screw 2e-5 kg·m²; 100 mm in 0.5 s
-            // with 0.1 s ramps: v = 0.25 m/s, r = PB/2π = 1.59155e-3 m/rad, ω = v/r = 157.080 rad/s,
-            // α = 2.5/r = 1570.80 rad/s², J = m·r² + JB = 7.0661e-5 kg·m².
-            // Friction μ·m·g = 19.6133 N. Accelerating: JB·α + (m·a + 19.6133)·r/η = 0.154519;
-            // constant: 19.6133·r/η = 0.034684; braking, the load drives back: −JB·α + (−50 + 19.6133)·r·η = −0.074942.
-            var screw = Mechanism("BallScrew", ("PB", 0.01m), ("JB", 0.00002m), ("WT", 20m), ("FF", 0m), ("μ", 0.1m), ("ηL", 0.9m));
-
-            var load = screw.CalculateForMotorSizing(Values(screw), Motion(new[] { 0.1m, 0.3m, 0.1m }, new[] { 0m, 0.25m, 0.25m, 0m }));
-
-            Near(new[] { 0m, 157.080m, 157.080m }, Of(load.BeginningRotationVelocities), 3);
-            Near(new[] { 1570.796m, 0m, -1570.796m }, Of(load.Accelerations), 3);
-            Near(new[] { 0.0000707m, 0.0000707m, 0.0000707m }, Of(load.TotalInertias), 7);
-            Near(new[] { 0.154519m, 0.034684m, -0.074942m }, Of(load.Torques), 6);
-            // Through a 1:5 stage the motor turns 5 times per lead: 2 mm per motor revolution.
-            Assert.Equal(0.002m, screw.CalculateDistancePerRev(new ScriptGlobalsForDistancePerRev(Values(screw), Stages(1m, 0.2m), 1m)), 10);
         }
 
         [Fact]
