@@ -116,7 +116,7 @@ namespace Tests.Jobs.Selection
         }
 
         [Fact]
-        public void AxesOfOtherTimingAreSummedOnOneTimeGrid()
+        public void AxesOfOtherTimingAreSummedOnOneTimeGrid_ApplicationCurrentDispatcherAndCollectionViewSourceNeedWpf()
         {
             // Axis 1: the sloped ball screw of SelectionJobTests on XM-K2 (steps at 0.1, 0.4, 0.5,
             // 0.55, 0.65, 0.95, 1.05 and 1.1 s). Axis 2 on XM-K4: a level ball screw, lead 20 mm,

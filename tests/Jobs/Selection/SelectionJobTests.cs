@@ -326,7 +326,7 @@ namespace Tests.Jobs.Selection
         }
 
         [Fact]
-        public void RegenerationReachesTheResistorThroughTheMotorsReverseEfficiency()
+        public void RegenerationReachesTheResistorThroughTheMotorsReverseEfficiency_DispatcherAndCollectionViewSourceNeedWpf()
         {
             var axis = SlopedBallScrewAxis(new SelectionAxis());
 
@@ -354,7 +354,7 @@ namespace Tests.Jobs.Selection
         }
 
         [Fact]
-        public void CrankAxisIsCalculated()
+        public void CrankAxisIsCalculated_DispatcherAndCollectionViewSourceNeedWpf()
         {
             var axis = new SelectionAxis("Crank");
             axis.Motion.AddSectionCommand.Execute(SectionType.Trapezoid);
