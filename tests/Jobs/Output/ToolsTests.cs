@@ -37,22 +37,8 @@ namespace Tests.Jobs.Output
         {
             // A ball screw axis calculated on the sample catalogues (as in the selection jobs),
             // its passing result chosen in the result list.
-            var axis = new SelectionAxis();
-            axis.Set("PB", 0.01m);
-            axis.Set("JB", 0.0001m);
-            axis.Set("WT", 10m);
-            axis.Set("WL", 10m);
-            axis.Set("μ", 0.1m);
-            axis.Set("ηL", 0.9m);
-            axis.Set("θ", 0m);
-            var sections = axis.Motion.MotionPattern.SectionManager;
-            Assert.True(sections.AddRight(SectionType.Trapezoid));
-            var trapezoid = (TrapezoidSection)sections.Sections.Last();
-            trapezoid.Base.Feed.StandardValue = new StandardValue(0.1m);
-            trapezoid.Base.Time.StandardValue = new StandardValue(0.3m);
-            trapezoid.Base.Dwell.StandardValue = new StandardValue(0.1m);
-            trapezoid.AccelDecel.AccelTime.StandardValue = new StandardValue(0.05m);
-            trapezoid.AccelDecel.DecelTime.StandardValue = new StandardValue(0.05m);
+            var axis = new SelectionAxis().WithBallScrewMotion();
+            Assert.IsType<TrapezoidSection>(axis.Motion.MotionPattern.SectionManager.Sections.Last());
             axis.Calculate();
             axis.Item("XM-K2").Select.Value = true;
             var result = axis.Detail.SelectedItem;

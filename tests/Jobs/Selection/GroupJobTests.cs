@@ -132,7 +132,7 @@ namespace Tests.Jobs.Selection
             level.Set("μ", 0.1m);
             level.Set("ηL", 0.9m);
             level.Set("θ", 0m);
-            SelectionJobTests.Trapezoid(level, 0.6m, 0.8m, 0.2m, 0.3m);
+            level.Trapezoid(0.6m, 0.8m, 0.2m, 0.3m);
             sloped.Calculate();
             level.Calculate();
             sloped.Item("XM-K2").Select.Value = true;

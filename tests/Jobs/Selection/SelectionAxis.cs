@@ -147,15 +147,22 @@ namespace Tests.Jobs.Selection
             this.Set("μ", 0.1m);
             this.Set("ηL", 0.9m);
             this.Set("θ", 0m);
-            var sections = this.Motion.MotionPattern.SectionManager;
-            sections.AddRight(SectionType.Trapezoid);
-            var trapezoid = (TrapezoidSection)sections.Sections.Last();
-            trapezoid.Base.Feed.StandardValue = new StandardValue(0.1m);
-            trapezoid.Base.Time.StandardValue = new StandardValue(0.3m);
-            trapezoid.Base.Dwell.StandardValue = new StandardValue(0.1m);
-            trapezoid.AccelDecel.AccelTime.StandardValue = new StandardValue(0.05m);
-            trapezoid.AccelDecel.DecelTime.StandardValue = new StandardValue(0.05m);
+            this.Trapezoid(0.1m, 0.3m, 0.05m, 0.1m);
             return this;
+        }
+
+        /// <summary>A trapezoid added after the last section, with its feed, time, ramps and dwell.</summary>
+        internal void Trapezoid(decimal feed, decimal time, decimal ramp, decimal dwell)
+        {
+            var sections = this.Motion.MotionPattern.SectionManager;
+            sections.SelectedSectionIndex = sections.Sections.Count() - 1;
+            this.Motion.AddSectionCommand.Execute(SectionType.Trapezoid);
+            var trapezoid = (TrapezoidSection)sections.Sections.Last();
+            trapezoid.Base.Feed.StandardValue = new StandardValue(feed);
+            trapezoid.Base.Time.StandardValue = new StandardValue(time);
+            trapezoid.Base.Dwell.StandardValue = new StandardValue(dwell);
+            trapezoid.AccelDecel.AccelTime.StandardValue = new StandardValue(ramp);
+            trapezoid.AccelDecel.DecelTime.StandardValue = new StandardValue(ramp);
         }
 
         /// <summary>

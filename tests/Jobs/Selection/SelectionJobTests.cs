@@ -306,23 +306,9 @@ namespace Tests.Jobs.Selection
             axis.Set("μ", 0.05m);
             axis.Set("ηL", 0.9m);
             axis.Mechanism.SelectedLoadMechanism["θ"].ValueProvider.DisplayValue = "45";
-            Trapezoid(axis, 0.2m, 0.5m, 0.1m, 0.05m);
-            Trapezoid(axis, -0.2m, 0.5m, 0.1m, 0.05m);
+            axis.Trapezoid(0.2m, 0.5m, 0.1m, 0.05m);
+            axis.Trapezoid(-0.2m, 0.5m, 0.1m, 0.05m);
             return axis;
-        }
-
-        /// <summary>A trapezoid added after the last section, with its feed, time, ramps and dwell.</summary>
-        internal static void Trapezoid(SelectionAxis axis, decimal feed, decimal time, decimal ramp, decimal dwell)
-        {
-            var sections = axis.Motion.MotionPattern.SectionManager;
-            sections.SelectedSectionIndex = sections.Sections.Count() - 1;
-            axis.Motion.AddSectionCommand.Execute(SectionType.Trapezoid);
-            var trapezoid = (TrapezoidSection)sections.Sections.Last();
-            trapezoid.Base.Feed.StandardValue = new StandardValue(feed);
-            trapezoid.Base.Time.StandardValue = new StandardValue(time);
-            trapezoid.Base.Dwell.StandardValue = new StandardValue(dwell);
-            trapezoid.AccelDecel.AccelTime.StandardValue = new StandardValue(ramp);
-            trapezoid.AccelDecel.DecelTime.StandardValue = new StandardValue(ramp);
         }
 
         [Fact]
