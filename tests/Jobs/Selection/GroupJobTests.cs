@@ -70,7 +70,11 @@ namespace Tests.Jobs.Selection
             // The list shows Select and Fix, and the detail the converter's values.
             var columns = group.Results.ResultList.Columns;
             Assert.True(columns[GroupResultList.Select].IsVisible && columns[GroupResultList.Fix].IsVisible);
-            Assert.Equal("XC-10", group.Detail.ResultDetails.Single(value => value.Column.Name == GroupResultList.ModelName).DisplayValue);
+            string Shown(string column) => group.Detail.ResultDetails.Single(value => value.Column.Name == column).DisplayValue;
+            Assert.Equal("XC-10", Shown(GroupResultList.ModelName));
+            // The powers in kW to the watt.
+            Assert.Equal("0.236", Shown(GroupResultList.PeakPower));
+            Assert.Equal("0.112", Shown(GroupResultList.EffectivePower));
 
             // The two axes run in step, so the shared bus saves nothing at the peaks: 0.2365 kW
             // running and 0.2072 kW regenerating, shared or not.

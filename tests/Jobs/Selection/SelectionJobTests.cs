@@ -228,6 +228,14 @@ namespace Tests.Jobs.Selection
             Assert.Equal("XM-K2", axis.Detail.ResultDetails.Single(value => value.Column.Name == ResultList.Motor).DisplayValue);
             Assert.Same(best.ColumnValues[ResultList.PeakTorque], axis.Detail.ResultDetails.Single(value => value.Column.Name == ResultList.PeakTorque));
             Assert.DoesNotContain(axis.Detail.ResultDetails, value => value.Column.Name == ResultList.Select);
+            // Shown in the file's formats: the inertia to three decimals, the ratio, a multiple of
+            // the motor's inertia, with no unit, and the powers in kW to the watt.
+            string Shown(string column) => axis.Detail.ResultDetails.Single(value => value.Column.Name == column).DisplayValue;
+            Assert.Equal("1.507", Shown(ResultList.MaxLoadInertia));
+            Assert.Equal("6.3", Shown(ResultList.InertiaRatio));
+            Assert.Equal(ResultList.InertiaRatio, ((NumericColumn)axis.Results.ResultList.Columns[ResultList.InertiaRatio]).NameWithUnit);
+            Assert.Equal("0.001", Shown(ResultList.RegenerativePower));
+            Assert.Equal("0.019", Shown(ResultList.MotorOutput));
             var torque = axis.Detail.ChartSetting.WavePlots[global::ModelService.Component.Mechanism.SpecificationType.Torque.ToString()].Points.ToArray();
             Assert.Equal(new[] { 0d, 0d, 0.05, 0.05, 0.25, 0.25, 0.3, 0.3, 0.4, 0.4 }, torque.Select(p => Math.Round(p.X, 3)));
             Assert.Equal(new[] { 0d, 0.941, 0.941, 0.035, 0.035, -0.824, -0.824, 0, 0, 0 }, torque.Select(p => Math.Round(p.Y, 3)));
