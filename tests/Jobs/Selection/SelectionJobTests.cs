@@ -225,12 +225,12 @@ namespace Tests.Jobs.Selection
             Assert.Same(best, axis.Detail.SelectedItem);
             Assert.Same(best.MotorizeKey, axis.Results.ResultList.SelectedCandidate);
             // The detail lists the candidate's values of the columns its file marks.
-            Assert.Equal("XM-K2", axis.Detail.ResultDetails.Single(value => value.Column.Name == ResultList.Motor).DisplayValue);
+            string Shown(string column) => axis.Detail.ResultDetails.Single(value => value.Column.Name == column).DisplayValue;
+            Assert.Equal("XM-K2", Shown(ResultList.Motor));
             Assert.Same(best.ColumnValues[ResultList.PeakTorque], axis.Detail.ResultDetails.Single(value => value.Column.Name == ResultList.PeakTorque));
             Assert.DoesNotContain(axis.Detail.ResultDetails, value => value.Column.Name == ResultList.Select);
             // Shown in the file's formats: the inertia to three decimals, the ratio, a multiple of
             // the motor's inertia, with no unit, and the powers in kW to the watt.
-            string Shown(string column) => axis.Detail.ResultDetails.Single(value => value.Column.Name == column).DisplayValue;
             Assert.Equal("1.507", Shown(ResultList.MaxLoadInertia));
             Assert.Equal("6.3", Shown(ResultList.InertiaRatio));
             Assert.Equal(ResultList.InertiaRatio, ((NumericColumn)axis.Results.ResultList.Columns[ResultList.InertiaRatio]).NameWithUnit);
