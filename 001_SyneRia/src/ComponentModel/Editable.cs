@@ -45,9 +45,9 @@ namespace SyneRia.ComponentModel
             if (index < 0) return;
 
             // ICloneableでない場合はやむをえず
-            var ene = (T)((object)this.copied as System.ICloneable)?.Clone();
+            var cloned = ((object)this.copied as System.ICloneable)?.Clone();
             // Falls back to the Copy extension when the item cannot clone itself.
-            if (ene == null) ene = this.copied.Copy();
+            var ene = cloned != null ? (T)cloned : this.copied.Copy();
             // Replaces the item in place, so the list length does not change.
             this.list[index] = ene;
         }
