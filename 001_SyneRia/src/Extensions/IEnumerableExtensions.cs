@@ -465,7 +465,7 @@ namespace SyneRia.Extensions
             {
                 return true;
             }
-            else if (first == null)
+            else if (first == null || second == null)
             {
                 return false;
             }
