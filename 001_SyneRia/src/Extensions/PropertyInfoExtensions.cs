@@ -76,7 +76,7 @@ namespace SyneRia.Extensions
                     if (value == null) { return false; } //value null = UnacceptableDefaultValue
                     // Compares text forms, so a value whose ToString matches the default's is
                     // treated as unset. For example, an int 0 gives "0" == "0", which means unset.
-                    return value.ToString() != CreateInstance(type).ToString();//デフォルトの値と文字列表現が違うことを調べる
+                    return value.ToString() != CreateInstance(type)?.ToString();//デフォルトの値と文字列表現が違うことを調べる
                 }
                 else
                 {
