@@ -14,8 +14,12 @@ namespace SyneRia.Globalization
 
         public static string GetEnumDescription(Enum value)
         {
-            // A combined flags value has no single field, so fi is null for it.
+            // A combined flags value has no single field, so it is shown by its name.
             var fi = value.GetType().GetField(value.ToString());
+            if (fi == null)
+            {
+                return value.ToString();
+            }
             var attributes =
                 (DescriptionAttribute[])fi.GetCustomAttributes(typeof(DescriptionAttribute), false);
 
