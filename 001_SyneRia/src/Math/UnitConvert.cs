@@ -92,7 +92,7 @@ namespace SyneRia.Math
             else if (units == SystemofUnits.Inch && unit != SpeedUnit.DegreePerMinute)
             {
                 // Everything goes through mm/min first, then back to the unit's time base.
-                // Example: 1 m/s → 60000 mm/min → 2362.2 in/min → /60000 ≈ 0.03937.
+                // Example: 1 m/s → 60000 mm/min → 2362.2 in/min → /60 ≈ 39.37.
                 decimal conv = value.ConvertToMilliPerMinute(unit) / 25.4m; // [mm] -> [inch]
                 switch (unit)
                 {
@@ -101,9 +101,9 @@ namespace SyneRia.Math
                     case SpeedUnit.MMPerSecond:
                         return conv / 60;
                     case SpeedUnit.MPerMinute:
-                        return conv / 1000;
+                        return conv;
                     case SpeedUnit.MPerSecond:
-                        return conv / 60000;
+                        return conv / 60;
                     default:
                         return conv;
                 }
