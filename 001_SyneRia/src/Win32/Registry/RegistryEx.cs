@@ -12,15 +12,15 @@ namespace SyneRia.Win32.Registry
         /// <returns>得られた値。</returns>
         public T GetValue<T>(string keyName, string valueName, T defaultValue)
         {
-            // The cache is keyed by valueName alone. The first read of a name wins, and later
-            // calls with another keyName, default or T get that stored value; the cast to T may
-            // then throw.
-            if (!cacheValue.ContainsKey(valueName))
+            // The cache is keyed by keyName, valueName and T. The first read of that combination
+            // wins, and later calls with another default get that stored value.
+            var cacheKey = keyName + "\0" + valueName + "\0" + typeof(T).AssemblyQualifiedName;
+            if (!cacheValue.ContainsKey(cacheKey))
             {
-                cacheValue.Add(valueName, GetValueOrDefaultValue<T>(keyName, valueName, defaultValue));
+                cacheValue.Add(cacheKey, GetValueOrDefaultValue<T>(keyName, valueName, defaultValue));
             }
 
-            return (T)cacheValue[valueName];
+            return (T)cacheValue[cacheKey];
         }
 
         private static T GetValueOrDefaultValue<T>(string keyName, string valueName, T defaultValue)
