@@ -98,10 +98,10 @@ namespace BrareTraService.Chart {
     private void UpdateChartRange() {
       this.FullChartXRange.Update(this.WavePlots.XMin, this.WavePlots.XMax);
 
-      // Slider bounds are fractions of XMax, not of XMax - XMin, e.g. XMax 200, Lower 0.25, Upper
+      // Slider bounds are fractions of XMax - XMin, offset by XMin, e.g. XMin 0, XMax 200, Lower 0.25, Upper
       // 0.5 gives 50..100.
-      var zoomChartXMin = this.WavePlots.XMax * this.SliderSetting.Lower;
-      var zoomChartXMax = this.WavePlots.XMax * this.SliderSetting.Upper;
+      var zoomChartXMin = this.WavePlots.XMin + (this.WavePlots.XMax - this.WavePlots.XMin) * this.SliderSetting.Lower;
+      var zoomChartXMax = this.WavePlots.XMin + (this.WavePlots.XMax - this.WavePlots.XMin) * this.SliderSetting.Upper;
       this.ZoomChartXRange.Update(zoomChartXMin, zoomChartXMax);
 
       // Hidden waves get no Y range. This query is re-evaluated by both uses below.
