@@ -201,7 +201,7 @@ namespace BrareTraService.Component {
       string defaultPrinterName;
       using (var server = new LocalPrintServer()) {
         try {
-          defaultPrinterName = server.DefaultPrintQueue.FullName;
+          defaultPrinterName = server.DefaultPrintQueue?.FullName ?? string.Empty;
         } catch (Exception e) {
           // Only PrintServerException is absorbed, leaving an empty default name, and any other
           // exception propagates.
