@@ -24,12 +24,12 @@ namespace Views.Assets
         private void TextBox_KeyDown(object sender, KeyEventArgs e)
         {
             // Enter pushes the text to the source right away instead of waiting for focus loss.
-            // This assumes Text is bound, otherwise be is null.
+            // If Text is not bound, be is null and nothing is pushed.
             if (e.Key == Key.Return)
             {
                 var tb = (TextBox)sender;
                 var be = tb.GetBindingExpression(TextBox.TextProperty);
-                be.UpdateSource();
+                be?.UpdateSource();
             }
         }
 
