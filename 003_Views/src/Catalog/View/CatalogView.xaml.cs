@@ -20,6 +20,10 @@ namespace Views.Catalog.View
     {
         private MainFrameViewModel _mainViewModel = null;
 
+        private INotifyPropertyChanged _subscribedProject = null;
+
+        private INotifyPropertyChanged _subscribedSelector = null;
+
         public CatalogView(CatalogViewModel vm)
         {
             InitializeComponent();
@@ -79,20 +83,22 @@ namespace Views.Catalog.View
             // catalog can be rebuilt when any of them changes.
             MainViewModel.PropertyChanged += OnProjectChanged;
 
-            MainViewModel.Project.PropertyChanged += OnCurrentAxisChanged;
+            _subscribedProject = MainViewModel.Project;
+            _subscribedProject.PropertyChanged += OnCurrentAxisChanged;
 
             // Only the motor selector of the axis that is current at construction is subscribed
             // here. Later axes are subscribed in the change handlers.
-            MainViewModel.Project.CurrentAxis.SizingModel.MotorSelectionViewModel.PropertyChanged += OnMotorSelectionManagerChanged;
+            _subscribedSelector = MainViewModel.Project.CurrentAxis.SizingModel.MotorSelectionViewModel;
+            _subscribedSelector.PropertyChanged += OnMotorSelectionManagerChanged;
         }
 
         private void UnregisterEvent()
         {
             // Handlers are removed in the reverse order of RegisterEvent. Only the objects that
-            // are current now get unsubscribed.
-            MainViewModel.Project.CurrentAxis.SizingModel.MotorSelectionViewModel.PropertyChanged -= OnMotorSelectionManagerChanged;
+            // were last subscribed get unsubscribed.
+            _subscribedSelector.PropertyChanged -= OnMotorSelectionManagerChanged;
 
-            MainViewModel.Project.PropertyChanged -= OnCurrentAxisChanged;
+            _subscribedProject.PropertyChanged -= OnCurrentAxisChanged;
 
             MainViewModel.PropertyChanged -= OnProjectChanged;
 
@@ -106,8 +112,12 @@ namespace Views.Catalog.View
                 var mainVm = sender as MainFrameViewModel;
                 // The new project needs its own subscriptions, otherwise axis and selector changes
                 // in it would not reach this window.
-                mainVm.Project.PropertyChanged += OnCurrentAxisChanged;
-                mainVm.Project.CurrentAxis.SizingModel.MotorSelectionViewModel.PropertyChanged += OnMotorSelectionManagerChanged;
+                _subscribedSelector.PropertyChanged -= OnMotorSelectionManagerChanged;
+                _subscribedProject.PropertyChanged -= OnCurrentAxisChanged;
+                _subscribedProject = mainVm.Project;
+                _subscribedProject.PropertyChanged += OnCurrentAxisChanged;
+                _subscribedSelector = mainVm.Project.CurrentAxis.SizingModel.MotorSelectionViewModel;
+                _subscribedSelector.PropertyChanged += OnMotorSelectionManagerChanged;
                 this.UpdateCatalogView(mainVm);
             }
         }
@@ -119,7 +129,9 @@ namespace Views.Catalog.View
                 var mainVm = Application.Current.MainWindow.DataContext as MainFrameViewModel;
                 // The new current axis has a different motor selector, so the handler is attached
                 // to it before the view is rebuilt.
-                mainVm.Project.CurrentAxis.SizingModel.MotorSelectionViewModel.PropertyChanged += OnMotorSelectionManagerChanged;
+                _subscribedSelector.PropertyChanged -= OnMotorSelectionManagerChanged;
+                _subscribedSelector = mainVm.Project.CurrentAxis.SizingModel.MotorSelectionViewModel;
+                _subscribedSelector.PropertyChanged += OnMotorSelectionManagerChanged;
                 this.UpdateCatalogView(mainVm);
             }
         }
