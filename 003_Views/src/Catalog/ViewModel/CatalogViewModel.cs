@@ -127,10 +127,9 @@ namespace Views.Catalog.ViewModel
         {
             if (this.MotorCatalogTree.Any() == true)
             {
-                // SingleOrDefault throws when two nodes in the tree share the selected NodeName,
-                // so node names must stay unique across the whole tree for this lookup; no match
-                // falls back to the first leaf.
-                var initialNode = CatalogTreeHelper.GetAllNodes(this.MotorCatalogTree).SingleOrDefault(n => n.NodeName == selected.NodeName);
+                // When several nodes in the tree share the selected NodeName, the first of them
+                // is taken; no match falls back to the first leaf.
+                var initialNode = CatalogTreeHelper.GetAllNodes(this.MotorCatalogTree).FirstOrDefault(n => n.NodeName == selected.NodeName);
 
                 if (initialNode != null)
                 {
