@@ -171,6 +171,7 @@ namespace Views.Motion.View
             chart.Data.Children.Clear();
 
             bool needToOptimize = false;
+            bool isFirstYAxis = true;
 
             foreach (string type in setting.YAxisItems)
             {
@@ -186,8 +187,9 @@ namespace Views.Motion.View
 
                 // The first Y item replaces the chart's default Y axis; every later one becomes an
                 // extra axis added to Axes.
-                if (chart.View.Axes.Any(a => a.AxisType == AxisType.Y && a.GetType() != typeof(ProperthChangeExtendedAxis)))
+                if (isFirstYAxis)
                 {
+                    isFirstYAxis = false;
                     chart.View.AxisY = CreateYAxis(type, caption, yRange, labelTemplate, propertyChangedAction);
                 }
                 else
