@@ -87,7 +87,7 @@ namespace Views.Project.Converter.Sw2SelSsv
         /// </summary>
         public PointM CreateDecelerationPoint(decimal settlingTime)
         {
-            if (this.DecelerationData.DecelerationTime == null)
+            if (this.DecelerationData.DecelerationTime == null || this.FeedDistanceData.PositioningTime == null)
             {
                 return new PointM();
             }
