@@ -53,10 +53,24 @@ namespace Views.Project {
 		/// </summary>
 		void Begin ( bool isLock ) {
 			if (isLock) {
-				TargetLockStream = File.Open(TargetFilePath, FileMode.Open, FileAccess.Write, FileShare.Read);
+				TargetLockStream = File.Open(TargetFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.Read);
 			}
 
-			File.Copy(TargetFilePath, BackupFilePath, true);
+			try {
+				if (TargetLockStream != null) {
+					using (var backup = File.Create(BackupFilePath)) {
+						TargetLockStream.CopyTo(backup);
+					}
+				} else {
+					File.Copy(TargetFilePath, BackupFilePath, true);
+				}
+			} catch {
+				if (TargetLockStream != null) {
+					TargetLockStream.Close();
+					TargetLockStream = null;
+				}
+				throw;
+			}
 
 
 			state = TransactionState.Active;
