@@ -205,13 +205,13 @@ namespace Views.Result.View {
             // changed.
             isOpened = false;
 
-            // Min and Max each enumerate the sequence. An empty Items makes Min throw
-            // InvalidOperationException. A null property value converts to 0.
+            // Min and Max each enumerate the sequence. An empty Items gives a range of 0 to 0.
+            // A null property value converts to 0.
             IEnumerable<double> values =
                 Items.Select(item => Convert.ToDouble(item.GetPropertyValue(e.Column.FilterMemberPath)));
 
-            slider.Minimum = values.Min();
-            slider.Maximum = values.Max();
+            slider.Minimum = values.DefaultIfEmpty().Min();
+            slider.Maximum = values.DefaultIfEmpty().Max();
 
             // A saved range is applied directly, without the bound checks the text setters make.
             if (FilterValue != null) {
