@@ -54,6 +54,7 @@ namespace Views.Result.View
             InitializeComponent();
 
             this.Loaded += OnLoaded;
+            this.Unloaded += OnUnloaded;
             // The source only takes new values on key-up, mouse-up or here, so switching away from
             // the main window still commits what was dragged.
             Application.Current.MainWindow.Deactivated += OnDeactivated;
@@ -105,6 +106,15 @@ namespace Views.Result.View
             // tick bar is 200. This runs only on Loaded, so later range changes do not resize.
             this.slider.Width = BaseWidth * ((this.Maximum - this.Minimum) / 100) + 24;
             this.tickBar.Width = this.slider.Width - 24;
+
+            Application.Current.MainWindow.Deactivated -= OnDeactivated;
+            Application.Current.MainWindow.Deactivated += OnDeactivated;
+        }
+        #endregion
+        #region OnUnloaded
+        private void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            Application.Current.MainWindow.Deactivated -= OnDeactivated;
         }
         #endregion
         #region OnDeactivated
