@@ -96,7 +96,7 @@ namespace Views.Result.ViewModel
                 if (_thresholdSettingList == null)
                 {
                     // Each threshold-setting column must be a DataBarColumn, or the cast throws on
-                    // first access. Like the display list, this is cached once, but nothing here
+                    // first access. Like the display list, this is cached once, and Initialize
                     // clears it.
                     _thresholdSettingList = ResultListInfo.ResultColumnInfos
                         .Where(info => info.IsThresholdSettingColumn)
@@ -223,11 +223,13 @@ namespace Views.Result.ViewModel
         protected void Initialize(IEnumerable<string> cancellationTarget)
         {
             // A fresh list is filled from the current one instead of being changed in place.
-            // Anything holding the old ResultList, such as cached setting lists or event handlers,
-            // keeps pointing at the old object.
+            // Anything else holding the old ResultList, such as event handlers, keeps pointing at
+            // the old object. The cached setting lists are cleared so they are rebuilt.
             var newData = new T();
             newData.UpdateValue(ResultList, cancellationTarget);
             ResultList = newData;
+            _displaySettingList = null;
+            _thresholdSettingList = null;
         }
 
         /// <summary>
