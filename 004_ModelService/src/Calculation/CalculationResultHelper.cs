@@ -35,29 +35,28 @@ namespace ModelService.Calculation
         }
 
         /// <summary>
-        /// Passes through results whose predicate is false in their original order and holds back a
-        /// matching one to yield at the end. Only the last match is kept: with two NG results, the
-        /// earlier one is dropped from the output. Empty input gives empty output.
+        /// Passes through results whose predicate is false in their original order and holds back the
+        /// matching ones to yield at the end, in their original order. Empty input gives empty output.
         /// </summary>
         private static IEnumerable<T> FilterResults<T>(this IEnumerable<T> results, Func<T, bool> predicate)
            where T : class
         {
             // For NG results must move to end 
-            T resultNG = null;
+            var resultNG = new List<T>();
 
             foreach (var result in results)
             {
                 if (predicate(result))
                 {
-                    resultNG = result;
+                    resultNG.Add(result);
                     continue;
                 }
                 yield return result;
             }
 
-            // Null means no result matched, so nothing is appended.
-            if (resultNG != null)
-                yield return resultNG;
+            // An empty list means no result matched, so nothing is appended.
+            foreach (var ng in resultNG)
+                yield return ng;
         }
 
         /// <summary>
