@@ -462,7 +462,7 @@ namespace ModelService.Calculation.Motion
                 // Here the section ends before the rise finishes, so a single line is emitted. htx
                 // is the value at t3 on the rising line from (t0, hb) to (t1, htc).
                 var htx = new StandardValue(FormulaOfStraightLine.CalculateY(new PointM(t0.Value, hb.Value), new PointM(t1.Value, htc.Value), t3.Value));
-                results.Add(SpecificationType.Thrustload, LinePoints(t0, t3, htc, htx));
+                results.Add(SpecificationType.Thrustload, LinePoints(t0, t3, hb, htx));
             }
             else if (t1 + htsd > t3)
             {
