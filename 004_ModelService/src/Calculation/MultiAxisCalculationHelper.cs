@@ -235,7 +235,7 @@ namespace ModelService.Calculation
                 }
             }
             else {
-                if (incompletes.Count() >= 1) {
+                if (incompletes.Count() >= 1 && options.Any()) {
 
                     // Each recursion replaces one open resistor with the strongest option, so the
                     // depth is bounded by the number of components.
