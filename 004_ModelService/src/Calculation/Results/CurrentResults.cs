@@ -99,6 +99,8 @@ namespace ModelService.Calculation.Results
                             // The Detail calculation type needs CurrentCalculationInfo to be
                             // present. When it is absent, detail is null here.
                             var detail = rotateMotorInfo.CurrentCalculationInfo.GetOr(() => null);
+                            if (detail == null)
+                                return Option<CalcValueWithResult<V, VA>>.None;
                             effectiveCurrent = ElectromagnetismCalc.EffectiveCurrent(
                                 rotateMotorInfo.RatedTorque,
                                 rotateMotorInfo.RatedCurrent,
