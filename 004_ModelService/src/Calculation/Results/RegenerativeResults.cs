@@ -263,9 +263,9 @@ namespace ModelService.Calculation.Results
                         return last;
                     }
                 }
-                // This is null when the selection target list is empty. EntireResult and
-                // CreateLoadRateDataBarInfo read SelectedOption directly.
-                return last;
+                // When the selection target list is empty, the "no option" result is used, because
+                // EntireResult and CreateLoadRateDataBarInfo read SelectedOption directly.
+                return last ?? (averagePower.ToDecimal() == 0 ? CalculatedOptionInfo.Unnecessary : CalculatedOptionInfo.UnnecessaryFail);
             }
         }
 
