@@ -366,7 +366,7 @@ namespace ModelService.Calculation
 			if (values.Keys.Any(key => key == ReduceRatingPattern.SpecOver))
 			{
 				// The regenerative message keeps only Altitude under SpecOver, and only
-				// Temperature or Altitude under Cause. When a SpecOver key exists only for
+				// OilSealMotor or Altitude under Cause. When a SpecOver key exists only for
 				// temperature, this yields "@SpecOver" with no cause name.
 				var tempCause = values.GetValues(ReduceRatingPattern.SpecOver).Where(c=> c == ReduceRatingCause.Altitude).OrderBy(c => c);
 				return transOptionSign + Enum.GetName(typeof(ReduceRatingPattern), ReduceRatingPattern.SpecOver)
@@ -374,7 +374,7 @@ namespace ModelService.Calculation
 			}
 			else if (values.Keys.Any(key => key == ReduceRatingPattern.Cause))
 			{
-				var tempCause = values.GetValues(ReduceRatingPattern.Cause).Where(c=> c == ReduceRatingCause.Temperature || c == ReduceRatingCause.Altitude).OrderBy(c => c);
+				var tempCause = values.GetValues(ReduceRatingPattern.Cause).Where(c=> c == ReduceRatingCause.OilSealMotor || c == ReduceRatingCause.Altitude).OrderBy(c => c);
 				return transOptionSign + Enum.GetName(typeof(ReduceRatingPattern), ReduceRatingPattern.Cause)
 					+ string.Join(string.Empty, tempCause.Select(c => Enum.GetName(typeof(ReduceRatingCause), c)));
 			}
