@@ -18,6 +18,7 @@ namespace ModelService.Component.InputSupport {
 		/// </summary>
 		public InputSupportManager(string typ, params InitialInertiaData[] args) {
 			InputSupportData = new InputSupportData(new ObservableCollection<InertiaAbs>(), 0);
+			InitializeTotalInertia();
 			if (!string.IsNullOrEmpty(typ)) {
 				InputSupportData.InertiaList.Add(ApplicationInfo.GetInertiaData(typ));
 				
