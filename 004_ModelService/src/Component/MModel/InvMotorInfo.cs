@@ -90,20 +90,20 @@ namespace ModelService.Component.MModel
         public string SeriesName => this.Name;
 
         /// <summary>
-        /// Computed once in the constructor and not serialized, so it is zero after
+        /// Computed in the constructor and not serialized, so it is computed again after
         /// deserialization.
         /// </summary>
-        public decimal RatedTorque { get; }
+        public decimal RatedTorque { get; private set; }
 
         public decimal RatedDispTorque => this.RatedTorque.Round(DecimalExtensions.RoundType.Round, 3);
 
         /// <summary>
-        /// Not serialized. After deserialization it is null, and every speed, inertia, brake and
-        /// current member below would dereference it.
+        /// Not serialized. It is looked up again after deserialization, because every speed,
+        /// inertia, brake and current member below dereferences it.
         /// </summary>
-        private CapacityConditionMotorDetail Motor { get; }
+        private CapacityConditionMotorDetail Motor { get; set; }
 
-        public decimal RatedSpeed { get; }
+        public decimal RatedSpeed { get; private set; }
 
         public decimal MaxSpeedWithoutBrake
         {
@@ -181,7 +181,23 @@ namespace ModelService.Component.MModel
 
         public bool HasBrake => this.Motor.WithBrake == null ? false : true;
 
-        public MotorRatedType RatedType { get; }
+        public MotorRatedType RatedType { get; private set; }
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            this.RatedType = ApplicationInfo.MotorSeriesInfo.GetMotorRatedType(this.Name);
+            this.Motor = ApplicationInfo.MotorMasterInfo.GetCapacityConditionMotorDetail(this.Name, this.Voltage, this.Pole, this.Capacity);
+            if (this.RatedType == MotorRatedType.Hz)
+            {
+                this.RatedSpeed = UnitConvert.ConvertHzToRads(ApplicationInfo.MotorSeriesInfo.GetRatedFreq(this), this.Pole);
+            }
+            else
+            {
+                this.RatedSpeed = UnitConvert.ConverRpmToRads(ApplicationInfo.MotorSeriesInfo.GetRatedSpeed(this));
+            }
+            this.RatedTorque = this.Capacity * 1000 / this.RatedSpeed;
+        }
 
         public decimal RatedCurrent => this.Motor.MotorCurrent;
 
