@@ -82,12 +82,12 @@ namespace ModelService.Component.MModel
 
                 foreach (var item in motorGroup.Skip(1))
                 {
-                    // A row joins an existing key when it shares at least one range (same value
-                    // and condition) with that key.
-                    if (dict.Keys.Any(v => v.Any(k => item.MotorCapacityRanges.Any(l => l.Value == k.Value && l.Condition == k.Condition))))
+                    // A row joins an existing key when every range of that key (same value
+                    // and condition) is also in the row.
+                    if (dict.Keys.Any(v => v.All(k => item.MotorCapacityRanges.Any(l => l.Value == k.Value && l.Condition == k.Condition))))
                     {
-                        // The key chosen must have every one of its ranges in the row, which is
-                        // stricter than the test above; if no key meets it, First throws.
+                        // The key chosen must have every one of its ranges in the row, the same
+                        // test as above, so at least one key meets it.
                         var result = dict.Where(w => w.Key.All(k => item.MotorCapacityRanges.Any(l => l.Value == k.Value && l.Condition == k.Condition))).Select(b => b.Key).First();
                         dict[result].Add(item);
                     }
