@@ -181,15 +181,15 @@ namespace ModelService.Component.MModel {
         }
 
         /// <summary>
-        /// Both bounds are compared against the rated upper limit, so a converter passes only when
-        /// that limit is at least the larger of the two values. Example: limits 200 and 240 keep a
-        /// converter rated up to 240 and drop one rated up to 220.
+        /// The rated range must cover the requested range: the rated lower limit must not exceed the
+        /// lower value and the rated upper limit must be at least the upper value. Example: limits
+        /// 200 and 240 keep a converter rated 200 to 240 and drop one rated up to 220.
         /// </summary>
         private static IEnumerable<MultifunctionConverterInfo> FrilteringPowerSupplyVoltage(this IEnumerable<MultifunctionConverterInfo> converterList, decimal lowerVoltage, decimal upperVoltage) {
             if (!converterList.Any()) {
                 return converterList;
             }
-            return converterList.Where(converter => (decimal)converter.RatedVoltage.UpperLimit >= lowerVoltage && (decimal)converter.RatedVoltage.UpperLimit >= upperVoltage);
+            return converterList.Where(converter => (decimal)converter.RatedVoltage.LowerLimit <= lowerVoltage && (decimal)converter.RatedVoltage.UpperLimit >= upperVoltage);
         }
 
 
