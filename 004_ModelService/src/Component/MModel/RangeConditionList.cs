@@ -17,14 +17,15 @@ namespace ModelService.Component.MModel
         public RangeConditionList(IEnumerable<RangeCondition> rangeConditions)
         {
             this.RangeConditions = rangeConditions;
+            this.IsEqualRange = this.RangeConditions.All(x => x.IsEqualRange);
+            this.IsOtherRange = this.RangeConditions.All(x => x.IsOtherRange);
         }
         [DataMember]
         private IEnumerable<RangeCondition> RangeConditions { get; set; }
         public IEnumerator<RangeCondition> GetEnumerator() { return RangeConditions.GetEnumerator(); }
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
         /// <summary>
-        /// These two flags are set only in OnDeserialized. An instance built through the
-        /// constructor leaves both false and is evaluated per condition.
+        /// These two flags are set in the constructor and in OnDeserialized.
         /// </summary>
         private bool IsEqualRange { get; set; }
         private bool IsOtherRange { get; set; }
