@@ -85,25 +85,25 @@ namespace ModelService.Component.MModel
             {
                 // Highest usable frequency over all matching motors, taking the larger of the
                 // with-brake and without-brake values and using 0 for a missing one; for example
-                // 60 and null give 60. Max throws if no motor master entry matches a listed
+                // 60 and null give 60. The value is 0 if no motor master entry matches a listed
                 // series.
                 decimal maxFreq = InvDataInfoHelper.MotorMasterInfo
                     // 電動機シリーズ選択
                     .Where(x => MotorSeriesNames.Contains(x.MotorSeriesName))
                     .SelectMany(x => x.VoltConditionMotorDetails, (y, z) => z.CapacityConditionMotorDetails)
                     // 容量条件最大周波数取得
-                    .SelectMany(x => x, (y, z) => Math.Max(z.WithBrake?.AvailableMaxFrequency ?? decimal.Zero, z.WithoutBrake?.AvailableMaxFrequency ?? decimal.Zero)).Max();
+                    .SelectMany(x => x, (y, z) => Math.Max(z.WithBrake?.AvailableMaxFrequency ?? decimal.Zero, z.WithoutBrake?.AvailableMaxFrequency ?? decimal.Zero)).DefaultIfEmpty().Max();
             }
             else
             {
-                // Same as the frequency case but with usable speed in min-1; it also throws when
-                // no motor matches, because Max gets an empty sequence.
+                // Same as the frequency case but with usable speed in min-1; it is also 0 when
+                // no motor matches.
                 decimal maxMormalSpeed = InvDataInfoHelper.MotorMasterInfo
                     // 電動機シリーズ選択
                     .Where(x => MotorSeriesNames.Contains(x.MotorSeriesName))
                     .SelectMany(x => x.VoltConditionMotorDetails, (y, z) => z.CapacityConditionMotorDetails)
                     // 容量条件最大回転速度取得
-                    .SelectMany(x => x, (y, z) => Math.Max(z.WithBrake?.AvailableMaxSpeed ?? decimal.Zero, z.WithoutBrake?.AvailableMaxSpeed ?? decimal.Zero)).Max();
+                    .SelectMany(x => x, (y, z) => Math.Max(z.WithBrake?.AvailableMaxSpeed ?? decimal.Zero, z.WithoutBrake?.AvailableMaxSpeed ?? decimal.Zero)).DefaultIfEmpty().Max();
             }
         }
     }
