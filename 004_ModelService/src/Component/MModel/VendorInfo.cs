@@ -46,9 +46,9 @@ namespace ModelService.Component.MModel
 
         public override int GetHashCode()
         {
-            // This throws when Name is null, for example on default(VendorInfo). Only ID and Name
+            // A null Name, for example on default(VendorInfo), contributes zero. Only ID and Name
             // are hashed, which stays consistent with Equals.
-            return ID ^ Name.GetHashCode();
+            return ID ^ ( Name == null ? 0 : Name.GetHashCode() );
         }
 
         public override bool Equals( object obj )
