@@ -90,9 +90,9 @@ namespace ModelService.Component.Motion.Import {
             if (!ItemUnitTypes.Equals(csvSetting.ItemUnitTypes)) {
                 ItemUnitTypes = csvSetting.ItemUnitTypes;
             }
-            // The item unit type is only taken on the first valid change; later changes keep the
-            // first selection.
-            if (ItemUnitType == null) {
+            // The item unit type is taken on the first valid change and whenever the selection
+            // changes.
+            if (ItemUnitType == null || ItemUnitType.Name != csvSetting.SelectedItemUnitType.Name) {
                 ItemUnitType = ItemUnitTypes.Single(item=>item.Name == csvSetting.SelectedItemUnitType.Name);
             }
 
@@ -219,7 +219,7 @@ namespace ModelService.Component.Motion.Import {
             var dict = new Dictionary<string, IEnumerable<Point>>();
             if (ChartUnitType.Any(item => item.Type == SpecificationType.Acceleration)) {
                 var accelerationUnitType = ChartUnitType.Single(item => item.Type == SpecificationType.Acceleration);
-                dict.Add(accelerationUnitType.Name, PointConvertHelper.ToAccelerationPoints(points, TimeUnitType.Provider, ItemUnitType.Provider));
+                dict.Add(accelerationUnitType.Name, PointConvertHelper.ToAccelerationPoints(points, SelectedUnitType, ItemUnitType.Provider));
             }
             plots.ResetPoints(dict);
         }
