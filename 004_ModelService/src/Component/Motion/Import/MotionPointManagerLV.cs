@@ -174,7 +174,8 @@ namespace ModelService.Component.Motion.Import
         }
 
         /// <summary>
-        /// Returns 0 when the file has fewer than two rows or any interval cell is flagged Error.
+        /// Returns 0 when the file has fewer than two rows, any interval cell is flagged Error, or
+        /// every interval is zero.
         /// Returns 10 when any non-zero interval is below 1. Otherwise it returns the most frequent
         /// non-zero interval, the smaller one on a tie: 2, 2, 4, 4, 5 give 2.
         /// </summary>
@@ -199,7 +200,8 @@ namespace ModelService.Component.Motion.Import
                 .OrderByDescending(grpItem => grpItem.Count)
                 .ThenBy(grpItem => grpItem.Interval)
                 .Where(grpItem => grpItem.Interval != 0)
-                .First().Interval;
+                .Select(grpItem => grpItem.Interval)
+                .FirstOrDefault();
         }
 
         private void ValidateInterval(int columnNo)
