@@ -245,7 +245,7 @@ namespace ModelService.Component.Motion
                 initSelectedUnitAction(unitTypeProvider);
                 // Angular speed is forced to the recorded unit even on project load, so a section
                 // saved with a different angular unit still matches the others.
-                if (unitTypeProvider.UnitType == UnitUtility.UnitType.AngularSpeed && _motionSelectedUnits[unitTypeProvider.UnitType] != unitTypeProvider.SelectedUnit.GetType())
+                if (unitTypeProvider.UnitType == UnitUtility.UnitType.AngularSpeed && _motionSelectedUnits.ContainsKey(unitTypeProvider.UnitType) && _motionSelectedUnits[unitTypeProvider.UnitType] != unitTypeProvider.SelectedUnit.GetType())
                 {
                     unitTypeProvider.SetSelectedUnit(_motionSelectedUnits[unitTypeProvider.UnitType]);
                 }
