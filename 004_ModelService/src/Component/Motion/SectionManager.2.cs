@@ -361,10 +361,10 @@ namespace ModelService.Component.Motion
             if (! CanAdd(newSection.SectionType)) { return false; }
             // The status and result lists always grow by one, so they keep the same count as
             // _sections.
-            sectionStatuses.Add(new SectionStatus { });
+            sectionStatuses.Insert(index, new SectionStatus { });
             Either<MotionCalcError, SectionUpdateResult> result = CreateDefalutResult(newSection.SectionType);
             result.Fold(err => { },
-                        r => sectionUpdateResults.Add(r.CalcSectionValue));
+                        r => sectionUpdateResults.Insert(index, r.CalcSectionValue));
             // The section is inserted only after the checks pass and the side lists are extended,
             // because the insert raises count and collection callbacks. It becomes the selected one.
             _sections.Insert(index, newSection);
