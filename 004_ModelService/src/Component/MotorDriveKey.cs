@@ -277,7 +277,7 @@ namespace ModelService.Component
                 AppVersion appVersion = AppVersion.First;
                 // GKRはFR-E700EXシリーズ対応した v1.045E 相当
                 if ((MotorSeriesName == "MM-GKR" || MotorSeriesName == "EM-A") && DriveSeriesName == "FR-E700EX") {
-                    appVersion = new AppVersion("1.045X");
+                    appVersion = new AppVersion("1.045E");
                 }
                 return appVersion;
             }
