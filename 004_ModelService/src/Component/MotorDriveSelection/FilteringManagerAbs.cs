@@ -287,6 +287,7 @@ namespace ModelService.Component.MotorDriveSelection
             {
                 // Cascading IsEnabled changes below can raise more events. EditMode keeps them
                 // from starting filtering while the gear state is applied.
+                var wasEditMode = EditMode;
                 EditMode = true;
 
                 var condition = ConditionGroupHelper.GetCondition(conditionGroup, "true");
@@ -299,11 +300,12 @@ namespace ModelService.Component.MotorDriveSelection
 
                 SelectionManager.ConditionList.Single(cg => cg.Category == "OilSeal").IsEnabled = !condition.Value;
 
-                EditMode = false;
+                EditMode = wasEditMode;
             }
 
             if (conditionGroup.Category == "ControlMethod")
             {
+                var wasEditMode = EditMode;
                 EditMode = true;
 
                 var condition = ConditionGroupHelper.GetCondition(conditionGroup, "PMSensorlessVectorControlSync");
@@ -319,7 +321,7 @@ namespace ModelService.Component.MotorDriveSelection
                     ConditionGroupListHelper.GetConditionGroup(SelectionManager.ConditionList, "PMTrqBoost").IsEnabled = true;
                 }
 
-                EditMode = false;
+                EditMode = wasEditMode;
             }
 
             if (conditionGroup.Category == ConditionGroupListHelper.ConnectionModeSelection)
