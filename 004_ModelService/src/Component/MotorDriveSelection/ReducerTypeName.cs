@@ -24,13 +24,14 @@ namespace ModelService.Component.MotorDriveSelection
     public bool IsShared { get; set; }
     
     /// <summary>
-    /// Compares Name with the other object's ToString(). Because ToString returns the translated
-    /// name, two reducers are equal only when the translation matches the raw name. A null obj
-    /// throws.
+    /// Compares Name with the other reducer's Name, or with the other object's ToString() for
+    /// other types. A null obj is not equal.
     /// </summary>
     public override bool Equals(object obj)
     {
-      return Name == obj.ToString();
+      if (obj == null) return false;
+      var other = obj as ReducerTypeName;
+      return Name == (other != null ? other.Name : obj.ToString());
     }
 
     /// <summary>
