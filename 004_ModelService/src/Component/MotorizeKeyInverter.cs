@@ -254,11 +254,11 @@ namespace ModelService.Component
         {
           var selectionResult = targetOptions.Where( oi => this.SelectionTargetRegenerariveOptions.Contains( oi.RegenerativeOptionName ) );
 
-          // When any selection name contains the FRXC series name, only options named exactly that
-          // way are kept, and the name filter above is discarded.
+          // When any selection name contains the FRXC series name, only options of that series are
+          // kept, and the name filter above is discarded.
           if ( this.SelectionTargetRegenerariveOptions.Any( option => option.Contains( PeripheralHelper.SeriesNameFRXC ) ) )
           {
-            selectionResult = targetOptions.Where( option => option.RegenerativeOptionName == PeripheralHelper.SeriesNameFRXC );
+            selectionResult = targetOptions.Where( option => option.RegenerativeOptionSeries == PeripheralHelper.SeriesNameFRXC );
           }
 
           // If the filter leaves nothing, all candidates are returned instead of none.
@@ -669,7 +669,7 @@ namespace ModelService.Component
 
     public bool IsUnderBendingPlotSpeed( decimal speed )
     {
-      return this.DataBeginningSpeed > speed && !CalcTolerance.ToleranceValueOrNotForCalc( this.BendingPointsMaxSpeed, speed );
+      return this.DataBeginningSpeed > speed && !CalcTolerance.ToleranceValueOrNotForCalc( this.DataBeginningSpeed, speed );
     }
 
     public bool IsOverBendingPlotSpeed( decimal speed )
