@@ -246,7 +246,7 @@ namespace ModelService.Component.Project
             {
                 return false;
             }
-            if (TargetDriveType != other.TargetDriveType)
+            if (!TargetDriveType.EqualSerializeData(other.TargetDriveType))
             {
                 return false;
             }
