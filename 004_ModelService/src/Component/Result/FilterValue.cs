@@ -76,10 +76,10 @@ namespace ModelService.Component.Result
 
     public void AddValue(T text)
     {
-      // The first edit copies the full list. Adding to that copy grows it beyond AllValues.
+      // The first edit starts from an empty list, so the added values rebuild the checked set.
       if (_values == null)
       {
-        _values = _allValues.ToList();
+        _values = new List<T>();
       }
       
       _values.Add(text);
