@@ -82,8 +82,7 @@ namespace ModelService.Component.Result
                 foreach (var pair in plusColumnPairs)
                 {
                     var addColumn = Columns[pair.Key];
-                    var currentColumn = Columns[pair.Value];
-                    int index = currentColumn.ColumnIndex;
+                    int index = pair.Value.Length == 0 ? -1 : Columns[pair.Value].ColumnIndex;
                     foreach (var column in Columns)
                     {
                         if (column.Value.ColumnIndex > index)
