@@ -209,10 +209,9 @@ namespace ModelService.Component.Result
                 var itemKey = item.MotorizeKey as MotorizeAxisKeyAbs;
                 // A row is pinned when it matches a saved pinned candidate and no already-pinned
                 // row has the same key and drive type. Duplicate rows therefore get at most one
-                // pin per key. Key and drive type are checked separately against the whole pinned
-                // list, so they may match two different pinned candidates.
-                if (fixedCandidates.Any(fix => fix.EqualSerializeData(itemKey)) &&
-                    fixedCandidates.Any(fix => fix.ValidDriveType.EqualSerializeData(itemKey.ValidDriveType)) &&
+                // pin per key. Key and drive type must both match the same pinned candidate.
+                if (fixedCandidates.Any(fix => fix.EqualSerializeData(itemKey) &&
+                                               fix.ValidDriveType.EqualSerializeData(itemKey.ValidDriveType)) &&
                     !Items.Where(result => result.Fix.Value).Any(
                         result => result.MotorizeKey.EqualSerializeData(itemKey) &&
                                  ((MotorizeAxisKeyAbs)result.MotorizeKey).ValidDriveType.EqualSerializeData(itemKey.ValidDriveType)))
