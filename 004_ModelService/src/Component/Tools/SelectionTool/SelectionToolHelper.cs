@@ -248,7 +248,7 @@ namespace ModelService.Component.Tools.SelectionTool
 		{
 			// Returns the longest prefix of searchStr that inputStr contains, e.g. "HG-K" for
 			// "HG-KR" against "HG-KN13". If the whole string is contained, the loop ends and this
-			// returns empty rather than the full string.
+			// returns the full string.
 			for(int i = 1; i <= searchStr.Length; i++)
 			{
 				// 指定文字を取り出す。
@@ -259,7 +259,7 @@ namespace ModelService.Component.Tools.SelectionTool
 				}
 			}
 
-			return string.Empty;
+			return searchStr;
 		}
 
 		/// <summary>
