@@ -788,7 +788,7 @@ namespace ModelService.Mathematics
             // Seeds the "previous" point by reflecting the second point through the first. The
             // first slope then equals the slope between the first two points. For example, (0,1)
             // and (1,3) give a seed of (-1,-1) and a first slope of 2 / 1 = 2.
-            var x = points.First().X - points.Skip(1).First().X;
+            var x = 2.0 * points.First().X - points.Skip(1).First().X;
             var y = 2.0 * points.First().Y - points.Skip(1).First().Y;
             foreach (var point in points)
             {
@@ -807,7 +807,7 @@ namespace ModelService.Mathematics
         /// </summary>
         public static IEnumerable<PointM> Differential(this IEnumerable<PointM> points)
         {
-            var x = points.First().X - points.Skip(1).First().X;
+            var x = 2.0m * points.First().X - points.Skip(1).First().X;
             var y = 2.0m * points.First().Y - points.Skip(1).First().Y;
             foreach (var point in points)
             {
@@ -826,7 +826,7 @@ namespace ModelService.Mathematics
         /// </summary>
         public static IEnumerable<StandardValuePoint> Differential(this IEnumerable<StandardValuePoint> points)
         {
-            var x = points.First().X - points.Skip(1).First().X;
+            var x = 2.0m * points.First().X - points.Skip(1).First().X;
             var y = 2.0m * points.First().Y - points.Skip(1).First().Y;
             foreach (var point in points)
             {
