@@ -93,7 +93,7 @@ namespace BrareTra.C1Controls
 			Loaded += (s1, e1) => AdjustAutoSize();
 			// Rebuilds the grid when the language changes, so the translated header text is
 			// refreshed.
-			this.translationSwitcher = new TranslationSwitcher(() => CreateFlexGrid());
+			this.translationSwitcher = new TranslationSwitcher(() => { if (ItemsSource is DataView) CreateFlexGrid(); });
 		}
 
 		protected override void OnLoadedRows(System.EventArgs e)
