@@ -50,8 +50,12 @@ namespace BrareTra.C1Controls
                 var numbericBox = (C1NumericBoxEx)sender;
                 var tb = (C1TextBoxBase)numbericBox.GetChildren().Single(c => c is C1TextBoxBase);
                 // On re-enable, Value is rebuilt from the displayed text, parsed with the current
-                // culture.
-                numbericBox.Value = Double.Parse(tb.C1Text);
+                // culture, when that text parses as a number.
+                double value;
+                if (Double.TryParse(tb.C1Text, out value))
+                {
+                    numbericBox.Value = value;
+                }
             }
         }
 
