@@ -22,28 +22,28 @@ namespace BrareTra.C1Controls
 			{
 				return GetSameNameMergedRange(
 					grid.Rows, grid.Columns, rng,
-					(r, c) => grid[r, c].ToString(),
+					(r, c) => grid[r, c]?.ToString(),
 					this.CellMergeMode);
 			}
 			else if (cellType == CellType.RowHeader)
 			{
 				return GetSameNameMergedRange(
 					grid.RowHeaders.Rows, grid.RowHeaders.Columns, rng,
-					(r, c) => grid.RowHeaders[r, c].ToString(),
+					(r, c) => grid.RowHeaders[r, c]?.ToString(),
 					MergeMode.All);
 			}
 			else if (cellType == CellType.ColumnHeader)
 			{
 				return GetSameNameMergedRange(
 					grid.ColumnHeaders.Rows, grid.ColumnHeaders.Columns, rng,
-					(r, c) => grid.ColumnHeaders[r, c].ToString(),
+					(r, c) => grid.ColumnHeaders[r, c]?.ToString(),
 					MergeMode.All);
 			}
 			else if (cellType == CellType.TopLeft)
 			{
 				return GetSameNameMergedRange(
 					grid.TopLeftCells.Rows, grid.TopLeftCells.Columns, rng,
-					(r, c) => grid.TopLeftCells[r, c].ToString(),
+					(r, c) => grid.TopLeftCells[r, c]?.ToString(),
 					MergeMode.All);
 			}
 			return rng;
