@@ -78,10 +78,10 @@ namespace BrareTra.Controls
         /// </summary>
         private int GetColMax(double width)
         {
-            // ColWidth defaults to NaN, which turns into 0 here, so without a set value everything
-            // goes into one column.
+            // ColWidth defaults to NaN, which gives no positive count here, so without a set value
+            // everything goes into one column.
             var colMax = (int)(width / ColWidth);
-            if (colMax == 0)
+            if (colMax <= 0)
                 return 1;
             else if (InternalChildren.Count < colMax)
                 return InternalChildren.Count;
