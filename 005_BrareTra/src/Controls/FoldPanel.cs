@@ -30,10 +30,13 @@ namespace BrareTra.Controls
         /// SeqSum turns the counts into running totals, so "2,3" becomes 2 and 5, matched against
         /// the 1-based child number.
         /// </summary>
-        private int[] Quantities => Quantity.Split(',').Select(s => int.Parse(s)).SeqSum().ToArray();
+        private int[] Quantities => string.IsNullOrEmpty(Quantity) ? new int[0] : Quantity.Split(',').Select(s => int.Parse(s)).SeqSum().ToArray();
+
+        private double _measureWidth;
 
         protected override Size MeasureOverride(Size availableSize)
         {
+            _measureWidth = availableSize.Width;
             var columnCount = 1;
             var currentColumnIndex = 0;
             var currentColumnWidth = 0.0;
@@ -77,7 +80,7 @@ namespace BrareTra.Controls
                 // the same as the one there.
                 control.Arrange(new Rect(controlPosition, control.DesiredSize));
                 currentColumnWidth = Math.Max(currentColumnWidth, control.DesiredSize.Width);
-                if (currentColumnIndex < Quantities.Length && columnCount == Quantities[currentColumnIndex] && currentColumnWidth * (Quantities.Length + 1) < finalSize.Width)
+                if (currentColumnIndex < Quantities.Length && columnCount == Quantities[currentColumnIndex] && currentColumnWidth * (Quantities.Length + 1) < _measureWidth)
                 {
                     offsetX = currentColumnWidth;
                     // A negative Y marks a column break, and the top is then reset to 0 below.
