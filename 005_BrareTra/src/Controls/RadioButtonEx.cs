@@ -22,7 +22,15 @@ namespace BrareTra.Controls
             var metadata = new System.Windows.FrameworkPropertyMetadata(
                 oldMetadata.DefaultValue,
                 System.Windows.FrameworkPropertyMetadataOptions.Journal | System.Windows.FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
-                oldMetadata.PropertyChangedCallback,
+                (d, e) =>
+                {
+                    oldMetadata.PropertyChangedCallback?.Invoke(d, e);
+                    var bexp = (d as RadioButton).GetBindingExpression(ToggleButton.IsCheckedProperty);
+                    // Writes back only pending changes, so a value that just came from the source
+                    // is not sent back to it.
+                    if (bexp != null && bexp.IsDirty)
+                        bexp.UpdateSource();
+                },
                 (d, e) =>
                 {
                     // A null (indeterminate) value counts as unchecked.
@@ -30,11 +38,6 @@ namespace BrareTra.Controls
                     var radioButton = d as RadioButton;
                     if (@checked)
                         UpdateRadioButtonGroup(radioButton);
-                    var bexp = radioButton.GetBindingExpression(ToggleButton.IsCheckedProperty);
-                    // Writes back only pending changes, so a value that just came from the source
-                    // is not sent back to it.
-                    if (bexp != null && bexp.IsDirty)
-                        bexp.UpdateSource();
                     return e;
                 },
                 false,
