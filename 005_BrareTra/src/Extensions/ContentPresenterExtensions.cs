@@ -17,6 +17,9 @@ namespace BrareTra.Extensions
         /// <returns>見つかったオブジェクト。</returns>
         /// <exception cref="ArgumentNullException"><paramref name="name"/> は null です。</exception>
         public static UIElement FindNameInDataTempate(this ContentPresenter cp, string name) =>
-            cp.ContentTemplate.FindName(name, cp) as UIElement;
+            (cp.ContentTemplate
+                ?? cp.ContentTemplateSelector?.SelectTemplate(cp.Content, cp)
+                ?? (cp.Content == null ? null : cp.TryFindResource(new DataTemplateKey(cp.Content.GetType())) as DataTemplate))
+            ?.FindName(name, cp) as UIElement;
     }
 }
