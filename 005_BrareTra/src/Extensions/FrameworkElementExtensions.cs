@@ -17,10 +17,10 @@ namespace BrareTra.Extensions
         public static FrameworkElement GetAncestor(this FrameworkElement self, Func<FrameworkElement, bool> pred)
         {
             // This walks the logical Parent chain, not the visual tree. It stops at the first
-            // match or at an element with no logical parent, so a non-null self always returns
-            // something, even when nothing matched. Every ancestor passed along the way must be a
-            // FrameworkElement for the as-cast to succeed.
-            return self.Parent != null && !pred(self) ? (self.Parent as FrameworkElement).GetAncestor(pred) : self;
+            // match or at an element with no FrameworkElement logical parent, so a non-null self
+            // always returns something, even when nothing matched. A logical parent that is not a
+            // FrameworkElement ends the walk at the current element.
+            return (self.Parent as FrameworkElement) != null && !pred(self) ? (self.Parent as FrameworkElement).GetAncestor(pred) : self;
         }
 
         /// <summary>
