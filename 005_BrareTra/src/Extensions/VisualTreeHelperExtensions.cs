@@ -166,12 +166,10 @@ namespace BrareTra.Extensions
         /// <returns>子孫のコントロール。</returns>
         public static System.Windows.Controls.Control GetFirstFocusableControl(this UIElement target)
         {
-            // Candidates are the descendants of each element in the tree walk. The direct children
-            // of target therefore never qualify, only deeper elements. The excluded types are
-            // compared by exact type, so subclasses such as ListBox pass. The result is null when
-            // nothing qualifies.
-            var ctrl = target.GetChildren().OfType<FrameworkElement>()
-                .SelectMany(x => x.GetChildren().OfType<System.Windows.Controls.Control>())
+            // Candidates are all descendants of target in the tree walk, direct children included.
+            // The excluded types are compared by exact type, so subclasses such as ListBox pass.
+            // The result is null when nothing qualifies.
+            var ctrl = target.GetChildren().OfType<System.Windows.Controls.Control>()
                 .Where(x => x.Focusable && x.IsEnabled &&
                 x.GetType() != typeof(System.Windows.Controls.Label) && x.GetType() != typeof(System.Windows.Controls.ScrollViewer) &&
                 x.GetType() != typeof(System.Windows.Controls.Primitives.ScrollBar) && x.GetType() != typeof(System.Windows.Controls.Expander) &&
@@ -209,8 +207,7 @@ namespace BrareTra.Extensions
 
                 // 指定した型でない場合は、さらに子どもを検索する
                 var child2 = obj as T;
-                // Only non-T children are searched deeper. A T whose name differs is skipped
-                // together with its subtree.
+                // Non-T children, and T children whose name differs, are searched deeper.
                 if (child2 == null)
                 {
                     // 子どもから子どもを検索
@@ -229,6 +226,12 @@ namespace BrareTra.Extensions
                     if (frameworkElement != null && frameworkElement.Name == childName)
                     {
                         child = (T)obj;
+                        break;
+                    }
+
+                    child = FindChild<T>(obj, childName);
+                    if (child != null)
+                    {
                         break;
                     }
                 }
