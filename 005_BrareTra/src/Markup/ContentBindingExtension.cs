@@ -30,15 +30,13 @@ namespace BrareTra.Markup
                 return this;
             }
 
-            // The converter is created for the first target and reused, with that element, on
-            // later calls.
-            if (this.binding.Converter == null)
-            {
-                var element = target.TargetObject as FrameworkElement;
-                this.binding.Converter = new SwitchContentConverter(element, this.sourceType);
-            }
+            // A binding and converter are created for each target, so every element toggles its
+            // own visibility.
+            var element = target.TargetObject as FrameworkElement;
+            var elementBinding = new Binding { Path = this.binding.Path };
+            elementBinding.Converter = new SwitchContentConverter(element, this.sourceType);
 
-            return this.binding.ProvideValue(serviceProvider);
+            return elementBinding.ProvideValue(serviceProvider);
         }
     }
 
