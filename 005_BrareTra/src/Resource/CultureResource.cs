@@ -71,15 +71,20 @@ namespace BrareTra.Resource
             {
                 return string.Empty;
             }
-            else if (source.Resource.ContainsKey(key))
+
+            var table = source.Resource;
+
+            if (table != null && table.ContainsKey(key))
             {
-                return source.Resource[key];
+                return table[key];
             }
             else
             {
-                if (DefaultResource.Resource.ContainsKey(key))
+                var defaultTable = ReferenceEquals(source, DefaultResource) ? table : DefaultResource.Resource;
+
+                if (defaultTable != null && defaultTable.ContainsKey(key))
                 {
-                    return DefaultResource.Resource[key];
+                    return defaultTable[key];
                 }
 
                 return key;
