@@ -135,10 +135,8 @@ namespace Views.Project.Converter.Motsz
 		/// </summary>
 		public PointM CreateDecelerationPoint(decimal settlingTime)
 		{
-			if (DecelerationData.DecelerationTime != null)
+			if (DecelerationData.DecelerationTime != null && FeedDistanceData.PositioningTime != null)
 			{
-				// Only the deceleration time is checked, so the positioning time must also be set
-				// here.
 				return new PointM((decimal)FeedDistanceData.PositioningTime - settlingTime, 0M);
 			}
 			return new PointM();
