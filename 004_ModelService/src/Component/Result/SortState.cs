@@ -44,8 +44,8 @@ namespace ModelService.Component.Result
 
     public override int GetHashCode()
     {
-      // Throws when Name or Direction is null, even though Equals accepts nulls.
-      return Name.GetHashCode() ^ Direction.GetHashCode();
+      // A null Name or Direction contributes zero, as Equals accepts nulls.
+      return (Name?.GetHashCode() ?? 0) ^ (Direction?.GetHashCode() ?? 0);
     }
   }
 }
