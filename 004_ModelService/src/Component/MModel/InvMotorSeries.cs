@@ -71,14 +71,14 @@ namespace ModelService.Component.MModel
         public PriorityCollection PriorityCollection { get; private set; }
 
         /// <summary>
-        /// These three have no setter and no DataMember, so a deserialized instance, which skips
-        /// the constructor, holds their defaults: zero and the first enum value.
+        /// These three are not serialized, so a deserialized instance, which skips the
+        /// constructor, works them out again in OnDeserialized.
         /// </summary>
-        public MotorRatedType RatedType { get; }
+        public MotorRatedType RatedType { get; private set; }
 
-        public decimal RatedSpeed { get; }
+        public decimal RatedSpeed { get; private set; }
 
-        public decimal RatedFreq { get; }
+        public decimal RatedFreq { get; private set; }
 
         public IEnumerable<IMotorInfo> MotorList => this.InvMotorInfos;
 
@@ -160,6 +160,14 @@ namespace ModelService.Component.MModel
             this.RatedType = ApplicationInfo.MotorSeriesInfo.GetMotorRatedType(this.SeriesName);
             // Speed and frequency come from the first motor only, so every motor in a series is
             // assumed to share them. An empty series gets zero.
+            this.RatedSpeed = this.HasMotor ? ApplicationInfo.MotorSeriesInfo.GetRatedSpeed(this.InvMotorInfos.First()) : decimal.Zero;
+            this.RatedFreq = this.HasMotor ? ApplicationInfo.MotorSeriesInfo.GetRatedFreq(this.InvMotorInfos.First()) : decimal.Zero;
+        }
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            this.RatedType = ApplicationInfo.MotorSeriesInfo.GetMotorRatedType(this.SeriesName);
             this.RatedSpeed = this.HasMotor ? ApplicationInfo.MotorSeriesInfo.GetRatedSpeed(this.InvMotorInfos.First()) : decimal.Zero;
             this.RatedFreq = this.HasMotor ? ApplicationInfo.MotorSeriesInfo.GetRatedFreq(this.InvMotorInfos.First()) : decimal.Zero;
         }
