@@ -1,5 +1,6 @@
 namespace Tests.ModelService
 {
+    using System;
     using System.Collections.Generic;
     using System.Linq;
 
@@ -67,6 +68,28 @@ namespace Tests.ModelService
 
             Assert.Equal(new[] { 1, 3 }, this.errors.Select(e => e.BeginIndex).OrderBy(i => i).ToArray());
             Assert.True(manager.SectionStatuses.ElementAt(1).IsError);
+        }
+
+        [Fact]
+        public void SectionAddedBeforeACutOneLeavesTheCutOnItForThePaste()
+        {
+            var manager = Axis();
+            manager.AddRight(SectionType.Trapezoid);
+            manager.AddRight(SectionType.Trapezoid);
+            manager.AddRight(SectionType.Trapezoid);
+            var id = Guid.NewGuid();
+            manager.SelectedSectionIndex = 3;
+            var cut = manager.SelectedSection;
+            manager.CutSection(id);
+
+            // A section added right of the first comes before the cut one; the paste then removes
+            // the cut section itself.
+            manager.SelectedSectionIndex = 1;
+            manager.AddRight(SectionType.Trapezoid);
+            manager.RemoveCuttedSection(id);
+
+            Assert.Equal(3, manager.SectionCount);
+            Assert.DoesNotContain(cut, manager.Sections);
         }
     }
 }

@@ -10,6 +10,7 @@ namespace Tests.Jobs.Project
     using global::ModelService.Exceptions;
     using global::Sprache;
     using global::SyneRia.Core;
+    using global::SyneRia.Drawing;
     using global::Tests.Jobs.Input;
     using global::Views.Mechanism.ViewModel;
     using global::Views.Project;
@@ -18,6 +19,8 @@ namespace Tests.Jobs.Project
     using global::Views.Transmission.ViewModel;
 
     using Xunit;
+
+    using Ssv = global::Views.Project.Converter.Sw2SelSsv;
 
     /// <summary>
     /// Old projects read by MZProjectConverter. A file that passes its checks is built into a
@@ -138,6 +141,22 @@ namespace Tests.Jobs.Project
             Assert.Equal(0.4m, ((ConstantSpeedSection)sections[1]).Base.Time.StandardValue.Value);
             Assert.DoesNotContain(screw.SelectedLoadMechanism.TargetElements, e => e.HasError);
             Assert.Equal(0.016m / 3, MechanismTests.PerRev(screw.SelectedLoadMechanism, transmission.TransmissionManager).Value, 10);
+        }
+
+        [Fact]
+        public void LineWithADecelerationTimeAndNoPositioningTimeGivesTheDefaultDecelerationPoint()
+        {
+            // 300 mm at 600 mm/s with 0.1 s ramps and a 0.2 s dwell, the positioning time left empty.
+            var motsz = MotszProject.Parser.Parse(Motsz("HG-KR43", "MR-J4-40A", MechanismKind.BallScrewHrz, null,
+                "0,300,,16777215", "600,16777215,0.1,16777215", "0.1,16777215,0.2", "1,1")).PositioningSettingData.DataList.First();
+            var ssv = new Ssv.PositioningSettingPerLine(
+                new Ssv.FeedDistancePart(Ssv.CheckState.Off, 300m, null, 0xFFFFFF),
+                new Ssv.AccelerationPart(600m, 0xFFFFFF, 0.1m, 0xFFFFFF),
+                new Ssv.DecelerationPart(0.1m, 0xFFFFFF, 0.2m),
+                new Ssv.OperationOption(Ssv.CheckState.On, Ssv.CheckState.On));
+
+            Assert.Equal(new PointM(), motsz.CreateDecelerationPoint(0m));
+            Assert.Equal(new PointM(), ssv.CreateDecelerationPoint(0m));
         }
 
         [Fact]

@@ -173,5 +173,22 @@ namespace Tests.Jobs.Project
             Assert.Equal(AlertNo.FileLoadUnknownError, ((AlertException)broken.Exception).AlertNo);
             Assert.Equal((int)ProjectFileManagerCommon.WrongNumber.FileAccess, broken.MessageId);
         }
+
+        [Fact]
+        public void ResultLayoutSavedWithoutTheFirstColumnOpensWithThatColumnFirst()
+        {
+            // A layout saved before the list's first column was added; opening lays it over the
+            // defaults, as ProjectSetting does after reading.
+            var saved = new ResultSetting();
+            var first = saved.ResultList.Columns.Single(column => column.Value.ColumnIndex == 0).Key;
+            saved.ResultList.Columns.Remove(first);
+            saved.ResultList.Columns.Values.ToList().ForEach(column => column.ColumnIndex--);
+
+            var opened = new ResultSetting();
+            opened.UpdateValue(saved);
+
+            Assert.Equal(0, opened.ResultList.Columns[first].ColumnIndex);
+            Assert.Equal(Enumerable.Range(0, opened.ResultList.Columns.Count), opened.ResultList.Columns.Values.Select(column => column.ColumnIndex).OrderBy(index => index));
+        }
     }
 }

@@ -65,13 +65,15 @@ namespace Tests.Jobs.Selection
             Assert.DoesNotContain("XM-K4", Motors(axis));
 
             // XM-S (2000 r/min, heavy rotors): none passes outright (the 1.5 kW one only with a
-            // warning), so the search runs through the series and lists the last that fails: the
-            // 2 kW one accelerates its own 4.25e-3 kg·m² as well, T1 = 0.8203 + 21.3628 = 22.1831
-            // N·m, and with T3 = −22.0666 its Trms = 11.062 N·m is 115.8 % of 9.55.
+            // warning), so the search runs through the series and lists every one that fails after
+            // the rest, in series order. The 2 kW one accelerates its own 4.25e-3 kg·m² as well,
+            // T1 = 0.8203 + 21.3628 = 22.1831 N·m, and with T3 = −22.0666 its Trms = 11.062 N·m is
+            // 115.8 % of 9.55.
             var heavy = axis.Item("XM-S20");
             Assert.Equal(22.1831m, Value(heavy, ResultList.PeakTorque), 4);
             Assert.Equal(115.84m, Value(heavy, ResultList.EffectiveLoadRate), 2);
             Assert.Equal(Result.Ng, heavy.Result.Value);
+            Assert.Equal(new[] { "XM-K2", "XM-S15", "XM-S5", "XM-S10", "XM-S20" }, Motors(axis));
         }
 
         [Fact]
