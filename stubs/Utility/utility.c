@@ -1,6 +1,6 @@
 /*
  * Stand-in for the native key library (Utility64.dll / Utility32.dll) that
- * 001_SyneRia/src/IO/CryptHelper.cs loads. It returns a fixed AES key and IV of
+ * SyneRia/src/IO/CryptHelper.cs loads. It returns a fixed AES key and IV of
  * its own, used to encode this program's own sample catalogue files. It is not
  * the maker's key and cannot read the maker's catalogue files.
  * Each function returns a pointer to 16 bytes that stay valid for the process.
