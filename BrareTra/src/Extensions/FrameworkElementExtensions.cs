@@ -20,7 +20,7 @@ namespace BrareTra.Extensions
             // match or at an element with no FrameworkElement logical parent, so a non-null self
             // always returns something, even when nothing matched. A logical parent that is not a
             // FrameworkElement ends the walk at the current element.
-            return (self.Parent as FrameworkElement) != null && !pred(self) ? (self.Parent as FrameworkElement).GetAncestor(pred) : self;
+            return self.Parent is FrameworkElement parent && !pred(self) ? parent.GetAncestor(pred) : self;
         }
 
         /// <summary>
