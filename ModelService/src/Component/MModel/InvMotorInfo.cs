@@ -35,7 +35,15 @@ namespace ModelService.Component.MModel
             this.Temperature = temperature;
             this.MotorEfficiency = motorEfficiency;
             this.MassGears = massGears;
+            this.WorkOutRatedValues();
+        }
 
+        /// <summary>
+        /// Looks up the motor and works out the rated type, speed and torque, which are not
+        /// serialized: from the constructor, and again after deserialization.
+        /// </summary>
+        private void WorkOutRatedValues()
+        {
             // Each motor's own name must match exactly one MotorSeriesMaster, otherwise Single
             // throws.
             this.RatedType = ApplicationInfo.MotorSeriesInfo.GetMotorRatedType(this.Name);
@@ -184,20 +192,7 @@ namespace ModelService.Component.MModel
         public MotorRatedType RatedType { get; private set; }
 
         [OnDeserialized]
-        private void OnDeserialized(StreamingContext context)
-        {
-            this.RatedType = ApplicationInfo.MotorSeriesInfo.GetMotorRatedType(this.Name);
-            this.Motor = ApplicationInfo.MotorMasterInfo.GetCapacityConditionMotorDetail(this.Name, this.Voltage, this.Pole, this.Capacity);
-            if (this.RatedType == MotorRatedType.Hz)
-            {
-                this.RatedSpeed = UnitConvert.ConvertHzToRads(ApplicationInfo.MotorSeriesInfo.GetRatedFreq(this), this.Pole);
-            }
-            else
-            {
-                this.RatedSpeed = UnitConvert.ConverRpmToRads(ApplicationInfo.MotorSeriesInfo.GetRatedSpeed(this));
-            }
-            this.RatedTorque = this.Capacity * 1000 / this.RatedSpeed;
-        }
+        private void OnDeserialized(StreamingContext context) => this.WorkOutRatedValues();
 
         public decimal RatedCurrent => this.Motor.MotorCurrent;
 

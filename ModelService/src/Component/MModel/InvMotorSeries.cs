@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 namespace ModelService.Component.MModel
 {
     /// <summary>
-    /// A motor series and its motors. The rated type, speed and frequency are worked out once in
-    /// the constructor and are not serialized.
+    /// A motor series and its motors. The rated type, speed and frequency are not serialized; they
+    /// are worked out in the constructor and again after deserialization.
     /// </summary>
     [DataContract(Namespace = "")]
     public class InvMotorSeries : IMotorSeriesInfo
@@ -154,7 +154,15 @@ namespace ModelService.Component.MModel
             this.Altitude = altitude;
             this.PriorityCollection = priorityCollection;
             this.InvMotorInfos = invMotorInfos;
+            this.WorkOutRatedValues();
+        }
 
+        /// <summary>
+        /// Works out the rated type, speed and frequency, which are not serialized: from the
+        /// constructor, and again after deserialization.
+        /// </summary>
+        private void WorkOutRatedValues()
+        {
             // GetMotorRatedType uses Single, so the series name must match exactly one master
             // entry, otherwise this throws.
             this.RatedType = ApplicationInfo.MotorSeriesInfo.GetMotorRatedType(this.SeriesName);
@@ -165,12 +173,7 @@ namespace ModelService.Component.MModel
         }
 
         [OnDeserialized]
-        private void OnDeserialized(StreamingContext context)
-        {
-            this.RatedType = ApplicationInfo.MotorSeriesInfo.GetMotorRatedType(this.SeriesName);
-            this.RatedSpeed = this.HasMotor ? ApplicationInfo.MotorSeriesInfo.GetRatedSpeed(this.InvMotorInfos.First()) : decimal.Zero;
-            this.RatedFreq = this.HasMotor ? ApplicationInfo.MotorSeriesInfo.GetRatedFreq(this.InvMotorInfos.First()) : decimal.Zero;
-        }
+        private void OnDeserialized(StreamingContext context) => this.WorkOutRatedValues();
 
 
     }
