@@ -314,7 +314,7 @@ namespace ModelService.Calculation
                     // again each time they are enumerated. The other branch materializes them.
                     yield return new MultiAxisCalculationSource(
                                         AlignPower(calcSrc.PowerPoints, cycleTime, times),
-                                        calcSrc.EnergyPoints.GetOr(() => Enumerable.Empty<StandardValuePoint>()).Any().AsOption(() => calcSrc.EnergyPoints.GetOr(() => Enumerable.Empty<StandardValuePoint>()).AlignEnergy(cycleTime, times)),
+                                        calcSrc.EnergyPoints.SelectMany(energies => energies.Any().AsOption(() => energies.AlignEnergy(cycleTime, times))),
                                         calcSrc.RegenerativePoints.AlignRegeneration(cycleTime, times),
                                         incTimes,
                                         calcSrc.MotorCurrentCalculationSources
