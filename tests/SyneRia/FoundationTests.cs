@@ -8,6 +8,7 @@ namespace Tests.SyneRia
 
     using global::Sprache;
     using global::SyneRia.Core;
+    using global::SyneRia.Drawing;
     using global::SyneRia.Extensions;
     using global::SyneRia.IO;
     using global::SyneRia.Math;
@@ -94,6 +95,17 @@ namespace Tests.SyneRia
             Assert.Equal(4, records[1].Count);
             Assert.Throws<ParseException>(() => CsvParser.RecordParser<Record>().Parse("1,2\r\n"));
             Assert.Throws<ParseException>(() => CsvParser.RecordParser<Record>().Parse("1,x,t\r\n"));
+        }
+
+        [Fact]
+        public void VerticalAndHorizontalSegmentsGiveTheirFirstPoint()
+        {
+            // A step in a point list: X 1 holds Y 0 and Y 5.
+            var step = new[] { new PointM(0m, 0m), new PointM(1m, 0m), new PointM(1m, 5m), new PointM(2m, 5m) };
+
+            Assert.Equal(new PointM(1m, 0m), FormulaOfStraightLine.CalculatePointFromX(step.Skip(1), 1m));
+            Assert.Equal(0m, FormulaOfStraightLine.CalculateX(step[0], step[1], 0m));
+            Assert.Equal(0.5m, FormulaOfStraightLine.CalculateY(step[0], new PointM(2m, 1m), 1m));
         }
 
         [Fact]

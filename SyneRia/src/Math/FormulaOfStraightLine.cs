@@ -20,8 +20,8 @@ namespace SyneRia.Math
         /// </summary>
         public static decimal CalculateY(PointM point1, PointM point2, decimal anyX)
         {
-            // 両端のサンプリング点のY値が同じ場合は直線なので、片方のY値を返す
-            if (point1.Y != point2.Y)
+            // 両端のサンプリング点のX値が同じ場合は垂直線なので、片方のY値を返す
+            if (point1.X != point2.X)
                 return point1.Y + ((anyX - point1.X) * ((point2.Y - point1.Y) / (point2.X - point1.X)));
             else
                 return point1.Y;
@@ -33,8 +33,8 @@ namespace SyneRia.Math
         /// </summary>
         public static decimal CalculateX(PointM point1, PointM point2, decimal anyY)
         {
-            // 両端のサンプリング点のX値が同じ場合は直線なので、片方のX値を返す
-            if (point1.X != point2.X)
+            // 両端のサンプリング点のY値が同じ場合は水平線なので、片方のX値を返す
+            if (point1.Y != point2.Y)
                 return point1.X + ((anyY - point1.Y) * ((point2.X - point1.X) / (point2.Y - point1.Y)));
             else
                 return point1.X;
