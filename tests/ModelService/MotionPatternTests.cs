@@ -4,6 +4,8 @@ namespace Tests.ModelService
     using System.Collections.Generic;
     using System.Linq;
 
+    using global::ModelService.Calculation.Motion;
+    using global::ModelService.Component;
     using global::ModelService.Component.Motion;
     using global::ModelService.Component.Unit;
     using global::Views.Project;
@@ -90,6 +92,18 @@ namespace Tests.ModelService
 
             Assert.Equal(3, manager.SectionCount);
             Assert.DoesNotContain(cut, manager.Sections);
+        }
+
+        [Fact]
+        public void ArgumentsThatAreNoAcceptedSetGiveAnErrorResult()
+        {
+            // A constant-speed section needs its time and starting speed; the time alone is refused.
+            var args = new CalcValues(SectionType.ConstantSpeed);
+            args.Add(CalcSymbol.t, new StandardValue(0.4m));
+
+            var result = ConstantSpeedSectionCalculation.Calculation(args);
+
+            Assert.Equal(MotionCalcErrorType.ErrorCanNotCalculateSpeed, result.Fold(e => e.ErrorType, r => MotionCalcErrorType.ErrorNone));
         }
     }
 }

@@ -43,11 +43,17 @@ namespace ModelService.Calculation.Motion
         }
 
         /// <summary>
-        /// Runs argument validation, then the calculation, then result validation; the first
-        /// failure short-circuits and is returned as a Left.
+        /// Checks that the arguments are one of the accepted combinations, then runs argument
+        /// validation, the calculation and result validation; the first failure short-circuits and
+        /// is returned as a Left.
         /// </summary>
         public Either<MotionCalcError, CalcValues> Calculation(CalcValues args, MotionCalcValidations argsValidations, MotionCalcValidations resultValidations, ArgsCombinations argsCombinations)
         {
+            if (!argsCombinations.ValidArgs(args))
+            {
+                return Either.Left<MotionCalcError, CalcValues>(new MotionCalcError(MotionCalcErrorType.ErrorCanNotCalculateSpeed));
+            }
+
             return argsValidations.Valid(args)
                 .SelectMany(validArgs => Calculation(validArgs), (validArgs, res) => new { validArgs, res })
                 .SelectMany(a => resultValidations.Valid(a.res), (a, validRes) => validRes);
