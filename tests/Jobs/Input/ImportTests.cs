@@ -74,6 +74,10 @@ namespace Tests.Jobs.Input
             Assert.Equal(0.3m, speeds.Last().EndPoint.X.Value);
             Assert.Equal(new[] { 0m, 0.1m, 0.2m, 0.3m }, speeds.Select(s => s.StartPoint.X.Value).Append(0.3m).Distinct().ToArray());
 
+            // The next file of the kind opens with the saved setting: its unit is one of the list's.
+            var setting = (CsvImportSetting)((ImportSettingViewModel)Dialog(request, "Time,Speed", "0,0", "0.1,0").PageList.Current).Setting;
+            Assert.Contains(setting.SelectedItemUnitType, setting.ItemUnitTypes);
+
             // Load points over the same 0.3 s (3 kg throughout, which the noise cut keeps), added to
             // the mechanism's 10 kg.
             var mass = section.Load.Mass;

@@ -301,7 +301,8 @@ namespace ModelService.Component.Motion.Import
                 {
                     ItemUnitTypes = iut
                         .Copy()
-                        .Select(s => new LoadUnitType(s.Name, s.Type, s.Provider, s.IsSelectorUnit, mechanismType));
+                        .Select(s => new LoadUnitType(s.Name, s.Type, s.Provider, s.IsSelectorUnit, mechanismType))
+                        .ToList();
                 }
             }
 
@@ -315,9 +316,10 @@ namespace ModelService.Component.Motion.Import
             if (ObjectExtensions.GetPropertyValue(userSetting,
                     nameof(CsvImportUserSetting.SelectedItemUnitType)) is LoadUnitType selectedItemUnitType)
             {
-                // Matched by Type so that the selected unit comes from the current list. Single
-                // throws when no unit or several units match.
-                _selectedItemUnitType = ItemUnitTypes.Single(s => s.Type == selectedItemUnitType.Type);
+                // Matched by Type so that the selected unit comes from the current list; a saved
+                // unit that the list does not hold gives its first unit. Several matches throw.
+                _selectedItemUnitType = ItemUnitTypes.SingleOrDefault(s => s.Type == selectedItemUnitType.Type)
+                    ?? ItemUnitTypes.First();
             }
 
             // ここでnotifyしておかないとプロパティがタイムトラックに登録できない
