@@ -107,8 +107,7 @@ namespace Views.Project.Converter.Sw2Sel
         {
             // 999 means no regenerative option is set; any other code must be a key of both
             // RegenerativeOptionCategoryMap and RegenerativeOptionSeriesMap or an exception is
-            // thrown. Code 6 exists only in the category map, so it passes the first lookup and
-            // throws on the series lookup.
+            // thrown.
             if (brakeUnitType != 999)
             {
                 var condGroup = (RegenerativeOptionGroup)vm.SelectionManager.ConditionList
@@ -217,6 +216,7 @@ namespace Views.Project.Converter.Sw2Sel
             { 3, "FR-ABR" },
             { 4, "FR-BU2+GZG/GRZG" },
             { 5, "FR-BU2+FR-BR" },
+            { 6, "FR-XC" },
             { 7, "FR-XC" },
             { 9, "FR-BU2+MT-BR5" },
             { 10, "MT-RC" },
