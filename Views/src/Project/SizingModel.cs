@@ -187,7 +187,7 @@ namespace Views.Project
 		/// 中継モジュール品名を印字するか
 		/// </summary>
 		/// <remarks>設定がされない場合は行を詰めて印刷する。</remarks>
-		public bool ShouldPrintRelayModuleName => !string.IsNullOrEmpty(ResultDetailViewModel.FrontModule);
+		public bool ShouldPrintRelayModuleName => !string.IsNullOrEmpty(ResultDetailViewModel.RelayModule);
 
 		/// <summary>
 		/// ドライブ名を印字するか
