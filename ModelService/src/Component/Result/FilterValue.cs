@@ -90,8 +90,8 @@ namespace ModelService.Component.Result
       }
       else
       {
-        // 個数が同じ場合のみnullに変更
-        _isAllChecked = _values.Count == _allValues.Count ? (bool?)null : false;
+        // All values checked gives true and some give null, as in ResultFilterValue.
+        _isAllChecked = _values.Count == _allValues.Count ? true : (bool?)null;
       }
       
       RaisePropertyChanged("IsAllChecked");
@@ -100,8 +100,8 @@ namespace ModelService.Component.Result
 
     public void RemoveValue(T text)
     {
-      // The first removal starts from the full list. A removal that leaves values does not change
-      // IsAllChecked.
+      // The first removal starts from the full list. A removal that leaves values makes
+      // IsAllChecked null, as some values are then checked.
       if (_values == null)
       {
         _values = _allValues.ToList();
@@ -112,6 +112,10 @@ namespace ModelService.Component.Result
       if (_values.Count == 0)
       {
         _isAllChecked = false;
+      }
+      else
+      {
+        _isAllChecked = null;
       }
       
       RaisePropertyChanged("IsAllChecked");
